@@ -1,0 +1,79 @@
+using strange.extensions.command.impl;
+using CharacterCustomization;
+using UnityEngine;
+
+/// <summary>
+/// Clears the armour slots and, when an armour name is set, equips that armour on the current
+/// character's Player inventory.
+/// </summary>
+public class EquipArmorCommand : BaseCommand
+{
+	private CharacterBuildModel charBuildModel;
+
+	[Inject]
+	public I_ItemManager itemManager { get; private set; }
+
+	public override void Execute()
+	{
+		charBuildModel = (CharacterBuildModel)eventData.data;
+		InventoryCustomizationManager component = charBuildModel.currentGO.GetComponent<InventoryCustomizationManager>();
+		if (charBuildModel.armorName != string.Empty)
+		{
+			CharacterItemModel characterItemModel = null;
+			// Checks only that the inventory list is non-empty; lastPlayedCharacterId must still
+			// be a valid index or this throws.
+			if (SaveLoadDelete._user != null && SaveLoadDelete._user.inventory != null 
+				&& SaveLoadDelete._user.inventory.Count > 0 && SaveLoadDelete._user.inventory[SaveLoadDelete._user.lastPlayedCharacterId] != null)
+			{
+				characterItemModel = SaveLoadDelete._user.inventory[SaveLoadDelete._user.lastPlayedCharacterId].GetItem(charBuildModel.armorName);
+			}
+			// Falls back to the item catalogue when the saved inventory lacks the item.
+			if (characterItemModel == null)
+			{
+				characterItemModel = itemManager.GetItem(charBuildModel.armorName);
+			}
+			// Slots are cleared before the lookup result is checked, so an unknown armour name
+			// leaves the character bare.
+			component.SlotClearAll();
+			if (characterItemModel != null)
+			{
+				string empty = string.Empty;
+				
+				if (charBuildModel.gender == CharacterBuildModel.Gender.Male)
+				{
+                    empty = characterItemModel.itemPrefabNameMan;
+				}
+				else
+				{
+                    empty = characterItemModel.itemPrefabNameWoman;
+
+                }
+				// Gender picks which prefab name is used; a missing prefab equips nothing after
+				// the clear.
+				GameObject original = Resources.Load("Prefabs/Armors/Prefabs/" + empty, typeof(GameObject)) as GameObject;
+                if (original != null)
+                {
+                    component.SetSlotItemGroup(original.GetComponent<GroupCustomizationMonoBehavior>().Items);
+                    original.GetComponent<Armor>().GradeLvl = characterItemModel.grade;
+                    // Networked games fix the enchant level at 1 instead of the saved level.
+                    if(NetworkingDataCacheModel.instance.isNetworking)
+                    {
+                        original.GetComponent<Armor>().EnchantLvl = 1;
+                    }
+                    else
+                    {
+                        original.GetComponent<Armor>().EnchantLvl = characterItemModel.EnchantLvl;
+                    }
+
+					// Init runs after grade and enchant are set so it sees the final values.
+					original.GetComponent<Armor>().Init();
+                    charBuildModel.currentGO.GetComponent<Player>().playerInventory.Equip<Armor>(original.GetComponent<Armor>());
+                }
+			}
+		}
+		else
+		{
+			component.SlotClearAll();
+		}
+	}
+}

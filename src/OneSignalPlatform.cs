@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Every method returns void, so GetTags and IdsAvailable can't hand back results through their
+/// return values.
+/// </summary>
+public interface OneSignalPlatform
+{
+	void SetLogLevel(OneSignal.LOG_LEVEL logLevel, OneSignal.LOG_LEVEL visualLevel);
+
+	void RegisterForPushNotifications ();
+
+	void SendTag (string tagName, string tagValue);
+
+	void SendTags (IDictionary<string, string> tags);
+    
+	void GetTags();
+
+	void DeleteTag(string key);
+    
+	void DeleteTags(IList<string> keys);
+    
+	void IdsAvailable();
+
+	void SetSubscription(bool enable);
+
+	void PostNotification(Dictionary<string, object> data);
+
+	void SyncHashedEmail(string email);
+
+	void PromptLocation();
+}

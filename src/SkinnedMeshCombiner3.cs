@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour; Start is empty.
+/// </summary>
+public class SkinnedMeshCombiner3 : MonoBehaviour
+{
+    void Start()
+    {
+       
+
+    }
+
+   
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using strange.extensions.mediation.impl;
+
+/// <summary>
+/// Passes register and remove straight through to the scroll view's load and unload.
+/// </summary>
+public class UIBriefingResizeScrollMediator : BaseMediator
+{
+	
+	[Inject]
+	public BriefingResizeVerticalScroll view { get; set; }
+
+
+	public override void PreRegister()
+	{
+	}
+	
+	public override void OnRegister()
+	{
+		view.LoadView ();
+	}
+	
+	public override void OnRemove()
+	{
+		view.RemoveView ();
+	}
+
+	public override void onAppBackButton ()
+	{
+	}
+}

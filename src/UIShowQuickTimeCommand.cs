@@ -1,0 +1,66 @@
+using UnityEngine;
+using System;
+using strange.extensions.mediation.api;
+
+/// <summary>
+/// Hides the main menu and opens the mini-game, initialising it with the skill payload only on
+/// first creation.
+/// </summary>
+public class UIShowQuickTimeCommand : BaseCommand
+{       
+	public static Canvas convas = null;
+    
+    public override void Execute()
+    {
+        // The menu is hidden before the prefab loads, so it stays hidden if the load fails and the
+        // command returns.
+        MenuView.instance.gameObject.SetActive(false);
+
+        GameObject UIQuickTimeScreen = GameObject.Find("ParalelWorlsMiniGame");
+        if (UIQuickTimeScreen == null)
+        {
+            UnityEngine.Object prefab = Resources.Load("Prefabs/UI/ParalelWorlsMiniGame", typeof(GameObject));
+            if (prefab == null)
+            {
+                Log.Error("Resources.Load  prefab == NULL");
+                return;
+            }
+
+            var boarderGo = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            boarderGo.transform.position = Vector3.one;
+            boarderGo.name = "ParalelWorlsMiniGame";
+            
+            convas = boarderGo.GetComponent<Canvas>();
+            
+            if (mediationBinder != null)
+            {
+                UIQuickTimeView UIQuickTimeScreen1 = boarderGo.GetComponent<UIQuickTimeView>();
+                if (UIQuickTimeScreen1)
+                {
+                    if (eventData.data != null)
+                    {
+                        // With "as", a payload that is not an ActiveSkill reaches Init as null.
+                        UIQuickTimeScreen1.Init(eventData.data as ActiveSkill);
+                    }                    
+                }
+                else
+                {
+                    Log.Error(" UIBorderScreenView == NULL");
+                }
+            }
+        }
+        else
+        {
+            // Re-showing an existing mini-game does not call Init again, so a new skill payload is
+            // ignored.
+            if (convas != null)
+            {
+                convas.enabled = true;
+            }
+            else
+            {
+                Log.Error("convas  ParalelWorlsMiniGame == NULL");
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no state, and its constructor does nothing.
+/// </summary>
+public class UserModel  {
+
+	public UserModel(){
+	}
+}
