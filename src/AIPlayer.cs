@@ -2,12 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Semicolon.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using lib;
-using Gamelogic;
-using Gamelogic.Extensions;
 
 
 public class AIPlayer: MonoBehaviour

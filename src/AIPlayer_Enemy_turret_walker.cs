@@ -111,7 +111,7 @@ public class AIPlayer_Enemy_turret_walker : AIPlayer {
 			}
 		}
 
-		thisPlayer.playerInventory.Equip (WeaponsManager.instance.getWeaponPrefab("turret_01_weapon_walker").gameObject.GetComponent<Weapons>());
+		thisPlayer.playerInventory.Equip<Weapons>(WeaponsManager.instance.getWeaponPrefab("turret_01_weapon_walker").gameObject.GetComponent<Weapons>());
 	}
 	
 	protected override void Update () {

@@ -447,7 +447,7 @@ public class ActionsManager : MonoBehaviour
                 player.onTile.Down(true, true);
             }
 
-            if (MenuView.instance != null && MenuView.instance.paralelWorlButtonState == ParalelWorldButtonState.Hided)
+            if (MenuView.instance != null && MenuView.instance.paralelWorlButtonState == MenuView.ParalelWorldButtonState.None)
             {
                 MainContextView.DispatchStrangeEvent(EventGlobal.E_CheckParallelWorldActivation);
             }

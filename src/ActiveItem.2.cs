@@ -99,7 +99,7 @@ public class SoulTeleportActivateItem : ActiveItem
         // nothing.
         player.actionPoints -= itemActionPoints;
 
-        CameraToPositionModel model = new CameraToPositionModel(player.transform.position);
+        CameraToPositionModel model = new CameraToPositionModel(player.transform.position, null);
         MainContextView.DispatchStrangeEvent(EventGlobal.E_CameraFlyToPosition, model);
     }
 
@@ -548,7 +548,7 @@ public class TeleportItem : ActiveItem
                 player.onTile = targetTile;
                 player.TakeOverTiles();
                 player.GetComponent<UnityEngine.NavMeshAgent>().Warp(player.transform.position);
-                CameraToPositionModel model = new CameraToPositionModel(player.transform.position);
+                CameraToPositionModel model = new CameraToPositionModel(player.transform.position, null);
                 MainContextView.DispatchStrangeEvent(EventGlobal.E_CameraFlyToPosition, model);
                 if (!countPlayer)
                 {
@@ -569,7 +569,7 @@ public class TeleportItem : ActiveItem
             player.onTile = targetTile;
             player.TakeOverTiles();
             player.GetComponent<UnityEngine.NavMeshAgent>().Warp(player.transform.position);
-            CameraToPositionModel model = new CameraToPositionModel(player.transform.position);
+            CameraToPositionModel model = new CameraToPositionModel(player.transform.position, null);
             MainContextView.DispatchStrangeEvent(EventGlobal.E_CameraFlyToPosition, model);
 
             // The turret check runs only when no door is left, not in the door branch.

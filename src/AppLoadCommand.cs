@@ -11,8 +11,6 @@ using GooglePlayGames;
 
 #region using devtodev analytic
 using DevToDev;
-using DevToDev.Analytics;
-using DevToDev.Crash;
 #endregion
 
 public class AppLoadCommand : BaseCommand

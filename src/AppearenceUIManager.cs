@@ -259,7 +259,7 @@ public class AppearenceUIManager : MonoBehaviour , IUnloadMemory {
 		} else {
             // Human and synthetic faces keep separate indices, so switching race keeps each one's
             // last choice.
-            if (GlobalData.userRase == RaseState.Humman) {
+            if (GlobalData.userRase == RaseState.Human) {
                 currentIndexHummanFaceMaterial = SetMaterialFace (currentIndexHummanFaceMaterial - 1, hummanFaceMaterials);
             } else {
                 currentIndexSintFaceMaterial = SetMaterialFace (currentIndexSintFaceMaterial - 1, sintFaceMaterials);
@@ -274,7 +274,7 @@ public class AppearenceUIManager : MonoBehaviour , IUnloadMemory {
         if (state == HeadHearState.Hair) {
             currentIndexMeshHair = SetMeshHair (currentIndexMeshHair + 1);
         } else {
-            if (GlobalData.userRase == RaseState.Humman) {
+            if (GlobalData.userRase == RaseState.Human) {
                 currentIndexHummanFaceMaterial = SetMaterialFace (currentIndexHummanFaceMaterial + 1, hummanFaceMaterials);
             } else {
                 currentIndexSintFaceMaterial = SetMaterialFace (currentIndexSintFaceMaterial + 1, sintFaceMaterials);
@@ -439,7 +439,7 @@ public class AppearenceUIManager : MonoBehaviour , IUnloadMemory {
 
 	private void ChangeColorForPanel(){
         //Human
-        if (GlobalData.userRase == RaseState.Humman) {
+        if (GlobalData.userRase == RaseState.Human) {
             if (_headHearState == HeadHearState.Head) {
                 //set basic color for head
                 ColorPanelInit (colorsHumanHeadArray);
@@ -528,7 +528,7 @@ public class AppearenceUIManager : MonoBehaviour , IUnloadMemory {
             hairMan = Resources.LoadAll<ItemCustomizationMonoBehavior> (customizationManagerMan.PathToResourceHair);
 
             // Loading face material
-            if(GlobalData.userRase == RaseState.Humman && hummanFaceMaterialsMan.Length == 0){ // Humman && Man (if false not load)
+            if(GlobalData.userRase == RaseState.Human && hummanFaceMaterialsMan.Length == 0){ // Humman && Man (if false not load)
 				hummanFaceMaterialsMan = Resources.LoadAll<Material> (customizationManagerMan.PathToResourceFaceHumman);
             }else if(GlobalData.userRase == RaseState.Syntetic && sintFaceMaterialsMan.Length == 0){ // Syntetic && Man (if false not load)
 				sintFaceMaterialsMan = Resources.LoadAll<Material> (customizationManagerMan.PathToResourceFaceSint);
@@ -539,7 +539,7 @@ public class AppearenceUIManager : MonoBehaviour , IUnloadMemory {
 			hairWom = Resources.LoadAll<ItemCustomizationMonoBehavior> (customizationManagerWoman.PathToResourceHair);
 
             // Loading face material
-            if(GlobalData.userRase == RaseState.Humman && hummanFaceMaterialsWom.Length == 0){ // Humman && Woman (if false not load)
+            if(GlobalData.userRase == RaseState.Human && hummanFaceMaterialsWom.Length == 0){ // Humman && Woman (if false not load)
 				hummanFaceMaterialsWom = Resources.LoadAll<Material> (customizationManagerWoman.PathToResourceFaceHumman);
             }else if(GlobalData.userRase == RaseState.Syntetic && sintFaceMaterialsWom.Length == 0){ // Syntetic && Woman (if false not load)
 				sintFaceMaterialsWom = Resources.LoadAll<Material> (customizationManagerWoman.PathToResourceFaceSint);

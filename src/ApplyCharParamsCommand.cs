@@ -32,7 +32,7 @@ public class ApplyCharParamsCommand : BaseCommand
 		charBuildModel = (CharacterBuildModel) eventData.data;
 		Player thisPlayer = charBuildModel.currentGO.GetComponent<Player>();
 
-		if (charBuildModel.charType == CharacterBuildModel.CharType.Player)
+		if (charBuildModel.charType == CharacterBuildModel.CharType.Character)
 		{
 			thisPlayer.playerClassName = charBuildModel.className;
 
@@ -193,7 +193,7 @@ public class ApplyCharParamsCommand : BaseCommand
 			// This overwrites the Possesion value read above with a per-level amount. For example,
 			// a PossesionPerLvl of 3 at lvl 4 gives 12. Only the class key is tried here, with no
 			// Default fallback.
-			thisPlayer.baseParams.Possesion = BalanceManager.Instance.GetIntValue(
+			thisPlayer.baseParams.Possesion = BalanceManager.Instance.GetI(
 				thisPlayer.playerClassName.ToString () + ".PossesionPerLvl") * charBuildModel.lvl;
 			
 			// An empty extraStat is logged and leaves secStat unchanged. A value that is not a
@@ -428,14 +428,14 @@ public class ApplyCharParamsCommand : BaseCommand
 			thisPlayer.baseParams = thisPlayer.baseParams.ParamsStructCopyIfNotZero(thisPlayer.baseParams, charBuildModel.CharacterAditionalParams);
 		}
 
-		// Skills fill slots 0 to 2 by position; SkillName.No leaves a slot as it was.
-		if (charBuildModel.skill1 != SkillName.No)
+		// Skills fill slots 0 to 2 by position; Skills.NONE leaves a slot as it was.
+		if (charBuildModel.skill1 != Skills.NONE)
 			thisPlayer.playerSkills[0] = new PlayerSkill(EnemyData.GetSkillByName(charBuildModel.skill1, 
 			                                                                      thisPlayer), 0);
-		if (charBuildModel.skill2 != SkillName.No)
+		if (charBuildModel.skill2 != Skills.NONE)
 			thisPlayer.playerSkills[1] = new PlayerSkill(EnemyData.GetSkillByName(charBuildModel.skill2, 
 			                                                                      thisPlayer), 0);
-		if (charBuildModel.skill3 != SkillName.No)
+		if (charBuildModel.skill3 != Skills.NONE)
 			thisPlayer.playerSkills[2] = new PlayerSkill(EnemyData.GetSkillByName(charBuildModel.skill3, 
 			                                                                      thisPlayer), 0);
 			
@@ -450,7 +450,7 @@ public class ApplyCharParamsCommand : BaseCommand
 		}
 
 		//if player - add basic kick
-		if (charBuildModel.charType == CharacterBuildModel.CharType.Player)
+		if (charBuildModel.charType == CharacterBuildModel.CharType.Character)
 		{
 			// This call is not wrapped, unlike the loop above, so a missing Kick item stops the
 			// setup at this point.

@@ -1,14 +1,5 @@
 using UnityEngine;
 
-public enum ClasesStateEnum
-{
-    Warrior,
-    Pyromancer,
-    Cryomancer,
-    Electromancer
-}
-
-
 public class Armor : Item
 {
     public int EnchantLvl = 0;

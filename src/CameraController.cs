@@ -2,10 +2,8 @@ using UnityEngine;
 using System;
 using UnityStandardAssets.ImageEffects;
 using strange.extensions.dispatcher.api;
-using SmartLocalization;
 using UnityEngine.EventSystems;
 using strange.extensions.mediation.impl;
-using P31RestKit;
 
 /// <summary>
 /// Camera controller.
@@ -277,7 +275,7 @@ public class CameraController : MonoBehaviour
             MapManager.instance.tileCursor.Show = false;
             return;
 	    }
-        if (GlobalData._tutorialMode == TUTORIAL_MODE.NONE && Input.touchCount == touchIndex + 1) {
+        if (GlobalData._tutorialMode == TutorialMode.NONE && Input.touchCount == touchIndex + 1) {
             Touch touch = Input.touches[touchIndex];
             int pointer = touch.fingerId;
             if (!EventSystem.current.IsPointerOverGameObject (pointer) && Physics.Raycast (camera.ScreenPointToRay (touch.position), out hitTile, 1000F, layerTile)&& oneTouch ) {
@@ -486,7 +484,7 @@ public class CameraController : MonoBehaviour
             case CameraState.Move:
                 UserPlayer tmpPlayer = TurnManager.instance.GetCurrPlayer() as UserPlayer;
                 if(tmpPlayer != null && tmpPlayer.tag == "Player"){
-                    CameraToPositionModel tmpModel = new CameraToPositionModel(tmpPlayer.transform.position, (Action)null);
+                    CameraToPositionModel tmpModel = new CameraToPositionModel(tmpPlayer.transform.position, (System.Action)null);
                     MainContextView.DispatchStrangeEvent(EventGlobal.E_CameraFlyToPosition, tmpModel);
                 }
                 moveState = CameraState.None;

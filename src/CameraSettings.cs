@@ -19,10 +19,10 @@ public class CameraSettings
     public bool lerpScale;
     public bool lerpRotation;
     public bool lerpCameraAngle;
-    public Action callbackMove;
-    public Action callbackScale;
-    public Action callbaclRotation;
-    public Action callbaclCameraAngle;
+    public System.Action callbackMove;
+    public System.Action callbackScale;
+    public System.Action callbaclRotation;
+    public System.Action callbaclCameraAngle;
     public Transform target; // Цель, к которой камера перемещается
     public EventGlobal eventGlobal; // Событие, отправленное после завершения перемещения/прокручивания
     public Camera cameraObj; //Ссылка на камеру

@@ -35,7 +35,7 @@ public class ChangeOnUIAppearenceCommand : BaseCommand
 			// changes the animation.
 			anim.SetInteger ("Class", (int) charBuildModel.className);
 			
-			if (eventData.type == EventName.E_CharactersUI_Update)
+			if ((EventGlobal)eventData.type == EventGlobal.E_UpdateCharacterInUI)
 			{
 				anim.SetTrigger ("Update");
 			}

@@ -23,7 +23,7 @@ public class CharacterCreationCommand : BaseCommand
             // gameObject null and fails at the name assignment below.
             if (charBuildModel.charType == CharacterBuildModel.CharType.Character)
             {
-                if (charBuildModel.gender == CharacterBuildModel.Gender.Male)
+                if (charBuildModel.gender == GenderState.Man)
                 {
                     man_st = Resources.Load<GameObject>("Prefabs/Character/base_man_01");
                     if (man_st != null)
@@ -67,7 +67,7 @@ public class CharacterCreationCommand : BaseCommand
                 }
                 ch.SetSlotColor("Head", charBuildModel.headColor);
                 // Only characters set currentGO here; for bots it is left as it was, so the
-                // avatar-view branch below reads whatever object the model held before.
+                // scene branch below reads whatever object the model held before.
                 charBuildModel.currentGO = gameObject;
             }
 
@@ -77,20 +77,20 @@ public class CharacterCreationCommand : BaseCommand
                 gameObject = Object.Instantiate(original, charBuildModel.characterPosition, Quaternion.Euler(charBuildModel.rotation)) as GameObject;
             }
         gameObject.name = charBuildModel.name;
-        // Class avatars hide any child Projector.
-        if (eventData.type == EventGlobal.E_UI_CLASS_AVATAR)
+        // Characters shown in the UI hide any child Projector.
+        if ((EventGlobal)eventData.type == EventGlobal.E_CreateCharacterInUI)
         {
             Projector componentInChildren = gameObject.transform.GetComponentInChildren<Projector>();
             if (componentInChildren != null)
             {
                 componentInChildren.gameObject.SetActive(false);
             }
-        }else if(eventData.type == EventGlobal.E_UI_BOT_AVATAR_VIEW || eventData.type == EventGlobal.E_UI_CLASS_AVATAR_VIEW)
+        }else if((EventGlobal)eventData.type == EventGlobal.E_CreateCharacterInScene || (EventGlobal)eventData.type == EventGlobal.E_CreateHelperInScene)
         {
             Animator anim = charBuildModel.currentGO.GetComponent<Animator>();
             if (anim != null)
             {
-                // Avatar views swap in the gameplay controller unless the current one is named
+                // Characters made in the scene swap in the gameplay controller unless the current one is named
                 // "Hummanoid".
                 if (anim.runtimeAnimatorController.name != "Hummanoid")
                 {

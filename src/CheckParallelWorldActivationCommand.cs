@@ -1,5 +1,4 @@
 using System;
-using AssemblyCSharp;
 using strange.extensions.command.impl;
 using UnityEngine;
 

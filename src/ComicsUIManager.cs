@@ -49,7 +49,7 @@ public class ComicsUIManager : MonoBehaviour
 	
 	AsyncOperation async;
 
-	public static event Action hideComicsEvent;
+	public static event System.Action hideComicsEvent;
 
 	[SerializeField]
 	[Header("Audio:")]

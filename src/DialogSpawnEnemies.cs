@@ -86,7 +86,7 @@ public class DialogSpawnEnemies : MonoBehaviour, IEventListener
 
                 if (wepObj != null)
                 {
-                    enemy.playerInventory.Equip(wepObj);
+                    enemy.playerInventory.Equip<Weapons>(wepObj);
                 }
                 else
                     Log.Error("SpawnEnemy: " + enemy.gameObject.name + "  wepObj.gameObject.GetComponent<Weapons>() == NULL");

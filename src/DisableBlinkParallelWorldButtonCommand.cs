@@ -1,4 +1,3 @@
-using AssemblyCSharp;
 using strange.extensions.command.impl;
 using UnityEngine;
 using UnityEngine.UI;

@@ -7,7 +7,7 @@ public class DispatchTutorialTimeEvent : BaseCommand
 {
 	public override void Execute()
 	{
-		UITutorialModel model = new UITutorialModel("TutorialTimeEvent", 10f);
+		UITutorialModel model = new UITutorialModel("TutorialTimeEvent", 10);
 		dispatcher.Dispatch(EventGlobal.E_TutorialTimeEvent, model);
 	}
 }

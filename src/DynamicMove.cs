@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using RootMotion.FinalIK;
 using CameraTBS;
 
 /// <summary>
@@ -259,7 +258,7 @@ public class DynamicMove : Action
         player.GetComponent<NavMeshAgent>().speed = player.resultParams.moveSpeed;
         AIPlayer aiPlayer = player.thisAI;
         // Patrolling AI walks, with the Run blend at 0, at a third of normal speed.
-        if (aiPlayer != null && aiPlayer.currState == AIState.patrol)
+        if (aiPlayer != null && aiPlayer.currState == AIPlayer.States.Neutral)
         {
             player.animator.SetFloat("Run", 0.0f);
             player.GetComponent<NavMeshAgent>().acceleration = 20f;

@@ -130,7 +130,7 @@ public class EnemyInList : MonoBehaviour {
         if (thisEnemy == null) return;
         if (TurnManager.instance.GetCurrPlayer() != null && TurnManager.instance.GetCurrPlayer().GetComponent<UserPlayer>() != null && TurnManager.instance.GetMainPlayer().GetComponent<Player>().actionsManager.actionsBuffer.Count == 0) {
             Log.Write("START CLICK");
-            CameraToPositionModel cameraToPositionModel = new CameraToPositionModel(thisEnemy.transform.position);
+            CameraToPositionModel cameraToPositionModel = new CameraToPositionModel(thisEnemy.transform.position, null);
             MainContextView.DispatchStrangeEvent(EventGlobal.E_CameraFlyToPosition, cameraToPositionModel);
 
             //Check if clicked on tile under active panel

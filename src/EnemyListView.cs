@@ -1,4 +1,3 @@
-using DevTodev.Analytics;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

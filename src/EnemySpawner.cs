@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using GlobalEventSystems;
 
 /// <summary>
 /// Builds one group at Init but does not activate it. Each OnEvent activates whatever EnemyData is

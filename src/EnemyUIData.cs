@@ -100,7 +100,7 @@ public class EnemyUIData : MonoBehaviour {
             var pl = TurnManager.instance.GetCurrPlayer(); //camera slides only if there is a player whose turn it is now
             if (pl != null)
             {
-                CameraToPositionModel cameraToPositionModel = new CameraToPositionModel(PlayerBinding.transform.position);
+                CameraToPositionModel cameraToPositionModel = new CameraToPositionModel(PlayerBinding.transform.position, null);
                 MainContextView.DispatchStrangeEvent(EventGlobal.E_CameraFlyToPosition, cameraToPositionModel);
 
                 //Check if clicked on tile under active panel

@@ -39,7 +39,7 @@ public class EquipArmorCommand : BaseCommand
 			{
 				string empty = string.Empty;
 				
-				if (charBuildModel.gender == CharacterBuildModel.Gender.Male)
+				if (charBuildModel.gender == GenderState.Man)
 				{
                     empty = characterItemModel.itemPrefabNameMan;
 				}

@@ -12,8 +12,8 @@ public class FootPlantingPlayer : MonoBehaviour
     public GenderState gender = GenderState.Man;
     private Animator animator;
     private AnimatorKinematics aniimatorKinimatics;
-    public Action OnLeftFootPlantAction;
-    public Action OnRightFootPlantAction;
+    public System.Action OnLeftFootPlantAction;
+    public System.Action OnRightFootPlantAction;
 
     private string[] soundKeys;
 

@@ -26,7 +26,7 @@ public class GlobalDataToCharacter : MonoBehaviour
     {
         // Only the field for the current gender is loaded; Build reads the same gender flag, so
         // changing gender between Awake and Build leaves a null prefab.
-        if (GlobalData.userGender == GlobalData.Gender.MALE)
+        if (GlobalData.userGender == GenderState.Man)
             man_st = Resources.Load<GameObject>("Prefabs/Character/base_man_01");
         else
             woman_st = Resources.Load<GameObject>("Prefabs/Character/base_man_01");
@@ -37,7 +37,7 @@ public class GlobalDataToCharacter : MonoBehaviour
     {
         GameObject instance;
 
-        if (GlobalData.userGender == GlobalData.Gender.MALE)
+        if (GlobalData.userGender == GenderState.Man)
             instance = Instantiate(man_st, position, Quaternion.identity) as GameObject;
         else
             instance = Instantiate(woman_st, position, Quaternion.identity) as GameObject;
@@ -70,7 +70,7 @@ public class GlobalDataToCharacter : MonoBehaviour
         Material[] faceTexture = null;
 
         //Installation of head
-        if (GlobalData.userRase == GlobalData.UserRase.HUMMAN)
+        if (GlobalData.userRase == RaseState.Human)
             faceTexture = Resources.LoadAll<Material>(characterCM.PathToResourceFaceHumman);
         else
             faceTexture = Resources.LoadAll<Material>(characterCM.PathToResourceFaceSint);

@@ -23,7 +23,7 @@ public class GlowModel : MonoBehaviour
     int countGlowUpdate;
     Material oldMaterial;
     Renderer renderer;
-    Action endGlowDeligate;
+    System.Action endGlowDeligate;
 
     float pulseSpeedResult;
     Color colorResult;
@@ -81,7 +81,7 @@ public class GlowModel : MonoBehaviour
         renderer.material = oldMaterial;
     }
 
-    public void Glow(Action endGlowDeligate = null)
+    public void Glow(System.Action endGlowDeligate = null)
     {
         countGlowUpdate = 0;
         pulseSpeedResult = pulseSpeed;
@@ -93,7 +93,7 @@ public class GlowModel : MonoBehaviour
     /// <summary>
     /// This overload does not set colorResult, so the colour from the previous call is reused.
     /// </summary>
-    public void Glow(float timeGlow, Action endGlowDeligate = null)
+    public void Glow(float timeGlow, System.Action endGlowDeligate = null)
     {
         countGlowUpdate = 0;
         this.endGlowDeligate = endGlowDeligate;
@@ -106,7 +106,7 @@ public class GlowModel : MonoBehaviour
     /// <summary>
     /// This pulseSpeed parameter hides the serialized field.
     /// </summary>
-    public void Glow(float timeGlow, float pulseSpeed, Action endGlowDeligate = null)
+    public void Glow(float timeGlow, float pulseSpeed, System.Action endGlowDeligate = null)
     {
         countGlowUpdate = 0;
         pulseSpeedResult = pulseSpeed;
@@ -115,7 +115,7 @@ public class GlowModel : MonoBehaviour
         InvokeRepeating("GlowUpdate", 0, timeGlow);
     }
 
-    public void Glow(float timeGlow, Color color, Action endGlowDeligate = null)
+    public void Glow(float timeGlow, Color color, System.Action endGlowDeligate = null)
     {
         countGlowUpdate = 0;
         pulseSpeedResult = pulseSpeed;

@@ -113,11 +113,11 @@ public class HoloItem : ActiveItem
         // Slot 1 wins when both slots are filled.
         if (player.playerInventory.weaponSlot1 != null)
         {
-            playerCopy.GetComponent<Player>().playerInventory.Equip(playerCopy.GetComponent<Player>().playerInventory.weaponSlot1);
+            playerCopy.GetComponent<Player>().playerInventory.Equip<Weapons>(playerCopy.GetComponent<Player>().playerInventory.weaponSlot1);
         }
         else if (player.playerInventory.weaponSlot2 != null)
         {
-            playerCopy.GetComponent<Player>().playerInventory.Equip(playerCopy.GetComponent<Player>().playerInventory.weaponSlot2);
+            playerCopy.GetComponent<Player>().playerInventory.Equip<Weapons>(playerCopy.GetComponent<Player>().playerInventory.weaponSlot2);
         }
         playerCopy.GetComponent<Player>().illusion = true;
         player.actionPoints -= this.itemActionPoints;

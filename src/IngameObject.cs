@@ -1073,7 +1073,7 @@ public class IngameObject : MonoBehaviour
 			Player player = GetComponent<Player> ();
 			if (player != null && player.initialTag == "Player") {
 				MainContextView.DispatchStrangeEvent (EventGlobal.E_CameraShake);
-				if (gender == GenderState.male)
+				if (gender == GenderState.Man)
 					SFXManager.PlaySFX ("Man_Hit", transform);
 				else
 					SFXManager.PlaySFX ("Woman_Hit", transform);
@@ -1237,7 +1237,7 @@ public class IngameObject : MonoBehaviour
 						AnalyticManager.ReportEvent("EndProgressionEvent", eventParameters);
 					}
 				}
-				if (gender == GenderState.male)
+				if (gender == GenderState.Man)
 					SFXManager.PlaySFX ("Man_Death", transform);
 				else
 					SFXManager.PlaySFX ("Woman_Death", transform);

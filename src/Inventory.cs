@@ -73,7 +73,7 @@ public class Inventory {
                 else {
                     // если это другой тип оружия.
                     #region Если это игрушка.
-                    if (itemWeapon.classes == Weapons.WeaponClass.toy)
+                    if (itemWeapon.classes == Weapons.WeaponClasses.Non)
                     {
                         Weapons _weapon = GameObject.Instantiate(WeaponsManager.instance.getWeaponPrefab(item.GetComponent<Weapons>().prefabName)).GetComponent<Weapons>();
                         currentWeapon = _weapon;
@@ -219,7 +219,7 @@ public class Inventory {
         {
             if (currentWeapon == (Weapons)item)
             {
-                if (currentWeapon.classes == Weapons.WeaponClass.toy)
+                if (currentWeapon.classes == Weapons.WeaponClasses.Non)
                     return;
                 // Counts the weapon under the plain-item list, keyed by the instance.
                 AddItem(currentWeapon);

@@ -6,9 +6,9 @@ using System;
 public class ItemTransferModel
 {
     public CharacterItemModel itemModel;
-    public Action freeUpgradeAction;
-    public Action ecoinsUpgradeAction;
-    public ItemTransferModel(CharacterItemModel _itemModel, Action _freeUpgradeAction, Action _ecoinsUpgradeAction)
+    public System.Action freeUpgradeAction;
+    public System.Action ecoinsUpgradeAction;
+    public ItemTransferModel(CharacterItemModel _itemModel, System.Action _freeUpgradeAction, System.Action _ecoinsUpgradeAction)
     {
         itemModel = _itemModel;
         freeUpgradeAction = _freeUpgradeAction;

@@ -96,6 +96,10 @@ public class Kinekt_T1_2 : ActiveSkill
 	}
 
 
+	public override void EarlyCompletion()
+	{
+	}
+
 	public override void Enter()
 	{
 		base.Enter();

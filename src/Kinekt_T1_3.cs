@@ -32,6 +32,10 @@ public class Kinekt_T1_3 : ActiveSkill
 		weaponDamageCoef = BalanceManager.Instance.GetF(KEY_WEAPON_DAMAGE_COEFT, 0.2f);
 	}
 
+	public override void EarlyCompletion()
+	{
+	}
+
 	public override void Enter()
 	{
 		base.Enter();

@@ -44,6 +44,9 @@ public class Kinekt_T2_1 : ActiveSkill
 		SkillRange = (int)(player.resultParams.visionRange*BalanceManager.Instance.GetF(KEY_RANGE, 0.8f));
 		weaponDamageCoef = BalanceManager.Instance.GetF(KEY_WEAPON_DAMAGE_COEFT, 0.5f);
 	}
+	public override void EarlyCompletion()
+	{
+	}
 	public override void Enter()
 	{
 		base.Enter();

@@ -135,7 +135,7 @@ public class LoadLevelCommand : BaseCommand
 			
 			if (pp != null) 
 			{
-				if (pp.InfoPlayer == PlayerPosition.info_player.info_player) 
+				if (pp.InfoPlayer == PlayerPosition.info_player.info_player_start) 
 				{
 					// The dontLoad flags let a level skip spawning the player or the helper.
 					if (levelLoadModel.dontLoadPlayer == false) 
@@ -310,8 +310,8 @@ public class LoadLevelCommand : BaseCommand
 	}
 
 	/// <summary>
-	/// Waits a second, then offers a return to the city screen. Only the Yes answer leaves the
-	/// level.
+	/// Waits a second, then offers a return to the city screen. The pop-up's one button, Ok,
+	/// leaves the level.
 	/// </summary>
 	IEnumerator ShowDisconnectWindow()
 	{
@@ -323,7 +323,7 @@ public class LoadLevelCommand : BaseCommand
 			LocalizationManager.instance.GetLocalizationText ("pvp.error.disconnect"),
 			(PopUpReturnModel Result) =>
 			{
-				if (Result.status == PopUpResultState.Yes)
+				if (Result.status == PopUpReturnModel.PopUpReturn.PopUpPressOk)
 				{
 					dispatcher.Dispatch(EventGlobal.E_UIStartScrenHideCommand);
 					dispatcher.Dispatch(EventGlobal.E_LoadUISceneFromGame, EventGlobal.E_UICityScreenShow);

@@ -69,6 +69,7 @@ public class MainContextRoot : MVCSContext
 		mediationBinder.BindView<CharItemView>().ToMediator<CharItemMediator>();
 		mediationBinder.BindView<UIInventoryView>().ToMediator<UIInventoryMediator>();
 		mediationBinder.BindView<UIPopUpView>().ToMediator<UIPopUpMediator>();
+		mediationBinder.BindView<UIWarningPopUpView>().ToMediator<UIWarningPopUpMediator>();
 		mediationBinder.BindView<UIDailyMissionView>().ToMediator<UIDaylyMissionMediator>();
 		mediationBinder.BindView<UIVictoryView>().ToMediator<UIVictoryMediator>();
 		mediationBinder.BindView<UIDefeatView>().ToMediator<UIDefeatMediator>();
@@ -249,6 +250,7 @@ public class MainContextRoot : MVCSContext
 		commandBinder.Bind(EventGlobal.E_UIPopUpHide).To<UIPopUpHideCommand>().Pooled();
 		
 		commandBinder.Bind(EventGlobal.E_ShowWarning).To<UIWarningShowCommand>().Pooled();
+		commandBinder.Bind(EventGlobal.E_Achivement).To<UpdateAchiveCommand>().Pooled();
 
 		// Not sequenced. The VFX camera, skill, UI hide, HP effect hide and tutorial dispatch are
 		// started in this order, but none waits for the one before it.

@@ -906,7 +906,7 @@ public class MenuView : BaseView
                     lockDeEquipWeapon = false;
                     if(ActivePanelController.instance.activeTile != null)
                     {
-                        ActivePanelController.instance.activeTile.Down();
+                        ActivePanelController.instance.activeTile.Down(true, true);
                         MainContextView.DispatchStrangeEvent(EventGlobal.E_CheckParallelWorldActivation);
                     }
                     ControlBlocker.instance.rearm = false;

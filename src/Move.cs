@@ -417,7 +417,7 @@ public class Move : Action
 
         // Patrolling AI overrides the speed chosen by SetConfigSpeed and walks at a third of its
         // move speed.
-        if (player.thisAI != null && player.thisAI.currState == AIPlayer.AIState.Patrol)
+        if (player.thisAI != null && player.thisAI.currState == AIPlayer.States.Neutral)
         {
             player.animator.SetFloat("Run", 0f);
             player.GetComponent<NavMeshAgent>().acceleration = NAVMESH_ACCELERATION_RUN;

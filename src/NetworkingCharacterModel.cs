@@ -4,18 +4,7 @@ using System.Collections.Generic;
 using strange.extensions.signal.impl;
 using SimpleJSON;
 using UnityEngine;
-using ExitGames.Client.Photon;
-using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-public enum EventJsonWWW
-{
-    E_None = 0,
-    E_PlayerCoordinates,
-    E_Jump,
-    E_AttackBegin,
-    E_Hit,
-    E_GameProgress
-};
 public enum EventCustomRPC
 {
     E_None = 0,
@@ -219,7 +208,7 @@ public class NetworkingDataCacheModel
                 // An event id out of range, or -1 when eventId is missing, is logged but still
                 // queued.
                 EventJsonWWW eventType = (EventJsonWWW)_eventId;
-                if (eventType < EventJsonWWW.E_None || eventType > EventJsonWWW.E_GameProgress)
+                if (eventType < EventJsonWWW.E_None || eventType >= EventJsonWWW.E_end)
                 {
                     Log.Error("NetworkingDataCacheModel EventJsonWWW:eventId ERROR:" + eventType.ToString() + " Server data:" + _eventId.ToString());
                 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using strange.extensions.context.api;
 using SimpleJSON;
-using lantafen.WebServices;
 
 public class PVPLevelMediator : strange.extensions.mediation.impl.BaseMediator
 {

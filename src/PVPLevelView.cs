@@ -2,11 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.context.api;
 using strange.extensions.dispatcher.eventdispatcher.api;
-using J31GameDevelopmentToolkit.Data;
 using System.Linq;
 using SimpleJSON;
-using lantafen.WebServices;
-using Cybertron.Port;
 public class PVPLevelView : BaseView
 {
     [Inject]

@@ -1,5 +1,4 @@
 using System.Collections;
-using AssemblyCSharp;
 using strange.extensions.command.impl;
 using UnityEngine;
 

@@ -25,7 +25,7 @@ public class ParamsStruct {
     /// Invoked by the HP setter after every assignment, including assignments that leave the value
     /// unchanged; null means no listener.
     /// </summary>
-    public Action HpUIUpdate;
+    public System.Action HpUIUpdate;
     /// <summary>
     /// Количество ПД
     /// </summary>

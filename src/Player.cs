@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using devtodev;
 using System;
 using strange.extensions.dispatcher.eventdispatcher.api;
 
@@ -1011,7 +1010,7 @@ public class Player : IngameObject
     /// </summary>
     public void Take_Out_Weapon()
     {
-		if (playerInventory.currentWeapon!=null && playerInventory.currentWeapon.classes != Weapons.ClassWeaponType.none){
+		if (playerInventory.currentWeapon!=null && playerInventory.currentWeapon.classes != Weapons.WeaponClasses.Non){
             if (playerInventory.currentWeapon.Take)
             {
                 switch (playerInventory.currentWeapon.WeaponWeightType)
@@ -1171,10 +1170,10 @@ public class Player : IngameObject
     public void EquipWeaponRPC(string prefabName)
     {
         Weapons weapon = playerInventory.lateWeapon;
-        if (weapon.WeaponSlotType == Weapons.WeaponSlot.Two)
-            playerInventory.Equip(playerInventory.weaponSlot2);
+        if (weapon.WeaponSlotType == Weapons.WeaponType.Secondary)
+            playerInventory.Equip<Weapons>(playerInventory.weaponSlot2);
         else
-            playerInventory.Equip(playerInventory.weaponSlot1);
+            playerInventory.Equip<Weapons>(playerInventory.weaponSlot1);
 
     }
 
@@ -1186,7 +1185,7 @@ public class Player : IngameObject
     {
         onWeaponOut -= EquipWeappon;
         Weapons currentWeapon = playerInventory.currentWeapon;
-        playerInventory.DeEquip(currentWeapon);
+        playerInventory.DeEquip<Weapons>(currentWeapon);
         onWeaponOut += EquipWeappon;
 
     }

@@ -35,6 +35,8 @@ public class Psy_T1_2 : ActiveSkill {
 		debuffRadius = BalanceManager.Instance.GetF (KEY_DEBUFF_RADIUS, 3f);
 		MaxHPDamagePerc = BalanceManager.Instance.GetF (KEY_MAX_HP_DAMAGE_PERC, 0.1f);
 	}
+	public override void EarlyCompletion() {
+	}
 	public override void Enter() {
 		base.Enter();
 		if (player.playerInventory.currentWeapon == null) {

@@ -32,6 +32,8 @@ public class Psy_T1_3 : ActiveSkill {
 		cooldown = BalanceManager.Instance.GetI(KEY_COOLDOWN, 4);
 		SkillRange = (int)(player.resultParams.visionRange * BalanceManager.Instance.GetF(KEY_SKILL_RANGE, 0.8f));
 	}
+	public override void EarlyCompletion() {
+	}
 	public override void Enter() {
 		base.Enter();
 		// With no caster or tile, the setup is skipped; later steps check target and player for

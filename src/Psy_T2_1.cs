@@ -18,6 +18,8 @@ public class Psy_T2_1 : ActiveSkill {
 		actionPoints = BalanceManager.Instance.GetI(KEY_ACTION_POINTS, 8);
 		cooldown = BalanceManager.Instance.GetI(KEY_COOLDOWN, 6);
 	}
+	public override void EarlyCompletion() {
+	}
 	public override void Enter() {
 		base.Enter();
 	}

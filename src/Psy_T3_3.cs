@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using TacticsToolkit;
 
 /// <summary>
 /// Skill that places a mine object on the target tile; the mine's own component later handles
@@ -21,8 +20,8 @@ public class Psy_T3_3: ActiveSkill
     public Psy_T3_3(Player player):base(player)
 	{
 		skillName = "Psy_T3_3";
-		skillForTile.Add(Enum.TileHold.Enemy);
-		skillForTile.Add(Enum.TileHold.Tile);
+		skillForTile.Add(TileHold.Enemy);
+		skillForTile.Add(TileHold.Tile);
 		descriptionLocalizationKey = "skill.MediumMaster.T3";
 	}
 	/// <summary>
@@ -50,6 +49,9 @@ public class Psy_T3_3: ActiveSkill
 			player.cameraShowMe = true;
 		});
 		MainContextView.DispatchStrangeEvent(EventGlobal.E_CameraAttack, attackModel);
+	}
+	public override void EarlyCompletion()
+	{
 	}
 	public override void Enter()
 	{

@@ -118,8 +118,8 @@ public class PurchasesManager : MonoBehaviour {
     public static void RestoreTransactionIOS() { }
   
 
-    static Action RewardedAction = null;
-    public static void PurchaseConsumable(string productId, Action purchaseActionSuccess, Action purchaseActionReject)
+    static System.Action RewardedAction = null;
+    public static void PurchaseConsumable(string productId, System.Action purchaseActionSuccess, System.Action purchaseActionReject)
     {
         Log.Write("PurchaseConsumable");
 
@@ -150,7 +150,7 @@ public class PurchasesManager : MonoBehaviour {
 
 
 
-    public static void PurchaseNonConsumable(string productId, Action purchaseAction)
+    public static void PurchaseNonConsumable(string productId, System.Action purchaseAction)
     {
         Prime31.IAP.purchaseNonconsumableProduct(productId, (bool didSucceed, string error) =>
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TacticsToolkit;
 
 
 /// <summary>
@@ -24,7 +23,7 @@ public class Pw_T1 : ActiveSkill
 	public Pw_T1(Player player):base(player)
 	{
 		skillName = "Pw_T1"; 
-		skillForTile.Add(Enum.TileHold.Enemy);
+		skillForTile.Add(TileHold.Enemy);
 
 		descriptionLocalizationKey = "skill.Pw.T1";
 	}
@@ -37,6 +36,10 @@ public class Pw_T1 : ActiveSkill
 		// Unlimited range; the target only has to be an enemy tile.
 		SkillRange = Single.PositiveInfinity;
 	}
+
+    public override void EarlyCompletion()
+    {
+    }
 
     public override void Enter()
     {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TacticsToolkit;
 
 /// <summary>
 /// Placeholder skill: on Exit it builds a configured Pw_T1 for the active tile and hands it to the
@@ -11,7 +10,7 @@ public class Pw_T1_Lep : ActiveSkill
 	public Pw_T1_Lep(Player player):base(player)
 	{
 		skillName = "Pw_T1_Lep"; 
-		skillForTile.Add(Enum.TileHold.Enemy);
+		skillForTile.Add(TileHold.Enemy);
 
 		descriptionLocalizationKey = "skill.Pw.T1";
 	}
@@ -19,6 +18,9 @@ public class Pw_T1_Lep : ActiveSkill
 	public override void Init()
 	{
 		SkillRange = Single.PositiveInfinity;
+	}
+	public override void EarlyCompletion()
+	{
 	}
 	public override void Exit()
 	{

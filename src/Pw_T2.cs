@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TacticsToolkit;
 
 
 /// <summary>
@@ -25,7 +24,7 @@ public class Pw_T2 : ActiveSkill
     public Pw_T2(Player player) : base(player)
     {
         skillName = "Pw_T2";
-        skillForTile.Add(Enum.TileHold.Enemy);
+        skillForTile.Add(TileHold.Enemy);
 
         descriptionLocalizationKey = "skill.Pw.T2";
     }
@@ -35,6 +34,10 @@ public class Pw_T2 : ActiveSkill
         actionPoints = BalanceManager.Instance.GetI(KEY_ACTION_POINTS, 0);
         cooldown = BalanceManager.Instance.GetI(KEY_COOLDOWN, 0);
         SkillRange = Single.PositiveInfinity;
+    }
+
+    public override void EarlyCompletion()
+    {
     }
 
     public override void Enter()

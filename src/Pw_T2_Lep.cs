@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TacticsToolkit;
 
 /// <summary>
 /// Placeholder that creates and initialises a Pw_T2 for the active tile and passes it to the
@@ -11,7 +10,7 @@ public class Pw_T2_Lep : ActiveSkill
 	public Pw_T2_Lep(Player player):base(player)
 	{
 		skillName = "Pw_T2_Lep";
-		skillForTile.Add(Enum.TileHold.Enemy);
+		skillForTile.Add(TileHold.Enemy);
 
 		descriptionLocalizationKey = "skill.Pw.T2";
 	}
@@ -20,6 +19,9 @@ public class Pw_T2_Lep : ActiveSkill
 	{
 		SkillRange = Single.PositiveInfinity;
 	}
+    public override void EarlyCompletion()
+    {
+    }
     public override void Exit()
     {
         var skill = new Pw_T2(this.player);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TacticsToolkit;
 
 
 /// <summary>
@@ -20,7 +19,7 @@ public class Pw_T3 : ActiveSkill
 	public Pw_T3(Player player):base(player)
     {
 		skillName = "Pw_T3";
-		skillForTile.Add(Enum.TileHold.Enemy);
+		skillForTile.Add(TileHold.Enemy);
 
 		descriptionLocalizationKey = "skill.Pw.T3";
 	}
@@ -31,6 +30,10 @@ public class Pw_T3 : ActiveSkill
 		cooldown     = BalanceManager.Instance.GetI(KEY_COOLDOWN, 0);
 		SkillRange = Single.PositiveInfinity;
 	}
+
+    public override void EarlyCompletion()
+    {
+    }
 
     public override void Enter()
     {

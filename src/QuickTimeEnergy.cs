@@ -1,4 +1,3 @@
-using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,8 +10,8 @@ using UnityEngine.EventSystems;
 public class QuickTimeEnergy : MonoBehaviour
 {
     public IEnumerator speedsterCourutine = null;
-    public UIQuickTimeView.SkillColorState activeSkillColorState = UIQuickTimeView.SkillColorState.BLACK;
-    public UIQuickTimeView.SkillColorState thisSkillColorState = UIQuickTimeView.SkillColorState.BLACK;
+    public UIQuickTimeView.SkillColorState activeSkillColorState = UIQuickTimeView.SkillColorState.black;
+    public UIQuickTimeView.SkillColorState thisSkillColorState = UIQuickTimeView.SkillColorState.black;
     // Use this for initialization
     void Start()
     {
@@ -43,7 +42,7 @@ public class QuickTimeEnergy : MonoBehaviour
             }
             StartCoroutine(goToParralelWorldButton());
         }
-        else if (thisSkillColorState == UIQuickTimeView.SkillColorState.BLACK)
+        else if (thisSkillColorState == UIQuickTimeView.SkillColorState.black)
         {
             Log.Write("BLACK-----------------------------");
             if (speedsterCourutine != null)
@@ -85,7 +84,7 @@ public class QuickTimeEnergy : MonoBehaviour
             }
             StartCoroutine(goToParralelWorldButton());
         }
-        else if (thisSkillColorState == UIQuickTimeView.SkillColorState.BLACK)
+        else if (thisSkillColorState == UIQuickTimeView.SkillColorState.black)
         {
             Log.Write("BLACK-----------------------------");
             if (speedsterCourutine != null)

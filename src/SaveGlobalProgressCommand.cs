@@ -7,7 +7,6 @@ using strange.extensions.mediation.api;
 using strange.extensions.context.api;
 using strange.extensions.dispatcher.api;
 using strange.extensions.promise.api;
-using AssemblyCSharp;
 using System.IO;
 using System;
 

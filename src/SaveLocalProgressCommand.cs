@@ -2,7 +2,6 @@ using UnityEngine;
 using strange.extensions.command.api;
 using strange.extensions.command.impl;
 using GooglePlayGames;
-using AssemblyCSharp;
 using System.Xml.Serialization;
 
 public class SaveLocalProgressCommand: BaseCommand

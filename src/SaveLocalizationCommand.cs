@@ -17,8 +17,10 @@ public class SaveLocalizationCommand : BaseCommand
         Log.Write(fullPath);
 
         // Overwrites the CSV under the project's Assets folder, whose path is writable only in the
-        // editor; Release runs only if the write succeeds.
-        File.WriteAllBytes(fullPath, texts.wwwlocalization.bytes);
+        // editor; Release runs only if the write succeeds. Nothing is written when
+        // UpdateLocalizatiobData had no address to fetch from.
+        if (texts.wwwlocalization != null)
+            File.WriteAllBytes(fullPath, texts.wwwlocalization.bytes);
 
         Log.Write("SaveLocalizationEnd");
         

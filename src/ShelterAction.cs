@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using RootMotion.FinalIK;
 using UnityEngine;
 using strange.extensions.dispatcher.eventdispatcher.api;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using RootMotion.FinalIK;
 using strange.extensions.dispatcher.eventdispatcher.api;
 
 /// <summary>

@@ -412,6 +412,44 @@ public class Shop : MonoBehaviour
     }
 
     /// <summary>
+    /// Sells the item back: equipped slots holding this id are cleared as in TakeOff, and the
+    /// price is credited locally right after sending, as Buy deducts it.
+    /// </summary>
+    public void Sell(int itemID, int price)
+    {
+        if (WaitingForOperation)
+        {
+            return;
+        }
+
+        WaitingForOperation = true;
+
+        if (GlobalData.armorSlot.itemId == itemID)
+        {
+            GlobalData.armorSlot.Clear();
+            this.currentTakeOff = ShopUIManager.ArrmorTakeOff;
+        }
+        if (GlobalData.weaponSlot_1.itemId == itemID)
+        {
+            GlobalData.weaponSlot_1.Clear();
+            this.currentTakeOff = ShopUIManager.WeaponSlot1TakeOff;
+        }
+        if (GlobalData.weaponSlot_2.itemId == itemID)
+        {
+            GlobalData.weaponSlot_2.Clear();
+            this.currentTakeOff = ShopUIManager.WeaponSlot2TakeOff;
+        }
+
+        this.shopActionPacket = new ShopActionPacket_07();
+        this.shopActionPacket.itemID = itemID;
+        this.shopActionPacket.action = "Sell";
+        this.shopActionPacket.SendPacket();
+
+        GlobalData.money += price;
+        StartCoroutine(WaitForOperation());
+    }
+
+    /// <summary>
     /// On "OK", reloads the current tab, and that reload clears the flag. On any other result the
     /// flag stays set, which blocks later shop actions.
     /// </summary>

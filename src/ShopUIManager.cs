@@ -83,7 +83,7 @@ public class ShopUIManager : MonoBehaviour
 		platform.rotation = Quaternion.Euler(0, 180, 0);
 		GetComponent<Shop>().LoadShop(type);
 		// Any value other than Man shows the woman model.
-		if (GlobalData.userGender == UserGender.Man)
+		if (GlobalData.userGender == GenderState.Man)
 		{
 			currentCustomizationManager = customizationManagerMan;
 			currentItemPosition = itemPositionMan;

@@ -1,7 +1,7 @@
 /// <summary>
 /// Only sets the flag; ActivePanelController acts on it.
 /// </summary>
-public class ShowLepFlowerCommand : strange.extensions.command.impl.BaseCommand
+public class ShowLepFlowerCommand : BaseCommand
 {
     public ShowLepFlowerCommand()
     {

@@ -516,16 +516,16 @@ public class Tech_T1_3 : ActiveSkill
 		player.summons.Add(summon.GetComponent<Player>());
 
 		//skill for summon
-		tempBot.playerSkills[0] =  new PlayerSkill(new Tech_T1_3_toggle_off(tempBot));
+		tempBot.playerSkills[0] =  new PlayerSkill(new Tech_T1_3_toggle_off(tempBot), 0);
 
 		if(player.getSkillByName("Tech_T2_3") != null)
 		{
-			tempBot.playerSkills[1] = new PlayerSkill(new Tech_T2_3(tempBot));
+			tempBot.playerSkills[1] = new PlayerSkill(new Tech_T2_3(tempBot), 0);
 		}
 
 		if(player.getSkillByName("Tech_T3_3") != null)
 		{
-			tempBot.playerSkills[2] = new PlayerSkill(new Tech_T3_3(tempBot));
+			tempBot.playerSkills[2] = new PlayerSkill(new Tech_T3_3(tempBot), 0);
 		}
 
 		summon.transform.position = tileForSummon.transform.position;

@@ -408,9 +408,9 @@ public class Tile : MonoBehaviour {
                         {
                             AIPlayer ai = ingameObj.GetComponent<AIPlayer>();
 
-                            // An unconscious AI unit opens a dialog when it has a Dialog
-                            // component, and nothing otherwise.
-                            if (ai.currState == AIPlayer.BehaviorState.Unconscious)
+                            // A neutral AI unit (one that does not fight) opens a dialog when it
+                            // has a Dialog component, and nothing otherwise.
+                            if (ai.currState == AIPlayer.States.Neutral)
                             {
                                 if (ingameObj.GetComponent<Dialog>() != null)
                                 {

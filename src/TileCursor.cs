@@ -304,9 +304,9 @@ public class TileCursor : MonoBehaviour
             AIPlayer aip = o.GetComponent<AIPlayer>();
             if (aip != null)
             {
-                if (aip.currState == AIPlayer.state.idle)
+                if (aip.currState == AIPlayer.States.Neutral)
                 {
-                    DialogData dd = MapManager.instance.TileToDialog(tile);
+                    Dialog dd = MapManager.instance.TileToDialog(tile);
                     if (dd != null)
                     {
                         isSpecButtonsActive = true;

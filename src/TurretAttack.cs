@@ -2,7 +2,6 @@ using UnityEngine;
 using strange.extensions.context.impl;
 using System.Collections;
 using System.Collections.Generic;
-using TinyMessenger;
 using System;
 
 [Serializable]

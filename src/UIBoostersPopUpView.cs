@@ -152,7 +152,7 @@ public class UIBoostersPopUpView : BaseView
                                 // The level loads only after the player confirms this popup with
                                 // OK.
                                 PopUpModel popUpModel = new PopUpModel(PopUpModel.PopUpType.PopUpIconOk, texts.GetLocalizationText("ui.boostersPopUpTitle"), texts.GetLocalizationText("ui.boosterspopupget"), delegate (PopUpReturnModel result) {
-                                    if (result.status == PopUpReturnModel.Status.ok)
+                                    if (result.status == PopUpReturnModel.PopUpReturn.PopUpPressOk)
                                     {
                                         dispatcher.Dispatch(EventGlobal.E_UIPopUpHide);
                                         if (levelloadAction != null)

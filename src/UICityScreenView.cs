@@ -3,12 +3,10 @@ using strange.extensions.command.api;
 using UnityEngine;
 using strange.extensions.mediation.impl;
 using strange.extensions.mediation.api;
-using n1;
 using UnityEngine.UI;
 using System.Collections;
 using Debug = UnityEngine.Debug;
 using strange.extensions.dispatcher.api;
-using strange.extensions.imbind.impl;
 using UnityEngine.SceneManagement;
 
 public class UICityScreenView : BaseView
@@ -64,6 +62,11 @@ public class UICityScreenView : BaseView
     public Button TimePanel;
 
     public Button updateLocalization;
+    /// <summary>
+    /// Address of the translation table that updateLocalization fetches (UpdateLocalizatiobData);
+    /// empty means no fetch.
+    /// </summary>
+    public string localizationURL = string.Empty;
 
     public Image characterIcon;
     public Image charactersText;
@@ -156,7 +159,7 @@ public class UICityScreenView : BaseView
                 "Не забываем добавить ключи в TestLocalizationCommand для тестирования. Do not forget to add the keys in TestLocalizationCommand For UnitTest",
                 delegate (PopUpReturnModel Result)
                 {
-                    dispatcher.Dispatch(EventGlobal.E_UpdateLocalizationData);
+                    dispatcher.Dispatch(EventGlobal.E_UpdateLocalizationData, localizationURL);
                 });
             dispatcher.Dispatch(EventGlobal.E_UIPopUpShow, _model);
         });

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using UnityEngine.UI;
-using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 

@@ -149,7 +149,7 @@ public class UIFadeAnimation : MonoBehaviour
 	/// Starts a new fade. action is called only after a Once fade ends; Loop and PingPong never
 	/// call it.
 	/// </summary>
-	public void Play(FinishAction action)
+	public void Play(FinishAction action = null)
 	{
 		StartCoroutine(PlayCor(action));
 	}

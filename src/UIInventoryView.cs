@@ -8,10 +8,7 @@ using UnityEngine.EventSystems;
 using System.Linq;
 using strange.extensions.command.impl;
 using strange.extensions.dispatcher.eventdispatcher.api;
-using P31.Network;
 using System;
-using P31.Network.Async;
-using Boomlagoon.JSON;
 
 public class UIInventoryView : BaseView
 {
@@ -1838,7 +1835,7 @@ public class UIInventoryView : BaseView
             return;
         }
         // Primary weapons get no enchant marks.
-        if (inventoryItem.itemModel.item_type == CharacterItemModel.ItemType.weappons && inventoryItem.itemModel.weaponType == Weapons.WeaponType.Primary)
+        if (inventoryItem.itemModel.item_type == CharacterItemModel.ItemType.weappons && itemManager.getWeaponPrefab(inventoryItem.itemModel.itemPrefabName).GetComponent<Weapons>().WeaponSlotType == Weapons.WeaponType.Primary)
         {
             return;
         }

@@ -63,8 +63,8 @@ public class UIItenUpgradePopUpView  : BaseView
 	public UnityEngine.UI.Button OkButton;
 
 	#region private
-	Action freeUpgradeAction;
-	Action ecoinsUpgradeAction;
+	System.Action freeUpgradeAction;
+	System.Action ecoinsUpgradeAction;
 	CharacterItemModel itemModel;
 	TimeSpan timeToUpdate;
 	regimeState regime;
@@ -94,7 +94,7 @@ public class UIItenUpgradePopUpView  : BaseView
 			regime = regimeState.premium;
 		}
 
-		if (itemModel.item_type == CharacterItemModel.ItemType.weapon)
+		if (itemModel.item_type == CharacterItemModel.ItemType.weappons)
 		{
 			damagePanel.SetActive(true);
 			masteryPanel.SetActive(true);
@@ -257,7 +257,7 @@ public class UIItenUpgradePopUpView  : BaseView
 	/// Pays the iridium cost and runs the action only on success. When iridium is short it offers
 	/// to cover the gap with money, or points to the shop if even that is not enough.
 	/// </summary>
-	void BuyConverter(Action action)
+	void BuyConverter(System.Action action)
 	{
 		if (characterBuildModel.iridium < itemModel.iridiumToUpdate)
 		{

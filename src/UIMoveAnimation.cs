@@ -45,7 +45,7 @@ public class UIMoveAnimation : MonoBehaviour
 	{
 	}
 
-	public IEnumerator PlayCor(Action action)
+	public IEnumerator PlayCor(System.Action action)
 	{
 		if (MoveFromCurrentPosition)
 		{
@@ -118,7 +118,7 @@ public class UIMoveAnimation : MonoBehaviour
 		Stop();
 	}
 
-	public void Play(Action action = null)
+	public void Play(System.Action action = null)
 	{
 		// Unity's overloaded null check means a destroyed component starts nothing.
 		if (!(this == null) && !(base.gameObject == null))

@@ -45,7 +45,7 @@ public class UIMoveAnimationAnchored : MonoBehaviour
 	{
 	}
 
-	public IEnumerator PlayCor(Action action)
+	public IEnumerator PlayCor(System.Action action)
 	{
 		if (MoveFromCurrentPosition)
 		{
@@ -117,7 +117,7 @@ public class UIMoveAnimationAnchored : MonoBehaviour
 		Stop();
 	}
 
-	public void Play(Action action = null)
+	public void Play(System.Action action = null)
 	{
 		// Unity refuses to start a coroutine on an inactive object, hence the activeInHierarchy
 		// check.

@@ -169,7 +169,7 @@ public class UIOptionView : BaseView
 				m_Model.callBackHideScreen = delegate
 				{
 					SFXManager.PlaySFX("UIpressNeutral", null);
-					if (lastscreen == UIOptionModel.LastScreenState.CITY)
+					if (lastscreen == UIOptionModel.LastScreenState.City)
 					{
 						// este viene del city
 						dispatcher.Dispatch (EventGlobal.E_UIOptionScreenHide);
@@ -192,7 +192,7 @@ public class UIOptionView : BaseView
 			}else
 			{
 				SFXManager.PlaySFX("UIpressNeutral", null);
-				if (lastscreen == UIOptionModel.LastScreenState.CITY)
+				if (lastscreen == UIOptionModel.LastScreenState.City)
 				{
 					// este viene del city
 					dispatcher.Dispatch (EventGlobal.E_UIOptionScreenHide);

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.mediation.impl;
 using strange.extensions.mediation.impl;
-using CI.HttpClient;
 
 /// <summary>
 /// Mediator for the timed bubble mini-game; it only forwards register and remove to the view, and

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.mediation.impl;
 using strange.extensions.injector;
-using CI.HttpClient;
 /// <summary>
 /// Runs the timed bubble mini-game: spawns bubbles from four corners at a fixed rate until
 /// secondsToPlay elapses, then closes itself.
@@ -204,13 +203,13 @@ public class UIQuickTimeView : BaseView
 
 				Log.Write ("Close timer");
 				WarningPopUpModel PopUpdata = new WarningPopUpModel (LocalizationManager.instance.GetLocalizationText ("pw.Wasted"));
-				this.MainContextView.DispatchStrangeEvent (EventGlobal.E_ShowWarning, PopUpdata);
+				MainContextView.DispatchStrangeEvent (EventGlobal.E_ShowWarning, PopUpdata);
 
 				// Waits a frame after the warning is dispatched and before the mini-game is
 				// disabled and hidden.
 				yield return new WaitForEndOfFrame ();
-				this.MainContextView.DispatchStrangeEvent (EventGlobal.E_ParalelWorldDisable);
-				this.MainContextView.DispatchStrangeEvent (EventGlobal.E_QuickTimeHide);
+				MainContextView.DispatchStrangeEvent (EventGlobal.E_ParalelWorldDisable);
+				MainContextView.DispatchStrangeEvent (EventGlobal.E_QuickTimeHide);
 		}
 
 		//Замена анимации перемещения шариков на скрипт

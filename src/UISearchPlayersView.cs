@@ -2,11 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.context.api;
 using strange.extensions.dispatcher.eventdispatcher.api;
-using J31GameDevelopmentToolkit.Data;
 using System;
 using System.Linq;
 using SimpleJSON;
-using Cybertron.Port;
 
 
 public class UISearchPlayersView : BaseView

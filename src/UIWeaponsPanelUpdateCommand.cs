@@ -40,7 +40,7 @@ public class UIWeaponsPanelUpdateCommand : BaseCommand
 							if (icon1Image != null && icon2Image != null) {
 								// A GUN weapon shows the automatic as primary; any other slot type
 								// shows the pistol as primary.
-								if (weapon.WeaponSlotType == WeaponSlotType.GUN) {
+								if (weapon.WeaponSlotType == Weapons.WeaponType.Primary) {
 									icon1Image.sprite = MenuView.instance.Automat;
 									icon2Image.sprite = MenuView.instance.Pistol;
 

@@ -155,13 +155,13 @@ public class UpdateDailyRewards : BaseCommand
 
 		PopUpModel msg = new PopUpModel(PopUpModel.PopUpType.PopUpDailyReward, texts.GetLocalizationText(KEY_LOCALIZATION), texts.GetLocalizationText(KEY_LOCALIZATION_DESCRIPTION), delegate(PopUpReturnModel Result)
 		{
-			if (Result.status == PopUpReturnModel.Status.Ok)
+			if (Result.status == PopUpReturnModel.PopUpReturn.PopUpPressOk)
 			{
 				// A currency reward skips items; the day's items are granted only when both
 				// currencies are zero.
 				if (nextReward.irridium_reaward > 0 || nextReward.ecoins_reward > 0)
 				{
-					if (Result.status == PopUpReturnModel.Status.Ok)
+					if (Result.status == PopUpReturnModel.PopUpReturn.PopUpPressOk)
 					{
 						charModel.iridium += nextReward.irridium_reaward;
 
@@ -345,7 +345,7 @@ public class UpdateDailyRewards : BaseCommand
 				if (index + 1 < items.Count)
 					ShowPopup(items, key, index + 1, day);
 
-				if (Result.status == PopUpReturnModel.Status.Ok)
+				if (Result.status == PopUpReturnModel.PopUpReturn.PopUpPressOk)
 				{
 					for (int i = 0; i < items[key[index]]; i++)
 					{

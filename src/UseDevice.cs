@@ -52,9 +52,9 @@ public class UseDevice : Action
         player.actionsManager.currentActionStatus = "UseDevice enter";
         player.animator.SetBool("Device", true);
         SFXManager.PlaySFX("Actions_UseDevice", player.transform);
-        // With a hands-type weapon nothing is put away, and Update's loop then never checks any
+        // With empty hands (Non) nothing is put away, and Update's loop then never checks any
         // state, so it only ends from outside.
-        if (weaponAnimation != Weapons.WeaponAnimation.hands)
+        if (weaponAnimation != Weapons.WeaponAnimation.Non)
         {
             player.playerInventory.DeEquip<Weapons>(currentWeapon);
         }
@@ -72,7 +72,7 @@ public class UseDevice : Action
         {
             // Polls the base layer every 0.1 s. The checks are ordered as idle, then device
             // animation, then weapon idle, so each flag is set exactly once, in this order.
-            if (weaponAnimation != Weapons.WeaponAnimation.hands)
+            if (weaponAnimation != Weapons.WeaponAnimation.Non)
             {
                 stateInfo = player.animator.GetCurrentAnimatorStateInfo(0);
                 if (stateInfo.nameHash == hashAnimationIdle || stateInfo.nameHash == hashAnimationCrouchIdle)

@@ -410,7 +410,7 @@ public class UserPlayer : Player
             Log.Write("Make Action AddAid", "size=20", "color=red");
             Aid aid = new Aid();
 
-            aid.Init(thisPlayer);
+            aid.Init(thisPlayer, null);
             thisPlayer.actionsManager.AddActionToBuffer(new UseDevice(thisPlayer, () => aid.UsePVP(thisPlayer), null, ActiveItemType.Aid));
         }
         if (ActionName == "AddAidPremium")
@@ -418,7 +418,7 @@ public class UserPlayer : Player
             Log.Write("Make Action AddAidPremium", "size=20", "color=red");
             AidPremium aidPremium = new AidPremium();
 
-            aidPremium.Init(thisPlayer);
+            aidPremium.Init(thisPlayer, null);
             thisPlayer.actionsManager.AddActionToBuffer(new UseDevice(thisPlayer, () => aidPremium.UsePVP(thisPlayer), null, ActiveItemType.PremiumAid));
         }
         if (ActionName == "AddShield")
@@ -426,7 +426,7 @@ public class UserPlayer : Player
             Log.Write("Make Action AddShield", "size=20", "color=red");
             ShieldFullItem shield = new ShieldFullItem();
 
-            shield.Init(thisPlayer);
+            shield.Init(thisPlayer, null);
             thisPlayer.actionsManager.AddActionToBuffer(new UseDevice(thisPlayer, () => shield.UsePVP(thisPlayer), null, ActiveItemType.Shield));
         }
         if (ActionName == "AddShieldPremium")
@@ -439,7 +439,7 @@ public class UserPlayer : Player
             }
             ShieldFullPremiumItem shieldPremium = new ShieldFullPremiumItem();
 
-            shieldPremium.Init(thisPlayer);
+            shieldPremium.Init(thisPlayer, movingToTile);
             thisPlayer.actionsManager.AddActionToBuffer(new UseDevice(thisPlayer, () => shieldPremium.UsePVP(thisPlayer, movingToTile), movingToTile, ActiveItemType.ShieldPremium));
         }
         if (ActionName == "AddBooster")
@@ -447,7 +447,7 @@ public class UserPlayer : Player
             Log.Write("Make Action AddBooster", "size=20", "color=red");
             StimulatorItem booster = new StimulatorItem();
 
-            booster.Init(thisPlayer);
+            booster.Init(thisPlayer, null);
             thisPlayer.actionsManager.AddActionToBuffer(new UseDevice(thisPlayer, () => booster.UseStimulatorPVP(thisPlayer), null, ActiveItemType.Booster));
         }
         if (ActionName == "AddTeleport")

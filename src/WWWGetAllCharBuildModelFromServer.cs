@@ -71,12 +71,12 @@ public class WWWGetAllCharBuildModelFromServer : BaseCommand
 				string locText = LocalizationManager.instance.GetLocalizationText("pvp.error.attention");
 				PopUpModel popup = new PopUpModel(PopUpModel.PopUpType.PopUpOk, locText, LocalizationManager.instance.GetLocalizationText("pvp.error.disconnect"), (Result) =>
 				                                  {
-					if(Result.status == PopUpReturnModel.Status.Ok)
+					if(Result.status == PopUpReturnModel.PopUpReturn.PopUpPressOk)
 					{
 						dispatcher.Dispatch (EventGlobal.E_UIStartScrenHideCommand);
 						dispatcher.Dispatch (EventGlobal.E_LoadUISceneFromGame, EventGlobal.E_UICityScreenShow);
 					}
-				}, null);
+				}, (Sprite)null);
 				dispatcher.Dispatch (EventGlobal.E_UIPopUpShow, popup);
 
 				Fail();

@@ -66,12 +66,12 @@ public class WWWSetCharBuildModelToServer : BaseCommand
 					
 					PopUpModel popup = new PopUpModel(PopUpModel.PopUpType.PopUpOk, "Attention", "Disconnected", (Result) =>
 					                                  {
-						if(Result.status == PopUpReturnModel.Status.Ok)
+						if(Result.status == PopUpReturnModel.PopUpReturn.PopUpPressOk)
 						{
 							dispatcher.Dispatch (EventGlobal.E_UIStartScrenHideCommand);
 							dispatcher.Dispatch (EventGlobal.E_LoadUISceneFromGame, EventGlobal.E_UICityScreenShow);
 						}
-					}, null);
+					}, (Sprite)null);
 					dispatcher.Dispatch (EventGlobal.E_UIPopUpShow, popup);
 
 					Fail();

@@ -107,7 +107,7 @@ public class WWWUpdateGameResult : BaseCommand
 			{
 				PopUpModel popup = new PopUpModel(PopUpModel.PopUpType.PopUpOk, "Attention", "Disconnected", (Result) =>
 				                                  {
-					if(Result.status == PopUpReturnModel.Status.Ok)
+					if(Result.status == PopUpReturnModel.PopUpReturn.PopUpPressOk)
 					{
 						// HP goes back to the value saved before PvP, default 100, capped at
 						// MaxHP.
@@ -124,7 +124,7 @@ public class WWWUpdateGameResult : BaseCommand
 						dispatcher.Dispatch (EventGlobal.E_UIStartScrenHideCommand);
 						dispatcher.Dispatch (EventGlobal.E_LoadUISceneFromGame, EventGlobal.E_UICityScreenShow);
 					}
-				}, null);
+				}, (Sprite)null);
 				dispatcher.Dispatch (EventGlobal.E_UIPopUpShow, popup);
 			}
 		}

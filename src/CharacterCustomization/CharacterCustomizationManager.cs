@@ -16,7 +16,7 @@ namespace CharacterCustomization {
 		protected string folder
 		{
 			// Any gender other than Woman uses the Man folder.
-			get { return gender == CustomizationGender.Woman ? "Woman" : "Man"; }
+			get { return gender == GenderState.Woman ? "Woman" : "Man"; }
 		}
 		public string PathToResource
 		{ get { return pathToResource + folder + "/"; } }
@@ -37,7 +37,7 @@ namespace CharacterCustomization {
 
         #region fields serialized in inspector
         [SerializeField, Header("CharacterCustomizationManager:")]
-        protected CustomizationGender gender;
+        protected GenderState gender;
         public GameObject hairGO;
 
         #endregion

@@ -62,7 +62,7 @@ namespace CharacterCustomization
 		/// <summary>
 		/// The delegate end glow.
 		/// </summary>
-		private Action delegateEndGlow;
+		private System.Action delegateEndGlow;
 		private int countGlowUpdate;
 
 		// Use this for initialization
@@ -223,7 +223,7 @@ namespace CharacterCustomization
 		/// Установить часть тела для свечения.
 		/// </summary>
 		/// <param name="part">Part.</param>
-		public void SetGlowOnly(PartGlow part, Action delegateEndGlow)
+		public void SetGlowOnly(PartGlow part, System.Action delegateEndGlow)
 		{
 			// GlowUpdate runs through InvokeRepeating, not as a coroutine.
 			StopCoroutine("GlowUpdate");
@@ -254,7 +254,7 @@ namespace CharacterCustomization
 		/// <summary>
 		/// Свечение всех частей по очереди.
 		/// </summary>
-		public void SetGlowAll (Action delegateEndGlow)
+		public void SetGlowAll (System.Action delegateEndGlow)
 		{
 			only = false;
 			this.delegateEndGlow = delegateEndGlow;

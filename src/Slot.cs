@@ -1,0 +1,8 @@
+/// <summary>
+/// Equipment slot an item goes to.
+/// </summary>
+public enum Slot
+{
+	None,
+	Weapon
+}
