@@ -31,11 +31,20 @@ public static class Program
 	{
 		Engine.Reset(data);
 		if (settings != null) Engine.LoadSettings(settings);
-		Engine.RegisterScene("intro", 0, () => new GameObject("intro").AddComponent<intro>());
+		Engine.RegisterScene("intro", 0, BuildIntro);
 		Engine.RegisterScene("main", 1, BuildMain);
 		Engine.RegisterScene("mainEmpty", 2, BuildMain);
 		SceneManager.LoadScene(0);
 		Engine.Run(5f);
+	}
+
+	static void BuildIntro()
+	{
+		// The intro scene's loading animation, which intro cycles while the next scene loads.
+		GameObject loading = new GameObject("loading");
+		loading.AddComponent<Image>();
+		loading.AddComponent<UISpritesAnimation>().sprites = new[] { new Sprite() };
+		new GameObject("intro").AddComponent<intro>();
 	}
 
 	static void BuildMain()

@@ -123,6 +123,7 @@ namespace strange.extensions.command.impl
 			try
 			{
 				injector.Inject(c, t => t == typeof(IEvent) ? evt : null);
+				Console.WriteLine("Command: " + type.Name);
 				c.Execute();
 			}
 			catch (Exception e)

@@ -97,9 +97,13 @@ namespace UnityEngine
         }
 
         // Life cycle: Awake when the object is first active, OnEnable/OnDisable as the behaviour goes live or not.
+        // While the host builds a scene, the messages wait until all of its objects exist, as in a loaded scene.
+        static List<MonoBehaviour> deferred;
+
         internal static void Sync(MonoBehaviour b)
         {
             if (b.destroyed || b.go == null) return;
+            if (deferred != null) { if (!deferred.Contains(b)) deferred.Add(b); return; }
             var g = b.go;
             if (!b.awoken && g.activeInHierarchy)
             {

@@ -250,6 +250,7 @@ namespace UnityEngine
                 foreach (var kv in scenes) if (kv.Value.Key == index) { name = kv.Key; build = kv.Value.Value; break; }
                 if (name == null) name = "";
             }
+            Console.WriteLine("Scene: " + name + " (" + index + ")");
             if (!l.additive)
             {
                 foreach (var r in roots.ToArray()) if (!r.destroyed && !r.dontDestroy) DestroyNow(r);
@@ -257,7 +258,11 @@ namespace UnityEngine
             }
             if (build != null)
             {
+                deferred = new List<MonoBehaviour>();
                 try { build(); } catch (Exception e) { Debug.LogException(e); }
+                var built = deferred;
+                deferred = null;
+                foreach (var b in built) Sync(b);
             }
             foreach (var b in behaviours.ToArray())
             {

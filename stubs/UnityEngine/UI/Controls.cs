@@ -12,7 +12,7 @@ namespace UnityEngine.UI
         private Graphic m_TargetGraphic;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Graphic targetGraphic { get { return m_TargetGraphic ?? GetComponent<Graphic>(); } set { m_TargetGraphic = value; } }
+        public Graphic targetGraphic { get { return m_TargetGraphic ?? GetComponent<Graphic>() ?? GetComponent<Image>(); } set { m_TargetGraphic = value; } }
         public Image image { get { return targetGraphic as Image; } set { m_TargetGraphic = value; } }
     }
 
