@@ -131,7 +131,11 @@ public class NetworkingDataCacheModel
 
     ~NetworkingDataCacheModel()
     {
-        instance = null;
+        // A finalized model from an earlier context must not clear the one in use.
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
     public void DispatchEventToServer(NetworkingEventJsonModel eventdata)
