@@ -1,0 +1,52 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// The game's jobs on the outside services: saved progress on Google Play (SaveGlobalProgressCommand,
+/// LoadGlobalProgressCommand) and in-app purchases (PurchasesManager on Prime31 billing).
+public class ServicesTests : CityTest
+{
+	public ServicesTests()
+	{
+		// Statics that outlive Engine.Reset: the start's product request fills the prices.
+		PurchasesManager.itemsPrise.Clear();
+		Prime31.IAP.TestSetPurchaseSucceeds(false);
+	}
+
+	[Fact]
+	public void ProgressSavedWhileSignedInComesBackFromGooglePlayOnANewDevice()
+	{
+		StartInCity(money: 500, signedInAs: "Tester");
+		SaveLoadDelete._user.money = 777;
+		MainContextView.DispatchStrangeEvent(EventGlobal.E_SaveProgress);
+		Engine.Run(1f);
+		Assert.True(File.Exists(Path.Combine(data, "SavedGames", "Tester.bin")));
+
+		// A new device: no local save, no PlayerPrefs; the same Google Play user signs in.
+		File.Delete(Path.Combine(data, "User_Tester.gd"));
+		PlayerPrefs.DeleteAll();
+		SaveLoadDelete._user = new User();
+		CharacterBuildModel.instance = null;
+		Start("Tester");
+
+		Assert.Equal("Rhea", TextAt("UICityScreen/characterName"));
+		Assert.Equal("777", TextAt("UICityScreen/moneyCount"));
+		Assert.Equal("Tester", SaveLoadDelete._user.name);
+		Assert.True(File.Exists(Path.Combine(data, "User_Tester.gd")));
+	}
+
+	[Fact]
+	public void PurchaseOfACoinPackIsRefusedUnpaid()
+	{
+		StartInCity();
+		Assert.Equal("0.99", PurchasesManager.itemsPrise["com.sunbeam.cyberunity.400"]);
+		bool paid = false, refused = false;
+
+		PurchasesManager.PurchaseConsumable("com.sunbeam.cyberunity.400", () => paid = true, () => refused = true);
+
+		Assert.True(refused);
+		Assert.False(paid);
+		Assert.False(PurchasesManager.RestoreProduct("com.sunbeam.cyberunity.400"));
+		Assert.Equal(500, SaveLoadDelete._user.money);
+	}
+}
