@@ -6,26 +6,10 @@ using UnityEngine.UI;
 using Xunit;
 
 /// A game started as the host starts it, with a saved character, so that it opens on the city screen (shared by
-/// the pop-up, achievement, localization, shop and services tests). The game's output is kept off the console.
+/// the pop-up, achievement, localization, shop and services tests).
 public abstract class CityTest : GameTest
 {
-	readonly TextWriter console = Console.Out;
-	readonly StringWriter output = new StringWriter();
 	readonly Dictionary<string, string> settings = new Dictionary<string, string>();
-
-	protected CityTest()
-	{
-		// Statics that outlive Engine.Reset: the start reads and fills them.
-		SaveLoadDelete._user = new User();
-		CharacterBuildModel.instance = null;
-		Console.SetOut(output);
-	}
-
-	public override void Dispose()
-	{
-		Console.SetOut(console);
-		base.Dispose();
-	}
 
 	/// Saves a user with one character (and today's daily reward taken, so no reward pop-up comes up)
 	/// and starts the game; signedInAs names the Google Play user, whose name the save then bears.
@@ -65,21 +49,4 @@ public abstract class CityTest : GameTest
 		Program.Start(data, file);
 	}
 
-	protected static GameObject Find(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active object at " + path);
-		return go;
-	}
-
-	protected static string TextAt(string path)
-	{
-		return Assert.Single(Find(path).GetComponents<Text>()).text;
-	}
-
-	protected static void Click(string path)
-	{
-		Assert.Single(Find(path).GetComponents<Button>()).onClick.Invoke();
-		Engine.Frame();
-	}
 }

@@ -27,9 +27,7 @@ public class PvpTests : GameTest
 
 	public PvpTests()
 	{
-		// Statics that outlive Engine.Reset: the start and the PvP commands read and fill them.
-		SaveLoadDelete._user = new User();
-		CharacterBuildModel.instance = null;
+		// Statics that outlive Engine.Reset: the PvP commands read and fill them.
 		NetworkingDataCacheModel.instance = null;
 		WWWCommand.url = WWWCommand.shard_url = WWWCommand.authorization_key = string.Empty;
 		WWWResult.lastServerError = string.Empty;
@@ -102,13 +100,6 @@ public class PvpTests : GameTest
 	static void Dispatch(object evt, object data = null)
 	{
 		MainContextView.DispatchStrangeEvent(evt, data);
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active object at " + path);
-		Assert.Single(go.GetComponents<Button>()).onClick.Invoke();
 	}
 
 	/// The search screen as a player uses it: picking the server points WWWCommand at the URL the settings gave the

@@ -16,42 +16,10 @@ public class StartTests : GameTest
 		"AutorizationSimpleCommand", "CheckLocalSavesCommand", "CheckGlobalSavesCommand", "AppStartCheckingCommand",
 	};
 
-	readonly TextWriter console = Console.Out;
-	readonly StringWriter output = new StringWriter();
-
-	public StartTests()
-	{
-		// Statics that outlive Engine.Reset: the start reads and fills them.
-		SaveLoadDelete._user = new User();
-		CharacterBuildModel.instance = null;
-		Console.SetOut(output);
-	}
-
-	public override void Dispose()
-	{
-		Console.SetOut(console);
-		base.Dispose();
-	}
-
 	static void TutorialDone()
 	{
 		PlayerPrefs.SetInt("TutorialPlayGame", 1);
 		PlayerPrefs.Save();
-	}
-
-	static string TextAt(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active object at " + path);
-		return Assert.Single(go.GetComponents<Text>()).text;
-	}
-
-	static void Click(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active object at " + path);
-		Assert.Single(go.GetComponents<Button>()).onClick.Invoke();
-		Engine.Frame();
 	}
 
 	[Fact]

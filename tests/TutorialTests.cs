@@ -9,13 +9,6 @@ public class TutorialTests : GameTest
 {
 	const string CityText = "This is the city. From here you go to missions, the shop and your inventory.";
 
-	public TutorialTests()
-	{
-		// Statics that outlive Engine.Reset: the start reads and fills them.
-		SaveLoadDelete._user = new User();
-		CharacterBuildModel.instance = null;
-	}
-
 	/// Starts the game to the city screen of a character saved by the game's save code.
 	void StartInCity(params string[] stepsDone)
 	{
