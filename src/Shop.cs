@@ -303,6 +303,20 @@ public class Shop : MonoBehaviour
 
         WaitingForOperation = true;
 
+        ClearSlots(itemID);
+
+        this.shopActionPacket = new ShopActionPacket_07();
+        this.shopActionPacket.itemID = itemID;
+        this.shopActionPacket.action = "TakeOff";
+        this.shopActionPacket.SendPacket();
+        StartCoroutine(WaitForOperation());
+    }
+
+    /// <summary>
+    /// Clears every equipped slot holding this id (for TakeOff and Sell).
+    /// </summary>
+    private void ClearSlots(int itemID)
+    {
         if (GlobalData.armorSlot.itemId == itemID)
         {
             GlobalData.armorSlot.Clear();
@@ -318,12 +332,6 @@ public class Shop : MonoBehaviour
             GlobalData.weaponSlot_2.Clear();
             this.currentTakeOff = ShopUIManager.WeaponSlot2TakeOff ;
         }
-
-        this.shopActionPacket = new ShopActionPacket_07();
-        this.shopActionPacket.itemID = itemID;
-        this.shopActionPacket.action = "TakeOff";
-        this.shopActionPacket.SendPacket();
-        StartCoroutine(WaitForOperation());
     }
 
     public void TakeOn(int itemID, GlobalData.ItemSlot itemSlot, string type)
@@ -424,21 +432,7 @@ public class Shop : MonoBehaviour
 
         WaitingForOperation = true;
 
-        if (GlobalData.armorSlot.itemId == itemID)
-        {
-            GlobalData.armorSlot.Clear();
-            this.currentTakeOff = ShopUIManager.ArrmorTakeOff;
-        }
-        if (GlobalData.weaponSlot_1.itemId == itemID)
-        {
-            GlobalData.weaponSlot_1.Clear();
-            this.currentTakeOff = ShopUIManager.WeaponSlot1TakeOff;
-        }
-        if (GlobalData.weaponSlot_2.itemId == itemID)
-        {
-            GlobalData.weaponSlot_2.Clear();
-            this.currentTakeOff = ShopUIManager.WeaponSlot2TakeOff;
-        }
+        ClearSlots(itemID);
 
         this.shopActionPacket = new ShopActionPacket_07();
         this.shopActionPacket.itemID = itemID;
