@@ -33,7 +33,7 @@ public static class Program
 		if (settings != null) Engine.LoadSettings(settings);
 		Engine.RegisterScene("intro", 0, BuildIntro);
 		Engine.RegisterScene("main", 1, BuildMain);
-		Engine.RegisterScene("mainEmpty", 2, BuildMain);
+		Engine.RegisterScene("mainEmpty", 2, BuildMainEmpty);
 		SceneManager.LoadScene(0);
 		Engine.Run(5f);
 	}
@@ -49,11 +49,21 @@ public static class Program
 
 	static void BuildMain()
 	{
-		new GameObject("Root").AddComponent<MainContextView>();
+		// Root lives across scene loads; intro.RestartGame destroys it by name.
+		GameObject root = new GameObject("Root");
+		root.AddComponent<MainContextView>();
+		root.AddComponent<DonDestroyOnLoad>();
+		BuildMainEmpty();
+	}
+
+	/// The scene a level returns to: what "main" holds but Root.
+	static void BuildMainEmpty()
+	{
 		GameObject camera = new GameObject("UIMain Camera");
 		camera.AddComponent<Camera>();
 		camera.AddComponent<AudioListener>();
 		new GameObject("EventSystem").AddComponent<EventSystem>();
+		new GameObject("AdColony").AddComponent<AdColonyTest>();
 	}
 
 	/// Runs one typed command; false ends the program.
@@ -76,7 +86,7 @@ public static class Program
 		if (go == null) { Console.WriteLine("no active object at " + arg); return true; }
 		switch (parts[0])
 		{
-			case "click": Use<Button>(go, b => b.onClick.Invoke()); break;
+			case "click": Use<Button>(go, b => { if (b.isActiveAndEnabled && b.interactable) b.onClick.Invoke(); else Console.WriteLine("button at " + arg + " is not active, enabled and interactable"); }); break;
 			case "type": Use<InputField>(go, f => { f.text = rest; f.onEndEdit.Invoke(rest); }); break;
 			case "toggle": Use<Toggle>(go, t => t.isOn = rest == "on"); break;
 			case "slide": Use<Slider>(go, s => s.value = float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); break;

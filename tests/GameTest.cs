@@ -44,7 +44,7 @@ public abstract class GameTest : IDisposable
 
 	protected static void Click(string path)
 	{
-		Assert.Single(Find(path).GetComponents<Button>()).onClick.Invoke();
-		Engine.Frame();
+		Assert.Single(Find(path).GetComponents<Button>());
+		Program.Command("click " + path);
 	}
 }

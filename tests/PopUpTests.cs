@@ -22,8 +22,8 @@ public class PopUpTests : CityTest
 
 		Assert.Equal("Leave?", TextAt("UICanvasPopUp/title"));
 		Assert.Equal("Progress is kept.", TextAt("UICanvasPopUp/description"));
-		Assert.Equal("Yes", TextAt("UICanvasPopUp/yes"));
-		Assert.Equal("No", TextAt("UICanvasPopUp/no"));
+		Assert.Equal("Yes", TextAt("UICanvasPopUp/yes/Text"));
+		Assert.Equal("No", TextAt("UICanvasPopUp/no/Text"));
 		Assert.Null(GameObject.Find("UICanvasPopUp/ok"));
 		Assert.Null(GameObject.Find("UICanvasPopUp/editBox"));
 		Assert.Null(answer);
@@ -60,7 +60,7 @@ public class PopUpTests : CityTest
 		Assert.Null(GameObject.Find("UICanvasPopUp"));
 
 		Show(PopUpModel.PopUpType.PopUpOk);
-		Assert.Equal("OK", TextAt("UICanvasPopUp/ok"));
+		Assert.Equal("OK", TextAt("UICanvasPopUp/ok/Text"));
 		Assert.Null(GameObject.Find("UICanvasPopUp/yes"));
 		Engine.PressKey(KeyCode.Escape);
 		Engine.Frame();

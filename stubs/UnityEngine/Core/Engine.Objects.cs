@@ -169,7 +169,7 @@ namespace UnityEngine
                 && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour);
         }
 
-        internal static Component AddComponent(GameObject g, Type t)
+        internal static Component AddComponent(GameObject g, Type t, bool fill = true)
         {
             if (t == null || !CanAdd(t)) { Debug.LogError("AddComponent asking for invalid type '" + t + "'"); return null; }
             if (typeof(Transform).IsAssignableFrom(t)) { if (t == typeof(RectTransform)) MakeRect(g); return g.tr; }
@@ -181,7 +181,7 @@ namespace UnityEngine
             n.go = g;
             g.comps.Add(n);
             Defaults(n, 0);
-            if (g.placeholder) Fill(n);
+            if (g.placeholder && fill) Fill(n);
             ApplySettings(n);
             if (n is MonoBehaviour b) { behaviours.Add(b); Sync(b); }
             return n;
@@ -217,6 +217,7 @@ namespace UnityEngine
         internal static GameObject PlaceholderChild(GameObject parent, string name)
         {
             var g = new GameObject(name, true, true, false);
+            g.declared = parent.declared;
             g.tr.parentT = parent.tr;
             parent.tr.kids.Add(g.tr);
             return g;
@@ -287,6 +288,9 @@ namespace UnityEngine
         {
             var g = new GameObject(s.objName, s.tr is RectTransform, s.placeholder, false);
             g.selfActive = s.selfActive;
+            g.declared = s.declared;
+            g.decl = s.decl;
+            g.fixedKids = s.fixedKids;
             g.tag = s.tag;
             g.layer = s.layer;
             g.tr.CopyFrom(s.tr);
@@ -376,7 +380,7 @@ namespace UnityEngine
                     if (!ser || !typeof(Object).IsAssignableFrom(t) || t == typeof(Object) || f.GetValue(c) != null) continue;
                     Object v = null;
                     if (t == typeof(GameObject)) v = c.go.tr.Find(f.Name).go;
-                    else if (typeof(Component).IsAssignableFrom(t)) { if (CanAdd(t)) v = c.go.tr.Find(f.Name).go.GetComponent(t); }
+                    else if (typeof(Component).IsAssignableFrom(t)) { if (Grows(c.go, t)) v = c.go.tr.Find(f.Name).go.GetComponent(t); }
                     else if (!t.IsAbstract && t != typeof(GameObject))
                     {
                         try { v = (Object)Activator.CreateInstance(t, true); v.objName = f.Name; } catch (Exception) { }

@@ -8,7 +8,8 @@ namespace UnityEngine
     {
         internal readonly List<Component> comps = new List<Component>();
         internal Transform tr;
-        internal bool selfActive = true, inScene, placeholder, dontDestroy;
+        internal bool selfActive = true, inScene, placeholder, dontDestroy, declared, fixedKids;
+        internal System.Text.Json.JsonElement decl;
         string tagName = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -58,7 +59,7 @@ namespace UnityEngine
         {
             Check();
             foreach (var c in comps) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-            return placeholder && Engine.CanAdd(type) ? Engine.AddComponent(this, type) : null;
+            return Engine.Grows(this, type) ? Engine.AddComponent(this, type) : null;
         }
 
         public Component GetComponent(string type)
@@ -76,7 +77,7 @@ namespace UnityEngine
         {
             var l = Collect(type, true, includeInactive, true);
             if (l.Count > 0) return l[0];
-            return placeholder && Engine.CanAdd(type) ? Engine.AddComponent(this, type) : null;
+            return Engine.Grows(this, type) ? Engine.AddComponent(Engine.PlaceholderChild(this, type.Name), type) : null;
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

@@ -72,7 +72,12 @@ namespace UnityEngine
                 if (file == null || !IsText(file)) return null;
                 o = new TextAsset(File.ReadAllBytes(file), name);
             }
-            else if (type == typeof(GameObject)) o = new GameObject(name, true, true, false);
+            else if (type == typeof(GameObject))
+            {
+                var g = new GameObject(name, true, true, false);
+                if (file != null && Path.GetExtension(file).ToLowerInvariant() == ".prefab") Engine.Declare(g, file);
+                o = g;
+            }
             else if (typeof(Component).IsAssignableFrom(type))
             {
                 var prefab = (GameObject)LoadAs(path, name, file, typeof(GameObject));

@@ -105,7 +105,7 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
-            if (go.placeholder) while (kids.Count <= index) Engine.PlaceholderChild(go, "Child" + kids.Count);
+            if (go.placeholder && !go.fixedKids) while (kids.Count <= index) Engine.PlaceholderChild(go, "Child" + kids.Count);
             if (index < 0 || index >= kids.Count) throw new UnityException("Transform child out of bounds");
             return kids[index];
         }

@@ -1,0 +1,104 @@
+// Stand-in for what Unity's prefab assets hold (the engine is not available here): a prefab's placeholder file
+// under src/Resources (Name.prefab, a small JSON) declares what the game's scripts count, name or probe for.
+//   { "tag": "Player", "layer": 8, "active": false, "scripts": ["FireArm"], "childCount": 3,
+//     "fields": { "ChapterView.missions": 7, "UIShopView.content": "Content", "X.prefab": "@Prefabs/UI/Other", "X.speed": 2 },
+//     "children": { "Content": { ... } }, "animator": { ... } }
+// A number on an array field makes that many elements (child objects "field0".. for components, blank assets
+// otherwise); a string on an object field names an object of the prefab by path, or, after '@', a resource.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static partial class Engine
+    {
+        static readonly JsonDocumentOptions declOptions = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
+
+        /// A game script: a class of the game's own code, not of the engine or a library stand-in.
+        internal static bool GameScript(Type t) { return t.Assembly != typeof(Engine).Assembly; }
+
+        /// Whether a probe may grow a component of this type on the placeholder object g.
+        internal static bool Grows(GameObject g, Type t) { return g.placeholder && CanAdd(t) && !(g.declared && GameScript(t)); }
+
+        internal static void Declare(GameObject root, string file)
+        {
+            string json = File.ReadAllText(file);
+            if (json.Trim().Length == 0) return;
+            JsonElement node;
+            try { node = JsonDocument.Parse(json, declOptions).RootElement.Clone(); }
+            catch (JsonException e) { Debug.LogError("Prefab " + file + ": " + e.Message); return; }
+            var made = new List<KeyValuePair<GameObject, JsonElement>>();
+            Build(root, node, made);
+            // Fields name objects anywhere in the prefab, so they are set once the whole tree exists.
+            foreach (var kv in made)
+            {
+                JsonElement fields;
+                if (kv.Value.TryGetProperty("fields", out fields))
+                    foreach (var f in fields.EnumerateObject()) SetDeclared(root, kv.Key, f.Name, f.Value);
+            }
+            foreach (var kv in made) foreach (var c in kv.Key.comps.ToArray()) if (!(c is Transform)) Fill(c);
+        }
+
+        static void Build(GameObject g, JsonElement node, List<KeyValuePair<GameObject, JsonElement>> made)
+        {
+            g.declared = true;
+            g.decl = node;
+            made.Add(new KeyValuePair<GameObject, JsonElement>(g, node));
+            JsonElement v;
+            if (node.TryGetProperty("tag", out v)) g.tag = v.GetString();
+            if (node.TryGetProperty("layer", out v)) g.layer = v.GetInt32();
+            if (node.TryGetProperty("active", out v)) g.selfActive = v.GetBoolean();
+            if (node.TryGetProperty("children", out v))
+                foreach (var k in v.EnumerateObject()) Build(PlaceholderChild(g, k.Name), k.Value, made);
+            if (node.TryGetProperty("childCount", out v))
+            {
+                while (g.tr.kids.Count < v.GetInt32()) PlaceholderChild(g, "Child" + g.tr.kids.Count);
+                g.fixedKids = true;
+            }
+            if (node.TryGetProperty("scripts", out v))
+                foreach (var s in v.EnumerateArray())
+                {
+                    var t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(s.GetString())).FirstOrDefault(x => x != null);
+                    if (t == null) Debug.LogError("Prefab " + g.name + ": no script " + s.GetString());
+                    else AddComponent(g, t, false);
+                }
+        }
+
+        static void SetDeclared(GameObject root, GameObject g, string key, JsonElement v)
+        {
+            int dot = key.LastIndexOf('.');
+            var c = g.comps.FirstOrDefault(x => x.GetType().Name == key.Substring(0, dot)) ?? g.GetComponent(key.Substring(0, dot));
+            FieldInfo f = null;
+            for (var k = c?.GetType(); f == null && k != null; k = k.BaseType) f = k.GetField(key.Substring(dot + 1), Members);
+            if (f == null) { Debug.LogError("Prefab " + root.name + ": no field " + key); return; }
+            var t = f.FieldType;
+            var item = t.IsArray ? t.GetElementType() : ListItem(t);
+            if (item != null && v.ValueKind == JsonValueKind.Number)
+            {
+                var a = Array.CreateInstance(item, v.GetInt32());
+                for (int i = 0; i < a.Length; i++) a.SetValue(Element(g, item, f.Name + i), i);
+                f.SetValue(c, t.IsArray ? a : Activator.CreateInstance(t, a));
+            }
+            else if (typeof(Object).IsAssignableFrom(t) && v.ValueKind == JsonValueKind.String)
+            {
+                string path = v.GetString();
+                if (path.StartsWith("@")) { f.SetValue(c, Resources.Load(path.Substring(1), t == typeof(Object) ? typeof(GameObject) : t)); return; }
+                var target = root.tr.Find(path).go;
+                f.SetValue(c, t == typeof(GameObject) ? target : target.GetComponent(t));
+            }
+            else f.SetValue(c, Convert(v, t));
+        }
+
+        static object Element(GameObject g, Type t, string name)
+        {
+            if (t == typeof(GameObject)) return PlaceholderChild(g, name);
+            if (typeof(Component).IsAssignableFrom(t)) return PlaceholderChild(g, name).GetComponent(t);
+            try { var o = (Object)Activator.CreateInstance(t, true); o.objName = name; return o; }
+            catch (Exception) { return null; }
+        }
+    }
+}
