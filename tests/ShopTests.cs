@@ -12,9 +12,6 @@ public class ShopTests : CityTest
 	/// Opens the shop screen through its show event.
 	static UIShopView OpenShop()
 	{
-		// The prefab's list object is named "Content" (UIShopView.DeleteItems spares it by that name); a blank
-		// prefab names it after its field.
-		Resources.Load<GameObject>("Prefabs/UI/UIShop").GetComponent<UIShopView>().content.name = "Content";
 		MainContextView.DispatchStrangeEvent(EventGlobal.E_UIShopScreenShow);
 		Engine.Frame();
 		return Assert.Single(Find("UIShop").GetComponents<UIShopView>());
