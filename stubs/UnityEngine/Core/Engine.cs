@@ -149,6 +149,7 @@ namespace UnityEngine
                 }
                 RunStarts();
                 Phase(m => m.FixedUpdate);
+                Physics.Step();
                 Resume(Coroutine.Wait.Fixed);
                 Phase(m => m.Update);
                 ResumeWaiting();
