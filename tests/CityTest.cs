@@ -12,8 +12,9 @@ public abstract class CityTest : GameTest
 	readonly Dictionary<string, string> settings = new Dictionary<string, string>();
 
 	/// Saves a user with one character (and today's daily reward taken, so no reward pop-up comes up)
-	/// and starts the game; signedInAs names the Google Play user, whose name the save then bears.
-	protected void StartInCity(int money = 500, string signedInAs = null)
+	/// and starts the game; signedInAs names the Google Play user, whose name the save then bears;
+	/// prepare changes the user before it is saved.
+	protected void StartInCity(int money = 500, string signedInAs = null, Action<User> prepare = null)
 	{
 		User user = new User();
 		if (signedInAs != null) user.name = signedInAs;
@@ -22,6 +23,7 @@ public abstract class CityTest : GameTest
 		user.money = money;
 		SaveLoadDelete._user = user;
 		user.dailyRewardKey = UpdateDailyRewards.GetKeyPlayerPrefsDateNow;
+		prepare?.Invoke(user);
 		SaveLoadDelete.Save(user.name);
 		SaveLoadDelete._user = new User();
 		PlayerPrefs.SetInt("TutorialPlayGame", 1);

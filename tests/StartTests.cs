@@ -96,6 +96,7 @@ public class StartTests : GameTest
 		SaveLoadDelete.Load("User1");
 		CharacterBuildModel saved = Assert.Single(SaveLoadDelete._user.characters);
 		Assert.Equal("Alex", saved.characterName);
+		Assert.DoesNotContain("Exception", output.ToString());
 		Assert.Equal(ClasesStateEnum.Sniper, saved.className);
 		Assert.Equal(1, saved.lvl);
 	}

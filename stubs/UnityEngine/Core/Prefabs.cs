@@ -3,8 +3,8 @@
 //   { "tag": "Player", "layer": 8, "active": false, "scripts": ["FireArm"], "childCount": 3,
 //     "fields": { "ChapterView.missions": 7, "UIShopView.content": "Content", "X.prefab": "@Prefabs/UI/Other", "X.speed": 2 },
 //     "children": { "Content": { ... } }, "animator": { ... } }
-// A number on an array field makes that many elements (child objects "field0".. for components, blank assets
-// otherwise); a string on an object field names an object of the prefab by path, or, after '@', a resource.
+// A number on an array field makes that many elements (child objects "field0".., declared or not, for objects
+// and components; blank assets otherwise); a string on an object field names an object of the prefab by path, or, after '@', a resource.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -77,26 +77,29 @@ namespace UnityEngine
             if (f == null) { Debug.LogError("Prefab " + root.name + ": no field " + key); return; }
             var t = f.FieldType;
             var item = t.IsArray ? t.GetElementType() : ListItem(t);
-            if (item != null && v.ValueKind == JsonValueKind.Number)
+            if (item != null && typeof(Object).IsAssignableFrom(item) && v.ValueKind != JsonValueKind.Object)
             {
-                var a = Array.CreateInstance(item, v.GetInt32());
-                for (int i = 0; i < a.Length; i++) a.SetValue(Element(g, item, f.Name + i), i);
+                var paths = v.ValueKind == JsonValueKind.Array ? v.EnumerateArray().Select(x => x.GetString()).ToArray() : null;
+                var a = Array.CreateInstance(item, paths != null ? paths.Length : v.GetInt32());
+                for (int i = 0; i < a.Length; i++) a.SetValue(paths != null ? Ref(root, paths[i], item) : Element(g, item, f.Name + i), i);
                 f.SetValue(c, t.IsArray ? a : Activator.CreateInstance(t, a));
             }
-            else if (typeof(Object).IsAssignableFrom(t) && v.ValueKind == JsonValueKind.String)
-            {
-                string path = v.GetString();
-                if (path.StartsWith("@")) { f.SetValue(c, Resources.Load(path.Substring(1), t == typeof(Object) ? typeof(GameObject) : t)); return; }
-                var target = root.tr.Find(path).go;
-                f.SetValue(c, t == typeof(GameObject) ? target : target.GetComponent(t));
-            }
+            else if (typeof(Object).IsAssignableFrom(t) && v.ValueKind == JsonValueKind.String) f.SetValue(c, Ref(root, v.GetString(), t));
             else f.SetValue(c, Convert(v, t));
+        }
+
+        /// An object of the prefab by path from its root, or a resource after '@'.
+        static Object Ref(GameObject root, string path, Type t)
+        {
+            if (path.StartsWith("@")) return Resources.Load(path.Substring(1), t == typeof(Object) ? typeof(GameObject) : t);
+            var target = root.tr.Find(path).go;
+            return t == typeof(GameObject) ? target : target.GetComponent(t);
         }
 
         static object Element(GameObject g, Type t, string name)
         {
-            if (t == typeof(GameObject)) return PlaceholderChild(g, name);
-            if (typeof(Component).IsAssignableFrom(t)) return PlaceholderChild(g, name).GetComponent(t);
+            if (t == typeof(GameObject)) return g.tr.Find(name).go;
+            if (typeof(Component).IsAssignableFrom(t)) return g.tr.Find(name).go.GetComponent(t);
             try { var o = (Object)Activator.CreateInstance(t, true); o.objName = name; return o; }
             catch (Exception) { return null; }
         }
