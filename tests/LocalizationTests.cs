@@ -76,6 +76,9 @@ public class LocalizationTests : CityTest
 		Assert.True(File.Exists(saved), "SaveLocalizationCommand saved no " + saved);
 		Assert.Equal(File.ReadAllBytes(table), File.ReadAllBytes(saved));
 		Assert.Equal("Loc Test", TextAt("UICanvasPopUp/title"));
-		Assert.StartsWith("NOT FOUND key: testkey, ", TextAt("UICanvasPopUp/description"));
+		// The report is on the table loaded at the start, the shipped one: every key of the test list is
+		// found, and it names the keys that the code reads but the list lacks.
+		Assert.Equal("NOT FOUND key: push.event.subscription-NOT In Test! ui.achivement.dontmiss-NOT In Test! "
+			+ "pvp.error.attention-NOT In Test! pvp.error.disconnect-NOT In Test! ui.starts-NOT In Test! ", TextAt("UICanvasPopUp/description"));
 	}
 }
