@@ -14,10 +14,8 @@ public class DataTests : CityTest
 		base.Dispose();
 	}
 
-	/// Opens the shop screen, its list object named "Content" as in ShopTests.
 	static UIShopView OpenShop()
 	{
-		Resources.Load<GameObject>("Prefabs/UI/UIShop").GetComponent<UIShopView>().content.name = "Content";
 		MainContextView.DispatchStrangeEvent(EventGlobal.E_UIShopScreenShow);
 		Engine.Frame();
 		return Find("UIShop").GetComponent<UIShopView>();

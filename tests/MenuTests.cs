@@ -86,7 +86,7 @@ public class MenuTests : CityTest
 		Engine.Frame();
 		Assert.Contains("ShopItem8", Names("UIShop/Content"));
 		Assert.DoesNotContain("ShopItem5", Names("UIShop/Content"));
-		Assert.Equal("item.aiditem", TextAt("UIShop/Content/ShopItem8/itemName"));
+		Assert.Equal("First aid kit", TextAt("UIShop/Content/ShopItem8/itemName"));
 	}
 
 	[Fact]
@@ -103,9 +103,9 @@ public class MenuTests : CityTest
 		Click(Chapter1 + "missions0");
 
 		Click("UIInventory/Rifles");
-		Assert.Equal(new[] { "item.sniper_energo_02" }, Items());
+		Assert.Equal(new[] { "Sniper rifle Mk 1" }, Items());
 		Click("UIInventory/Pistols");
-		Assert.Equal(new[] { "item.pistol_phys_01" }, Items());
+		Assert.Equal(new[] { "Pistol Mk 1" }, Items());
 		Assert.DoesNotContain("Exception", output.ToString());
 	}
 
