@@ -176,25 +176,27 @@ public class CharacterBuildModel
     }
 
 	/// <summary>
-	/// Setting reports the gain to three achievement counters. That only happens outside the scenes
-	/// "main" and "mainEmpty", and only when the gain is above 1. A gain of exactly 1, or any drop,
-	/// just stores the value.
+	/// Setting stores the value, then reports the gain to three achievement counters (an achievement
+	/// granted there adds to this value and points instance at the save record). That only happens
+	/// outside the scenes "main" and "mainEmpty", and only when the gain is above 1. A gain of
+	/// exactly 1, or any drop, just stores the value.
 	/// </summary>
 	public int iridium
 	{
 		get { return _irridium; }
 		set 
 			{
+            int gain = value - _irridium;
+            _irridium = value;
             if (Application.loadedLevelName != "main" && Application.loadedLevelName != "mainEmpty")
             {
-                if ((value - _irridium) > 1)
+                if (gain > 1)
                 {
-                    MainContextView.DispatchStrangeEvent(EventGlobal.E_Achivement, new UpdateAchiveData(UpdateAchivementType.IncrementCounter,Achive.getIrridium,value - _irridium));
-                    MainContextView.DispatchStrangeEvent(EventGlobal.E_Achivement, new UpdateAchiveData(UpdateAchivementType.IncrementCounter, Achive.getIrridium2, value - _irridium));
-                    MainContextView.DispatchStrangeEvent(EventGlobal.E_Achivement, new UpdateAchiveData(UpdateAchivementType.IncrementCounter, Achive.getIrridium3, value - _irridium));
+                    MainContextView.DispatchStrangeEvent(EventGlobal.E_Achivement, new UpdateAchiveData(UpdateAchivementType.IncrementCounter,Achive.getIrridium,gain));
+                    MainContextView.DispatchStrangeEvent(EventGlobal.E_Achivement, new UpdateAchiveData(UpdateAchivementType.IncrementCounter, Achive.getIrridium2, gain));
+                    MainContextView.DispatchStrangeEvent(EventGlobal.E_Achivement, new UpdateAchiveData(UpdateAchivementType.IncrementCounter, Achive.getIrridium3, gain));
                 }
             }
-            _irridium = value; 
         }
 	}
 

@@ -1227,7 +1227,7 @@ public class IngameObject : MonoBehaviour
 						Dictionary<string, string> eventParameters = new Dictionary<string, string>();
 						eventParameters.Add("Location ", SceneManager.GetActiveScene().name);
 						eventParameters.Add("TimeSpent", (Time.unscaledTime - player.StartMissionTime).ToString ());
-						AnalyticManager.ReportEvent("defуat_mission", eventParameters);
+						AnalyticManager.ReportEvent("defeat_mission", eventParameters);
 					}
 					if (player.room != null) {
 						Dictionary<string, string> eventParameters = new Dictionary<string, string>();

@@ -3,9 +3,10 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// Texts of the current language from Resources/XML/Localization.csv: a Key column, then one
-/// column per language. Keys are kept lower case without spaces, as TestLocalizationCommand
-/// compares them; the header row itself loads as the key "key".
+/// Texts of the current language from Resources/XML/Localization.csv, or from the table fetched
+/// by UpdateLocalizatiobData once it has come: a Key column, then one column per language. Keys
+/// are kept lower case without spaces, as TestLocalizationCommand compares them; the header row
+/// itself loads as the key "key".
 /// </summary>
 public class LocalizationManager
 {
@@ -19,7 +20,8 @@ public class LocalizationManager
 	public Dictionary<string, string> localization = new Dictionary<string, string>();
 	public List<string> availableLanguages = new List<string>();
 	/// <summary>
-	/// The table fetched by UpdateLocalizatiobData; SaveLocalizationCommand writes its bytes.
+	/// The table fetched by UpdateLocalizatiobData; SaveLocalizationCommand writes its bytes and
+	/// LocalizationReinit loads it.
 	/// </summary>
 	public WWW wwwlocalization;
 
@@ -57,7 +59,7 @@ public class LocalizationManager
 			Log.Error("Resources.Load<TextAsset>(XML/Localization) == NULL");
 			return;
 		}
-		List<List<string>> rows = ParseCsv(table.text);
+		List<List<string>> rows = ParseCsv(wwwlocalization != null && wwwlocalization.isDone && wwwlocalization.error == null ? wwwlocalization.text : table.text);
 		availableLanguages = rows[0].GetRange(1, rows[0].Count - 1);
 		int column = Mathf.Max(availableLanguages.IndexOf(_language), 0) + 1;
 		language = rows[0][column];

@@ -63,6 +63,7 @@ public class MainContextRoot : MVCSContext
 		mediationBinder.BindView<UIBorderScreenView>().ToMediator<UIBorderScreenMediator>();
 		mediationBinder.BindView<UICityScreenView>().ToMediator<UICityScreenMediator>();
 		mediationBinder.BindView<UIOptionView>().ToMediator<UIOptionMediator>();
+		mediationBinder.BindView<UICreditsView>().ToMediator<UICreditsMediator>();
 		mediationBinder.BindView<UIShopView>().ToMediator<UIShopMediator>();
 		mediationBinder.BindView<ShopItemView>().ToMediator<ShopItemMediator>();
 		mediationBinder.BindView<UISelectCharacterView>().ToMediator<UISelectCharacterMediator>();
@@ -130,9 +131,11 @@ public class MainContextRoot : MVCSContext
 
 		commandBinder.Bind(EventGlobal.E_WWWGetLeage).To<WWWGetLeage>().InSequence();
 		
-		// The update happens before the save, and the test runs on the saved data.
+		// The update happens before the save, and the test runs on the fetched table, loaded after
+		// the save.
 		commandBinder.Bind(EventGlobal.E_UpdateLocalizationData).To<UpdateLocalizatiobData>()
 																.To<SaveLocalizationCommand>()
+																.To<ReinitLocalizationCommand>()
 																.To<TestLocalizationCommand>().InSequence();
 
 		commandBinder.Bind(EventGlobal.E_Autorization).To<AutorizationCommand>().InSequence();

@@ -140,9 +140,9 @@ public class SaveLoadDelete
 
 	private static void SaveLocalDate()
 	{
-		// Stamp is year, month, day, hour, second with minutes left out, e.g. 2024-03-05 14:07:09
-		// gives "2024030514" + "09".
-		PlayerPrefs.SetString(_user.name + "SaveDate", DateTime.Now.Year.ToString("d4") + DateTime.Now.Month.ToString("d2") + DateTime.Now.Day.ToString("d2") + DateTime.Now.Hour.ToString("d2") + DateTime.Now.Second.ToString("d2"));
+		// Stamp is year, month, day, hour, minute (yyyyMMddHHmm, as CompareDateCommand reads it), e.g.
+		// 2024-03-05 14:07:09 gives "202403051407".
+		PlayerPrefs.SetString(_user.name + "SaveDate", DateTime.Now.Year.ToString("d4") + DateTime.Now.Month.ToString("d2") + DateTime.Now.Day.ToString("d2") + DateTime.Now.Hour.ToString("d2") + DateTime.Now.Minute.ToString("d2"));
 		PlayerPrefs.Save();
 	}
 }

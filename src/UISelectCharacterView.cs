@@ -373,9 +373,9 @@ public class UISelectCharacterView : BaseView
                     {
                         if (Result.status == PopUpReturnModel.PopUpReturn.PopUpPressYes)
                         {
-                            if (SaveLoadDelete._user.money > (SaveLoadDelete._user.characters.Count - 2) * 100)
+                            if (SaveLoadDelete._user.money >= (SaveLoadDelete._user.characters.Count - 1) * 100)
                             {
-                                SaveLoadDelete._user.money -= (SaveLoadDelete._user.characters.Count - 2) * 100;
+                                SaveLoadDelete._user.money -= (SaveLoadDelete._user.characters.Count - 1) * 100;
                                 moneyCount.text = SaveLoadDelete._user.money.ToString();
                                 Log.Write("Money");
                                 UICreateCharacterModel UICreateCharacter = new UICreateCharacterModel(UICreateCharacterModel.LastScreenState.City);

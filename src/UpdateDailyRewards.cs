@@ -172,14 +172,16 @@ public class UpdateDailyRewards : BaseCommand
 
 	                    AnalyticManager.ReportEvent("currencyAccrual", eventParameters);
 
+						// Iridium goes to the character model and ecoins to the user's money, then
+						// the city's labels show both and the character record is refreshed from
+						// the model before saving.
+						SaveLoadDelete._user.money += nextReward.ecoins_reward;
 						UICityScreenView uiCityScreen = UnityEngine.Object.FindObjectOfType<UICityScreenView>();
 						if (uiCityScreen != null)
 						{
-							uiCityScreen.UpdateEcoins(charModel.iridium);
+							uiCityScreen.UpdateEcoins(SaveLoadDelete._user.money);
+							uiCityScreen.irridiyCount.text = charModel.iridium.ToString();
 						}
-						// Iridium goes to the character model and ecoins to the user's money, then
-						// the character record is refreshed from the model before saving.
-						SaveLoadDelete._user.money += nextReward.ecoins_reward;
 						SaveLoadDelete._user.characters[SaveLoadDelete._user.lastPlayedCharacterId].UpdateField(charModel);
 						dispatcher.Dispatch(EventGlobal.E_SaveProgress);
 					}

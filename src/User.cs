@@ -212,7 +212,7 @@ public class User
 			// Deletes every PlayerPrefs key, including recovery flags and per-character dates,
 			// then rewrites only the save stamp.
 			PlayerPrefs.DeleteAll();
-			PlayerPrefs.SetString(name + "SaveDate", DateTime.Now.Year.ToString("d4") + DateTime.Now.Month.ToString("d2") + DateTime.Now.Day.ToString("d2") + DateTime.Now.Hour.ToString("d2") + DateTime.Now.Second.ToString("d2"));
+			PlayerPrefs.SetString(name + "SaveDate", DateTime.Now.Year.ToString("d4") + DateTime.Now.Month.ToString("d2") + DateTime.Now.Day.ToString("d2") + DateTime.Now.Hour.ToString("d2") + DateTime.Now.Minute.ToString("d2"));
 			PlayerPrefs.Save();
 			return new JSONNode();
 		}

@@ -16,7 +16,7 @@ public class WWWGetAllCharBuildModelFromServer : BaseCommand
 	public override void Execute()
 	{
 		// Retained because the outcome arrives in the async callback; every path in the callback
-		// ends in Release.
+		// ends in Release or Fail.
 		Retain();
 		
 		JSONClass json = new JSONClass ();
@@ -30,8 +30,7 @@ public class WWWGetAllCharBuildModelFromServer : BaseCommand
 		dispatcher.Dispatch (EventGlobal.E_Www, new WWWModel ("game/player-ready/get", json, result =>
 		                                                      {
 			
-			// An error result resets the session and reopens the player search, but execution
-			// still falls through to the data checks below.
+			// An error result resets the session and reopens the player search, and stops there.
 			if(result.errorResult) 
 			{
 				networkCache.RoomId = -1;
@@ -42,6 +41,7 @@ public class WWWGetAllCharBuildModelFromServer : BaseCommand
 				dispatcher.Dispatch (EventGlobal.E_UIStartScrenHideCommand);
 				
 				Fail();
+				return;
 			}
 
 			if(result.jsonNode["data"] != null)
@@ -80,9 +80,9 @@ public class WWWGetAllCharBuildModelFromServer : BaseCommand
 				dispatcher.Dispatch (EventGlobal.E_UIPopUpShow, popup);
 
 				Fail();
+				return;
 			}
 
-			// Reached after Fail as well, so this flag is set to true on every path.
 			networkCache.isNetworking = true;
 			Release();
 		}));

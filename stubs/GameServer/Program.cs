@@ -20,7 +20,7 @@ using System.Threading.Tasks;
 
 public static class GameServer
 {
-	sealed class User { public int id; public int wins, losses; public Member member; }
+	sealed class User { public int id; public int wins, losses; public Member member, ended; }
 	sealed class Room { public int id; public List<Member> members = new List<Member>(); public DateTime created, filled; }
 	sealed class Member
 	{
@@ -136,7 +136,8 @@ public static class GameServer
 		}
 		if (user == null) throw new Refused(401, "unauthorized");
 
-		Member m = user.member;
+		// The game sends its result and game/end at once: a result that comes after the end is the ended room's.
+		Member m = user.member ?? (path == "game/player-victory" ? user.ended : null);
 		switch (path)
 		{
 			case "game/search-players":
@@ -148,6 +149,7 @@ public static class GameServer
 				if (m == null) return Data(new JsonObject());
 				m.active = false;
 				user.member = null;
+				user.ended = m;
 				waiting.Remove(m.room);
 				ReleaseReady(m.room);
 				return Data(new JsonObject { ["room_id"] = m.room.id });
