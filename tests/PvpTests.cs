@@ -16,7 +16,7 @@ using Xunit;
 /// PvP over HTTP against the game server's stand-in (stubs/GameServer, its own process on a free loopback port),
 /// reached through the URL fields that the settings file sets. The engine is one per process, so the two players
 /// are one game switching networkCache's user (its id, login key and place in the room) between them.
-public class PvpTests : GameTest
+public partial class PvpTests : GameTest
 {
 	/// What the game keeps of one player: its server user, login key and place in the room.
 	sealed class Player { public int userId = -1, room = -1, number = -1, playerId = -1; public string key = string.Empty; }
