@@ -76,9 +76,10 @@ public class LocalizationTests : CityTest
 		Assert.True(File.Exists(saved), "SaveLocalizationCommand saved no " + saved);
 		Assert.Equal(File.ReadAllBytes(table), File.ReadAllBytes(saved));
 		Assert.Equal("Loc Test", TextAt("UICanvasPopUp/title"));
-		// The report is on the table loaded at the start, the shipped one: every key of the test list is
-		// found, and it names the keys that the code reads but the list lacks.
-		Assert.Equal("NOT FOUND key: push.event.subscription-NOT In Test! ui.achivement.dontmiss-NOT In Test! "
-			+ "pvp.error.attention-NOT In Test! pvp.error.disconnect-NOT In Test! ui.starts-NOT In Test! ", TextAt("UICanvasPopUp/description"));
+		// The fetched table is loaded and the report is on it: it names the keys of the test list that the
+		// fetched table lacks, and the fetched key is found.
+		Assert.StartsWith("NOT FOUND key: testkey, button.no, ", TextAt("UICanvasPopUp/description"));
+		Assert.DoesNotContain("button.ok,", TextAt("UICanvasPopUp/description"));
+		Assert.Equal("Extra", LocalizationManager.instance.GetLocalizationText("ui.extra"));
 	}
 }

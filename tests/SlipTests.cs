@@ -59,9 +59,6 @@ public class SlipTests : CityTest
 	public void VictoryIridiumThatGrantsAnAchievementIsSaved()
 	{
 		StartInCity();
-		// What the main scene's Root carries in Unity (the host's Root lacks it): the context outlives the level load.
-		Find("Root").AddComponent<DonDestroyOnLoad>();
-		Engine.Frame();
 		SceneManager.LoadScene("Pvp4Level1");
 		Engine.Frame();
 		NetworkingDataCacheModel.instance.isNetworking = true;
@@ -100,28 +97,6 @@ public class SlipTests : CityTest
 
 		Assert.Null(GameObject.Find("UICredits"));
 		Assert.NotNull(GameObject.Find("UIOptionScreen"));
-	}
-
-	[Fact]
-	public void KeyThatTheFetchedTableAddsIsFoundByTheLocalizationTest()
-	{
-		StartInCity();
-		string table = Path.Combine(data, "table.csv");
-		File.WriteAllText(table, Resources.Load<TextAsset>("XML/Localization").text + "testkey,Test,Тест\n");
-		Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources/XML"));
-
-		MainContextView.DispatchStrangeEvent(EventGlobal.E_UpdateLocalizationData, "file://" + table);
-		Stopwatch clock = Stopwatch.StartNew();
-		while (GameObject.Find("UICanvasPopUp") == null)
-		{
-			Assert.True(clock.ElapsedMilliseconds < 10000, "no report");
-			Engine.Frame();
-			Thread.Sleep(5);
-		}
-
-		Assert.Equal("Loc Test", TextAt("UICanvasPopUp/title"));
-		Assert.DoesNotContain("testkey", TextAt("UICanvasPopUp/description"));
-		Assert.Equal("Test", LocalizationManager.instance.GetLocalizationText("testkey"));
 	}
 }
 
