@@ -66,7 +66,7 @@ namespace UnityEngine
         {
             foreach (var g in roots.ToArray()) if (!g.destroyed) DestroyNow(g);
             roots.Clear(); behaviours.Clear(); startQueue.Clear(); doomed.Clear(); coroutines.Clear(); invokes.Clear();
-            requests.Clear(); loads.Clear(); settings.Clear(); scenes.Clear(); Resources.cache.Clear();
+            requests.Clear(); loads.Clear(); settings.Clear(); scenes.Clear(); Resources.cache.Clear(); Animator.all.Clear();
             active = new Scene("", -1);
             QuitRequested = false;
             Time.Reset(); Input.Reset(); Screen.Reset();
@@ -153,6 +153,7 @@ namespace UnityEngine
                 Phase(m => m.Update);
                 ResumeWaiting();
                 RunInvokes();
+                Animator.StepAll(Time.dt);
                 Phase(m => m.LateUpdate);
                 Resume(Coroutine.Wait.EndOfFrame);
                 DoDestroys();
