@@ -1,15 +1,18 @@
 // Stand-in for Unity's animation types (Animator, Animation, clips, controllers); the engine is not available here, nothing
 // animates. The controller and its clips are art: what the scripts need of an Animator is declared in its object's prefab
-// file (see Prefabs.cs), under "animator", one entry a state by its full path, tried in the order written:
-//   "animator": { "Attack.Shoot": { "when": { "Attack": [1, 2, 3] }, "length": 1, "events": { "SetAttack": 0.4 } },
+// file (see Prefabs.cs) under "animator", one entry a state by its full path:
+//   "animator": { "Attack.Shoot": { "when": { "Attack": [1, 2, 3], "Grenade": false }, "length": 1, "events": { "SetAttack": 0.4 } },
+//                 "Weapon.Holster": { "when": { "Weapon": 0 }, "length": 0.5, "events": { "Take_Out_Weapon": 0.3 }, "next": "Base Layer.Idle" },
 //                 "Death": { "when": { "IsDeade": true }, "events": { "DeadeAnimation": 1.5 } },
-//                 "Base Layer.Idle": { "when": { "Weapon": 0 } }, "Tutor_move": { "length": 2, "next": "Tutor_scale" } }
-// "when" holds when each parameter has the value given (a bool, a number, or one of a list of numbers; a trigger is used
-// up by the state it starts). At each frame's animation step, after Update, an Animator that is not inside a state with
-// a length moves to the first state whose "when" holds (staying where it is if that is its own state); at the start, with
-// none holding, it enters the first state. Events ("Name": seconds, or "Name(arg)": seconds) are sent as the clip's
-// AnimationEvents to the object's scripts once the state has run that long. A state with a length ends after it
-// (normalizedTime 1) and goes to its "next", or to the first state whose "when" holds; a state without one stays.
+//                 "Base Layer.Idle": { "when": { "Weapon": 0 } } }
+// "when" holds when each parameter has the value given (a bool, a number, or one of a list of numbers). A state with a
+// length is a clip played once: setting a parameter it names to a new value that makes its "when" hold (a trigger
+// always counts as new) starts it; it ends after its length (normalizedTime 1) and goes to its "next", else to the first
+// state without a length whose "when" holds, where the Animator rests. Started clips wait their turn, and each state
+// shows for at least a quarter second (Unity's default transition time) before the next one. The first state entered is
+// the first clip set or resting state that holds, else the first state written. Events ("Name": seconds, or
+// "Name(arg)": seconds) are the clip's AnimationEvents: sent to the object's scripts once the state has run that long.
+// The Animator steps each frame after Update, as Unity's animation update does.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -45,23 +48,25 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        const float TransitionTime = 0.25f;
+        internal static readonly List<Animator> all = new List<Animator>();
         private readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
         private readonly Dictionary<int, AnimatorControllerParameter> m_Params = new Dictionary<int, AnimatorControllerParameter>();
         private readonly Dictionary<AvatarIKGoal, Vector3> m_IKPos = new Dictionary<AvatarIKGoal, Vector3>();
         private readonly Dictionary<AvatarIKGoal, Quaternion> m_IKRot = new Dictionary<AvatarIKGoal, Quaternion>();
         private readonly Dictionary<AvatarIKGoal, float> m_IKWeights = new Dictionary<AvatarIKGoal, float>();
         private readonly HashSet<int> m_Triggers = new HashSet<int>();
+        private readonly List<string> m_Started = new List<string>();
         private readonly HashSet<string> m_Sent = new HashSet<string>();
-        internal static readonly List<Animator> all = new List<Animator>();
-        private JsonProperty? m_State;
+        private string m_State;
         private float m_Time;
-
-        public Animator() { all.Add(this); }
 
         public RuntimeAnimatorController runtimeAnimatorController;
         public bool applyRootMotion;
         public float leftFeetBottomHeight { get { return 0f; } }
         public float rightFeetBottomHeight { get { return 0f; } }
+
+        public Animator() { all.Add(this); }
 
         public AnimatorControllerParameter[] parameters
         {
@@ -78,11 +83,24 @@ namespace UnityEngine
             }
         }
 
-        private void Set(string name, object v)
+        private void Set(string name, object v) { Set(StringToHash(name), name, v, false); }
+
+        private void Set(int id, string name, object v, bool trigger)
         {
-            int h = StringToHash(name);
-            if (!m_Params.ContainsKey(h)) m_Params[h] = new AnimatorControllerParameter { name = name };
-            m_Values[h] = v;
+            if (name != null && !m_Params.ContainsKey(id)) m_Params[id] = new AnimatorControllerParameter { name = name };
+            object old;
+            bool changed = trigger || !m_Values.TryGetValue(id, out old) || !Equals(old, v);
+            m_Values[id] = v;
+            if (trigger) m_Triggers.Add(id);
+            JsonElement states;
+            if (!changed || !Declared(out states)) return;
+            foreach (var s in states.EnumerateObject())
+            {
+                JsonElement when;
+                if (s.Value.TryGetProperty("length", out _) && s.Value.TryGetProperty("when", out when)
+                    && when.EnumerateObject().Any(c => StringToHash(c.Name) == id) && Holds(when) && !m_Started.Contains(s.Name))
+                    m_Started.Add(s.Name);
+            }
         }
 
         private T Get<T>(int id)
@@ -92,90 +110,126 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) { Set(name, value); }
-        public void SetBool(int id, bool value) { m_Values[id] = value; }
+        public void SetBool(int id, bool value) { Set(id, null, value, false); }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
         public bool GetBool(int id) { return Get<bool>(id); }
         public void SetFloat(string name, float value) { Set(name, value); }
-        public void SetFloat(int id, float value) { m_Values[id] = value; }
+        public void SetFloat(int id, float value) { Set(id, null, value, false); }
         public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
         public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
         public float GetFloat(int id) { return Get<float>(id); }
         public void SetInteger(string name, int value) { Set(name, value); }
-        public void SetInteger(int id, int value) { m_Values[id] = value; }
+        public void SetInteger(int id, int value) { Set(id, null, value, false); }
         public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
         public int GetInteger(int id) { return Get<int>(id); }
-        public void SetTrigger(string name) { Set(name, true); m_Triggers.Add(StringToHash(name)); }
-        public void SetTrigger(int id) { m_Values[id] = true; m_Triggers.Add(id); }
+        public void SetTrigger(string name) { Set(StringToHash(name), name, true, true); }
+        public void SetTrigger(int id) { Set(id, null, true, true); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            if (m_State == null) return new AnimatorStateInfo();
-            string name = m_State.Value.Name;
-            float length = Number(m_State.Value.Value, "length", 1f);
+            JsonElement states, state;
+            if (m_State == null || !Declared(out states) || !states.TryGetProperty(m_State, out state)) return new AnimatorStateInfo();
+            JsonElement v;
+            float length = state.TryGetProperty("length", out v) ? v.GetSingle() : 1f;
             return new AnimatorStateInfo
             {
-                nameHash = StringToHash(name), shortNameHash = StringToHash(name.Substring(name.LastIndexOf('.') + 1)),
+                nameHash = StringToHash(m_State), shortNameHash = StringToHash(m_State.Substring(m_State.LastIndexOf('.') + 1)),
                 length = length, normalizedTime = length > 0f ? m_Time / length : 1f
             };
+        }
+
+        public void Rebind() { }
+
+        bool Declared(out JsonElement states)
+        {
+            states = default(JsonElement);
+            return go != null && go.decl.ValueKind == JsonValueKind.Object && go.decl.TryGetProperty("animator", out states);
         }
 
         // The frame's animation step of every live Animator whose object declares its states.
         internal static void StepAll(float dt)
         {
             all.RemoveAll(a => a.destroyed);
+            JsonElement states;
             foreach (var a in all.ToArray())
-                if (a.isActiveAndEnabled && a.go.decl.ValueKind == JsonValueKind.Object && a.go.decl.TryGetProperty("animator", out var states))
-                    a.Step(states, dt);
+                if (a.isActiveAndEnabled && a.Declared(out states)) a.Step(states, dt);
         }
 
         void Step(JsonElement states, float dt)
         {
-            if (m_State == null) { Enter(Pick(states) ?? states.EnumerateObject().FirstOrDefault()); return; }
-            var s = m_State.Value;
+            JsonElement state = default(JsonElement), v;
+            if (m_State == null || !states.TryGetProperty(m_State, out state))
+            {
+                if (!EnterStarted(states)) Enter(states, Resting(states) ?? states.EnumerateObject().First().Name);
+                return;
+            }
             m_Time += dt;
-            JsonElement v;
-            if (s.Value.TryGetProperty("events", out v))
+            if (state.TryGetProperty("events", out v))
                 foreach (var e in v.EnumerateObject())
                     if (m_Time >= e.Value.GetSingle() && m_Sent.Add(e.Name)) Event(e.Name);
             if (destroyed || !go.activeInHierarchy) return;
-            bool timed = s.Value.TryGetProperty("length", out v);
-            if (timed && m_Time < v.GetSingle()) return;
-            JsonElement next;
-            var to = timed && s.Value.TryGetProperty("next", out next) && states.TryGetProperty(next.GetString(), out _)
-                ? states.EnumerateObject().First(x => x.Name == next.GetString()) : Pick(states);
-            if (to != null && (timed || to.Value.Name != s.Name)) Enter(to.Value);
+            if (state.TryGetProperty("length", out v))
+            {
+                if (m_Time < v.GetSingle()) return;
+                JsonElement next;
+                string to = state.TryGetProperty("next", out next) ? next.GetString() : Resting(states);
+                if (to != null) { Enter(states, to); return; }
+            }
+            if (m_Time < TransitionTime || EnterStarted(states)) return;
+            string rest = Resting(states);
+            if (rest != null && rest != m_State) Enter(states, rest);
         }
 
-        void Enter(JsonProperty? state)
+        bool EnterStarted(JsonElement states)
         {
-            if (state == null) return;
-            m_State = state;
+            while (m_Started.Count > 0)
+            {
+                string name = m_Started[0];
+                m_Started.RemoveAt(0);
+                JsonElement when;
+                if (states.GetProperty(name).TryGetProperty("when", out when) && Holds(when)) { Enter(states, name); return true; }
+            }
+            return false;
+        }
+
+        void Enter(JsonElement states, string name)
+        {
+            m_State = name;
             m_Time = 0f;
             m_Sent.Clear();
             JsonElement when;
-            if (state.Value.Value.TryGetProperty("when", out when))
+            if (states.GetProperty(name).TryGetProperty("when", out when))
                 foreach (var c in when.EnumerateObject())
                     if (m_Triggers.Remove(StringToHash(c.Name))) m_Values[StringToHash(c.Name)] = false;
         }
 
-        JsonProperty? Pick(JsonElement states)
+        // The first state without a length whose condition holds.
+        string Resting(JsonElement states)
         {
             foreach (var s in states.EnumerateObject())
             {
                 JsonElement when;
-                if (s.Value.TryGetProperty("when", out when) && when.EnumerateObject().All(c => Holds(c.Name, c.Value))) return s;
+                if (!s.Value.TryGetProperty("length", out _) && s.Value.TryGetProperty("when", out when) && Holds(when)) return s.Name;
             }
             return null;
         }
 
-        bool Holds(string param, JsonElement want)
+        bool Holds(JsonElement when)
         {
-            object v;
-            m_Values.TryGetValue(StringToHash(param), out v);
-            if (want.ValueKind == JsonValueKind.True || want.ValueKind == JsonValueKind.False) return (v is bool b && b) == want.GetBoolean();
-            double have = v is int i ? i : v is float f ? f : v is bool bb && bb ? 1 : 0;
-            if (want.ValueKind == JsonValueKind.Array) return want.EnumerateArray().Any(x => x.GetDouble() == have);
-            return want.ValueKind == JsonValueKind.Number && want.GetDouble() == have;
+            foreach (var c in when.EnumerateObject())
+            {
+                object v;
+                m_Values.TryGetValue(StringToHash(c.Name), out v);
+                var want = c.Value;
+                if (want.ValueKind == JsonValueKind.True || want.ValueKind == JsonValueKind.False)
+                {
+                    if ((v is bool b && b) != want.GetBoolean()) return false;
+                    continue;
+                }
+                double have = v is int i ? i : v is float f ? f : v is bool t && t ? 1 : 0;
+                if (want.ValueKind == JsonValueKind.Array ? !want.EnumerateArray().Any(x => x.GetDouble() == have) : want.GetDouble() != have) return false;
+            }
+            return true;
         }
 
         // An AnimationEvent: the named method of the object's scripts, with its argument if the declaration gives one.
@@ -193,13 +247,6 @@ namespace UnityEngine
             }
             if (!Engine.Send(go, name, arg)) Debug.LogError("'" + go.name + "' AnimationEvent '" + name + "' has no receiver!");
         }
-
-        static float Number(JsonElement state, string key, float otherwise)
-        {
-            JsonElement v;
-            return state.TryGetProperty(key, out v) ? v.GetSingle() : otherwise;
-        }
-        public void Rebind() { }
 
         public Vector3 GetIKPosition(AvatarIKGoal goal) { Vector3 v; return m_IKPos.TryGetValue(goal, out v) ? v : transform.position; }
         public Quaternion GetIKRotation(AvatarIKGoal goal) { Quaternion q; return m_IKRot.TryGetValue(goal, out q) ? q : transform.rotation; }

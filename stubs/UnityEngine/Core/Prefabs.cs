@@ -2,9 +2,11 @@
 // under src/Resources (Name.prefab, a small JSON) declares what the game's scripts count, name or probe for.
 //   { "tag": "Player", "layer": 8, "active": false, "scripts": ["FireArm"], "childCount": 3,
 //     "fields": { "ChapterView.missions": 7, "UIShopView.content": "Content", "X.prefab": "@Prefabs/UI/Other", "X.speed": 2 },
-//     "children": { "Content": { ... } }, "animator": { ... } }
+//     "children": { "Content": { "position": [0, 1.5, 0], ... } }, "animator": { ... } }
 // A number on an array field makes that many elements (child objects "field0".. for components, blank assets
-// otherwise); a string on an object field names an object of the prefab by path, or, after '@', a resource.
+// otherwise); a string on an object field names an object of the prefab by path, or, after '@', a resource. A field of
+// an engine component ("CapsuleCollider.center": {"x": 0, "y": 1, "z": 0}) adds that component if the object lacks it.
+// "position" is the object's local position; "animator" declares its Animator's states (see Animation.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +25,16 @@ namespace UnityEngine
 
         /// Whether a probe may grow a component of this type on the placeholder object g.
         internal static bool Grows(GameObject g, Type t) { return g.placeholder && CanAdd(t) && !(g.declared && GameScript(t)); }
+
+        /// An object of a level scene built in code whose content is art (a HUD, a camera rig), as the scene's prefab
+        /// instance holds it: engine components, children and engine-typed serialized fields grow on it as on a declared
+        /// prefab; game scripts are only those added to it.
+        public static GameObject SceneObject(string name, Transform parent = null)
+        {
+            var g = new GameObject(name, true, true, parent == null) { declared = true };
+            if (parent != null) g.tr.SetParent(parent, false);
+            return g;
+        }
 
         internal static void Declare(GameObject root, string file)
         {
@@ -52,6 +64,7 @@ namespace UnityEngine
             if (node.TryGetProperty("tag", out v)) g.tag = v.GetString();
             if (node.TryGetProperty("layer", out v)) g.layer = v.GetInt32();
             if (node.TryGetProperty("active", out v)) g.selfActive = v.GetBoolean();
+            if (node.TryGetProperty("position", out v)) g.tr.localPosition = new Vector3(v[0].GetSingle(), v[1].GetSingle(), v[2].GetSingle());
             if (node.TryGetProperty("children", out v))
                 foreach (var k in v.EnumerateObject()) Build(PlaceholderChild(g, k.Name), k.Value, made);
             if (node.TryGetProperty("childCount", out v))
@@ -71,7 +84,10 @@ namespace UnityEngine
         static void SetDeclared(GameObject root, GameObject g, string key, JsonElement v)
         {
             int dot = key.LastIndexOf('.');
-            var c = g.comps.FirstOrDefault(x => x.GetType().Name == key.Substring(0, dot)) ?? g.GetComponent(key.Substring(0, dot));
+            string type = key.Substring(0, dot);
+            var c = g.comps.FirstOrDefault(x => x.GetType().Name == type) ?? g.GetComponent(type);
+            var engineType = c == null ? typeof(Engine).Assembly.GetTypes().FirstOrDefault(t => t.Name == type && CanAdd(t)) : null;
+            if (engineType != null) c = g.GetComponent(engineType);
             FieldInfo f = null;
             for (var k = c?.GetType(); f == null && k != null; k = k.BaseType) f = k.GetField(key.Substring(dot + 1), Members);
             if (f == null) { Debug.LogError("Prefab " + root.name + ": no field " + key); return; }
