@@ -8,11 +8,11 @@
 // "when" holds when each parameter has the value given (a bool, a number, or one of a list of numbers). A state with a
 // length is a clip played once: setting a parameter it names to a new value that makes its "when" hold (a trigger
 // always counts as new) starts it; it ends after its length (normalizedTime 1) and goes to its "next", else to the first
-// state without a length whose "when" holds, where the Animator rests. Started clips wait their turn, and each state
-// shows for at least a quarter second (Unity's default transition time) before the next one. The first state entered is
-// the first clip set or resting state that holds, else the first state written. Events ("Name": seconds, or
-// "Name(arg)": seconds) are the clip's AnimationEvents: sent to the object's scripts once the state has run that long.
-// The Animator steps each frame after Update, as Unity's animation update does.
+// state without a length whose "when" holds, where the Animator rests. Started clips wait their turn, taken in the order
+// the states are written; each state shows for at least a quarter second (Unity's default transition time) before the
+// next. The first state is the first started clip or resting state that holds, else the first state written. Events
+// ("Name": seconds, or "Name(arg)": seconds) are the clip's AnimationEvents, sent to the object's scripts once the state
+// has run that long. The Animator steps each frame after Update, as Unity's animation update does.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -180,14 +180,14 @@ namespace UnityEngine
             if (rest != null && rest != m_State) Enter(states, rest);
         }
 
+        // The first started clip, in the order the states are written, whose condition still holds.
         bool EnterStarted(JsonElement states)
         {
-            while (m_Started.Count > 0)
+            foreach (var s in states.EnumerateObject())
             {
-                string name = m_Started[0];
-                m_Started.RemoveAt(0);
                 JsonElement when;
-                if (states.GetProperty(name).TryGetProperty("when", out when) && Holds(when)) { Enter(states, name); return true; }
+                if (!m_Started.Remove(s.Name)) continue;
+                if (s.Value.TryGetProperty("when", out when) && Holds(when)) { Enter(states, s.Name); return true; }
             }
             return false;
         }
