@@ -1,0 +1,179 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// A battle on a level built in code, as its scene would hold it (level scenes are not written), started as the game
+/// starts one: a saved hero in the city, then E_LoadLevel. The level (6 x 3 tiles):
+///   y=2  .  .  .  .  .  .
+///   y=1  S  .  c  E  .  .     S the start point, c a crate (half cover, its tile blocked), E the enemy
+///   y=0  .  .  .  .  .  .
+/// The enemy waits, as EnemyData, for the hero to enter the zone around the start; killing him is the objective
+/// (KillEnemyEvent, WinCondition_Dialog).
+public abstract class BattleTest : CityTest
+{
+	protected const string LevelName = "Chapter1Level2";
+	protected const string EnemyName = "Raider";
+	protected Tile[,] tiles;
+
+	protected UserPlayer Hero { get { return TurnManager.instance.GetMainPlayer().GetComponent<UserPlayer>(); } }
+	protected Player Enemy { get { return GameObject.Find(EnemyName).GetComponent<Player>(); } }
+
+	public BattleTest()
+	{
+		// Statics the battle reads that outlive Engine.Reset.
+		TurnManager.instance.Init();
+		GameManager.instance = null;
+		MenuView.instance = null;
+		ControlBlocker.instance = null;
+	}
+
+	/// Saves a sniper (level 3, chapter 1 mission 2 chosen) with a pistol, a sniper rifle, a medkit and a grenade,
+	/// starts the game to the city, and loads the level through E_LoadLevel, as the inventory screen's play does.
+	protected void StartBattle(int hp = 100)
+	{
+		User user = new User();
+		CharacterBuildModel hero = new CharacterBuildModel
+		{
+			characterName = "Rhea", lvl = 3, maxLvlToPlay = 3, className = ClasesStateEnum.Sniper, MaxHP = 100, HP = hp, missionToLoad = 2,
+			weaponName_1 = "pistol_phys_01", weaponName_2 = "sniper_energo_02", armorName = "",
+			skill1 = Skills.Sniper_T1, skill2 = Skills.Sniper_T2, skill3 = Skills.Sniper_T3,
+		};
+		hero.activeItems.AddRange(new[] { "Aid", "GrenadeAssaultActiveItem" });
+		user.characters.Add(hero);
+		CharacterInventoryModel inventory = new CharacterInventoryModel();
+		foreach (string weapon in new[] { "pistol_phys_01", "sniper_energo_02" })
+			inventory.AddItem(new CharacterItemModel { systemName = weapon });
+		foreach (string item in new[] { "AidItem", "assault_grenade" })
+			inventory.AddItem(new CharacterItemModel { systemName = item, item_type = CharacterItemModel.ItemType.activeItem });
+		user.inventory.Add(inventory);
+		user.dailyRewardKey = UpdateDailyRewards.GetKeyPlayerPrefsDateNow;
+		SaveLoadDelete._user = user;
+		SaveLoadDelete.Save(user.name);
+		SaveLoadDelete._user = new User();
+		PlayerPrefs.SetInt("TutorialPlayGame", 1);
+		PlayerPrefs.Save();
+		Start(null);
+		Assert.Equal("Rhea", TextAt("UICityScreen/characterName"));
+
+		Engine.RegisterScene(LevelName, 3, BuildLevel);
+		MainContextView.DispatchStrangeEvent(EventGlobal.E_LoadLevel, new LevelLoadModel(1, 2));
+		Assert.True(Engine.RunUntil(() => TurnManager.instance.GetMainPlayer() != null && TurnManager.instance.GetCurrPlayer() == Hero
+			&& GameObject.Find(EnemyName) != null, 20f), "the hero's first turn");
+	}
+
+	void BuildLevel()
+	{
+		Transform grid = new GameObject("MapGrid").transform;
+		tiles = new Tile[6, 3];
+		for (int x = 0; x < 6; x++)
+		{
+			for (int y = 0; y < 3; y++)
+			{
+				GameObject go = Box("Tile", new Vector3(x, 0, y), new Vector3(1, 0.1f, 1));
+				go.layer = 10;
+				go.AddComponent<MeshRenderer>();
+				go.transform.SetParent(grid);
+				Tile tile = go.AddComponent<Tile>();
+				tile.indexList = tile.gridPosition = new Vector2(x, y);
+				if (y + 1 < 3) tile.neighborUp = new Vector2(x, y + 1);
+				if (y > 0) tile.neighborDown = new Vector2(x, y - 1);
+				if (x > 0) tile.neighborLeft = new Vector2(x - 1, y);
+				if (x + 1 < 6) tile.neighborRight = new Vector2(x + 1, y);
+				tiles[x, y] = tile;
+			}
+		}
+
+		GameObject start = new GameObject("PlayerStart");
+		start.tag = "info_player_point";
+		start.transform.position = tiles[0, 1].transform.position;
+		start.transform.rotation = Quaternion.Euler(0, 90, 0);
+		start.AddComponent<PlayerPosition>();
+
+		Box("Props", new Vector3(2, 0.5f, 1), Vector3.one).name = "Crate";
+		tiles[2, 1].impassible = true;
+
+		// The enemy waits, as EnemyData, for the hero to step into the zone around the start point.
+		GameObject zone = Box("Untagged", tiles[0, 1].transform.position, new Vector3(3, 3, 3));
+		zone.name = "StartZone";
+		zone.GetComponent<BoxCollider>().isTrigger = true;
+		zone.AddComponent<ColliderAreaEvent>();
+		EnemyData enemy = zone.AddComponent<EnemyData>();
+		enemy.prefabName = "CH_man_enemy_01";
+		enemy.enemyName = EnemyName;
+		enemy.indexPosition = new Vector2(3, 1);
+		enemy.rotation = new Vector3(0, 270, 0);
+		enemy.weaponName = "pistol_phys_01";
+		zone.AddComponent<DialogSpawnEnemies>();
+
+		GameObject objective = new GameObject("Objective");
+		objective.AddComponent<KillEnemyEvent>().EnemiesToKill = new List<string> { EnemyName };
+		objective.AddComponent<WinCondition_Dialog>();
+
+		GameObject manager = Engine.SceneObject("GameManager");
+		manager.AddComponent<GameManager>();
+		manager.AddComponent<SkillsManager>();
+		new GameObject("LevelLogic").AddComponent<LevelParams>();
+		new GameObject("ControlBlocker").AddComponent<ControlBlocker>();
+
+		GameObject rig = Engine.SceneObject("CameraRig");
+		GameObject camera = Engine.SceneObject("Main Camera", rig.transform);
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		rig.AddComponent<CameraController>();
+
+		new GameObject("UIMain Camera").AddComponent<Camera>();
+		GameObject canvas = Engine.SceneObject("MainCanvas");
+		canvas.AddComponent<Canvas>();
+		MenuView menu = Engine.SceneObject("Menu", canvas.transform).AddComponent<MenuView>();
+		ActivePanelController flower = menu.FlowerPanel.AddComponent<ActivePanelController>();
+		flower.Midbutton.AddComponent<Lep>();
+		flower.sideButtonPrefab.AddComponent<Lep>();
+		menu.UserBar.AddComponent<UserPlayerHPBar>();
+		menu.HelperBar.AddComponent<UserPlayerHPBar>();
+	}
+
+	/// A tap on the tile, as the camera's input handler passes it on: the flower panel opens for it.
+	protected void Tap(Tile tile)
+	{
+		tile.Down(true, true);
+		Engine.Run(0.5f);
+	}
+
+	/// A click on a button of the flower panel that the game made for this tap (a skill's or an item's).
+	protected static void Click(GameObject button)
+	{
+		Assert.True(button.activeInHierarchy, button.name + " is shown");
+		Assert.Single(button.GetComponents<Button>()).onClick.Invoke();
+		Engine.Frame();
+	}
+
+	/// The flower panel's button of the hero's active item (its icon is the item's).
+	protected static GameObject ItemButton(string itemName)
+	{
+		return ActivePanelController.instance.LerpsGroup.GetComponentsInChildren<Lep>().Select(l => l.gameObject)
+			.Single(b => b.transform.Find("Icon").GetComponent<Image>().sprite.name == itemName);
+	}
+
+	/// Runs the game until the hero's queued actions are done.
+	protected void RunActions()
+	{
+		Assert.True(Engine.RunUntil(() => !Hero.actionsManager.executingCommand && Hero.actionsManager.actionsBuffer.Count == 0, 30f), "the hero's actions end");
+	}
+
+	public override void Dispose()
+	{
+		System.IO.File.WriteAllText("/tmp/battle.log", output.ToString()); // DEBUG
+		base.Dispose();
+	}
+
+	static GameObject Box(string tag, Vector3 position, Vector3 size)
+	{
+		GameObject go = new GameObject(tag);
+		go.tag = tag;
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>().size = size;
+		return go;
+	}
+}
