@@ -29,14 +29,14 @@ public abstract class BattleTest : CityTest
 		ControlBlocker.instance = null;
 	}
 
-	/// Saves a sniper (level 3, chapter 1 mission 2 chosen) with a pistol, a sniper rifle, a medkit and a grenade,
-	/// starts the game to the city, and loads the level through E_LoadLevel, as the inventory screen's play does.
-	protected void StartBattle(int hp = 100)
+	/// Saves a sniper of level 3 with a pistol, a sniper rifle, a medkit and a grenade, starts the game to the city, and
+	/// goes to battle as a player does: missions, the chapter's second mission, the inventory's "To battle" (E_LoadLevel).
+	protected void StartBattle(int hp = 100, int maxHP = 100)
 	{
 		User user = new User();
 		CharacterBuildModel hero = new CharacterBuildModel
 		{
-			characterName = "Rhea", lvl = 3, maxLvlToPlay = 3, className = ClasesStateEnum.Sniper, MaxHP = 100, HP = hp, missionToLoad = 2,
+			characterName = "Rhea", lvl = 3, maxLvlToPlay = 3, className = ClasesStateEnum.Sniper, MaxHP = maxHP, HP = hp,
 			weaponName_1 = "pistol_phys_01", weaponName_2 = "sniper_energo_02", armorName = "",
 			skill1 = Skills.Sniper_T1, skill2 = Skills.Sniper_T2, skill3 = Skills.Sniper_T3,
 		};
@@ -49,6 +49,9 @@ public abstract class BattleTest : CityTest
 			inventory.AddItem(new CharacterItemModel { systemName = item, item_type = CharacterItemModel.ItemType.activeItem });
 		user.inventory.Add(inventory);
 		user.dailyRewardKey = UpdateDailyRewards.GetKeyPlayerPrefsDateNow;
+		// The hero has earned his first thousand iridium: a reward that completes those achievements is lost (their
+		// save refresh makes another model CharacterBuildModel.instance in the middle of the iridium setter).
+		user.done_achives.AddRange(new[] { (int)Achive.getIrridium, (int)Achive.getIrridium2 });
 		SaveLoadDelete._user = user;
 		SaveLoadDelete.Save(user.name);
 		SaveLoadDelete._user = new User();
@@ -58,7 +61,9 @@ public abstract class BattleTest : CityTest
 		Assert.Equal("Rhea", TextAt("UICityScreen/characterName"));
 
 		Engine.RegisterScene(LevelName, 3, BuildLevel);
-		MainContextView.DispatchStrangeEvent(EventGlobal.E_LoadLevel, new LevelLoadModel(1, 2));
+		Click("UICityScreen/missions");
+		Click("UISelectMission/Scrollpanel/content/ChapterComponent(Clone)/missions1");
+		Click("UIInventory/select");
 		Assert.True(Engine.RunUntil(() => TurnManager.instance.GetMainPlayer() != null && TurnManager.instance.GetCurrPlayer() == Hero
 			&& GameObject.Find(EnemyName) != null, 20f), "the hero's first turn");
 	}
@@ -94,9 +99,11 @@ public abstract class BattleTest : CityTest
 		Box("Props", new Vector3(2, 0.5f, 1), Vector3.one).name = "Crate";
 		tiles[2, 1].impassible = true;
 
-		// The enemy waits, as EnemyData, for the hero to step into the zone around the start point.
+		// The enemy waits, as EnemyData, for the hero to step into the zone around the start point (a trigger on the
+		// Ignore Raycast layer, so sight passes through it).
 		GameObject zone = Box("Untagged", tiles[0, 1].transform.position, new Vector3(3, 3, 3));
 		zone.name = "StartZone";
+		zone.layer = 2;
 		zone.GetComponent<BoxCollider>().isTrigger = true;
 		zone.AddComponent<ColliderAreaEvent>();
 		EnemyData enemy = zone.AddComponent<EnemyData>();
@@ -160,6 +167,15 @@ public abstract class BattleTest : CityTest
 	protected void RunActions()
 	{
 		Assert.True(Engine.RunUntil(() => !Hero.actionsManager.executingCommand && Hero.actionsManager.actionsBuffer.Count == 0, 30f), "the hero's actions end");
+	}
+
+	/// Ends the hero's turn with the flower panel's skip button and runs the game until his next turn, or the battle's end.
+	protected void Skip()
+	{
+		Tap(Hero.onTile);
+		Click("MainCanvas/Menu/FlowerPanel/Cap");
+		Assert.True(Engine.RunUntil(() => GameManager.instance.loose || TurnManager.instance.GetCurrPlayer() != Hero, 5f), "the turn passes");
+		Assert.True(Engine.RunUntil(() => GameManager.instance.loose || TurnManager.instance.GetCurrPlayer() == Hero, 60f), "the hero's next turn");
 	}
 
 	public override void Dispose()

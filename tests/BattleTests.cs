@@ -9,6 +9,10 @@ public class BattleTests : BattleTest
 	{
 		StartBattle();
 		Assert.Same(tiles[0, 1], Hero.onTile);
+		Assert.True(tiles[0, 1].character);
+		// Balance's Default.Character.actionPointsMax, shown on the hero's bar.
+		Assert.Equal(10, Hero.actionPoints);
+		Assert.Equal("10", TextAt("MainCanvas/Menu/UserBar/actionPointText"));
 	}
 
 	[Fact]
@@ -29,7 +33,8 @@ public class BattleTests : BattleTest
 	{
 		StartBattle();
 		Tap(Enemy.onTile);
-		Assert.Equal("60%", TextAt("Cursore(Clone)/ACC/Text"));
+		// The sniper rifle's 67% at 3 of its 7 range, less the crate's fifth.
+		Assert.Equal("54%", TextAt("Cursore(Clone)/ACC/Text"));
 		int hp = Enemy.resultParams.HP;
 		// The hit roll comes out 0.25, under the chance.
 		Random.InitState(1);
@@ -76,5 +81,56 @@ public class BattleTests : BattleTest
 		SaveLoadDelete.Load("User1");
 		Assert.Empty(SaveLoadDelete._user.characters[0].activeItems);
 		Assert.Equal(new[] { "pistol_phys_01", "sniper_energo_02" }, SaveLoadDelete._user.inventory[0].item_lists.Select(i => i.systemName));
+	}
+
+	[Fact]
+	public void SkipPassesTheTurnToTheEnemyWhoseAIMovesOrShoots()
+	{
+		StartBattle();
+		Tile enemyTile = Enemy.onTile;
+		int turn = TurnManager.instance.GetTurnNumber();
+		Skip();
+		Assert.Equal(turn + 1, TurnManager.instance.GetTurnNumber());
+		Assert.True(Hero.resultParams.HP < 100 || Enemy.onTile != enemyTile);
+	}
+
+	[Fact]
+	public void KillingTheEnemyMeetsTheObjectiveAndTheVictoryRewardsAreSavedAndShownInTheCity()
+	{
+		StartBattle(hp: 400, maxHP: 400);
+		for (int turn = 0; turn < 10 && Enemy.resultParams.HP > 0; turn++)
+		{
+			while (Enemy.resultParams.HP > 0 && Hero.actionPoints >= Hero.playerInventory.currentWeapon.ActionPoints)
+			{
+				Tap(Enemy.onTile);
+				Click("MainCanvas/Menu/FlowerPanel/AttackButton");
+				RunActions();
+			}
+			if (Enemy.resultParams.HP > 0) Skip();
+		}
+		Assert.True(Engine.RunUntil(() => GameObject.Find("UIVictory") != null, 10f), "the victory screen");
+		Engine.Run(5f);
+		string reward = TextAt("UIVictory/iridium");
+		Assert.StartsWith("+", reward);
+		SaveLoadDelete._user = new User();
+		SaveLoadDelete.Load("User1");
+		int iridium = SaveLoadDelete._user.characters[0].iridium;
+		Assert.True(iridium >= int.Parse(reward.Substring(1)));
+
+		Click("UIVictory/Ok");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("UISelectMission") != null, 10f), "back to the missions");
+		Engine.Run(1f);
+		Click("UISelectMission/back");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("UICityScreen") != null, 10f), "the city screen");
+		Assert.Equal(iridium.ToString(), TextAt("UICityScreen/irridiyCount"));
+	}
+
+	[Fact]
+	public void TheHerosDeathShowsTheDefeatScreen()
+	{
+		StartBattle(hp: 10);
+		for (int turn = 0; turn < 5 && !GameManager.instance.loose; turn++) Skip();
+		Assert.True(Engine.RunUntil(() => GameObject.Find("UIDefeat") != null, 10f), "the defeat screen");
+		Assert.Equal(0, Hero.resultParams.HP);
 	}
 }
