@@ -13,25 +13,15 @@ using Xunit;
 /// (KillEnemyEvent, WinCondition_Dialog).
 public abstract class BattleTest : CityTest
 {
-	protected const string LevelName = "Chapter1Level2";
 	protected const string EnemyName = "Raider";
 	protected Tile[,] tiles;
 
 	protected UserPlayer Hero { get { return TurnManager.instance.GetMainPlayer().GetComponent<UserPlayer>(); } }
 	protected Player Enemy { get { return GameObject.Find(EnemyName).GetComponent<Player>(); } }
 
-	public BattleTest()
-	{
-		// Statics the battle reads that outlive Engine.Reset.
-		TurnManager.instance.Init();
-		GameManager.instance = null;
-		MenuView.instance = null;
-		ControlBlocker.instance = null;
-	}
-
 	/// Saves a sniper of level 3 with a pistol, a sniper rifle, a medkit and a grenade, starts the game to the city, and
 	/// goes to battle as a player does: missions, the chapter's second mission, the inventory's "To battle" (E_LoadLevel).
-	protected void StartBattle(int hp = 100, int maxHP = 100)
+	protected void StartBattle(int hp = 100, int maxHP = 100, int mission = 2)
 	{
 		User user = new User();
 		CharacterBuildModel hero = new CharacterBuildModel
@@ -54,15 +44,19 @@ public abstract class BattleTest : CityTest
 		user.done_achives.AddRange(new[] { (int)Achive.getIrridium, (int)Achive.getIrridium2 });
 		SaveLoadDelete._user = user;
 		SaveLoadDelete.Save(user.name);
+		// Saved just now: no HP has come back since.
+		SaveLoadDelete.LastSavedDate = System.DateTime.UtcNow;
 		SaveLoadDelete._user = new User();
 		PlayerPrefs.SetInt("TutorialPlayGame", 1);
 		PlayerPrefs.Save();
 		Start(null);
 		Assert.Equal("Rhea", TextAt("UICityScreen/characterName"));
 
-		Engine.RegisterScene(LevelName, 3, BuildLevel);
+		// The battle's rolls (hits, damage, the raider's action points) come out the same each run.
+		Random.InitState(1);
+		Engine.RegisterScene("Chapter1Level" + mission, 3, BuildLevel);
 		Click("UICityScreen/missions");
-		Click("UISelectMission/Scrollpanel/content/ChapterComponent(Clone)/missions1");
+		Click("UISelectMission/Scrollpanel/content/ChapterComponent(Clone)/missions" + (mission - 1));
 		Click("UIInventory/select");
 		Assert.True(Engine.RunUntil(() => TurnManager.instance.GetMainPlayer() != null && TurnManager.instance.GetCurrPlayer() == Hero
 			&& GameObject.Find(EnemyName) != null, 20f), "the hero's first turn");
@@ -176,12 +170,6 @@ public abstract class BattleTest : CityTest
 		Click("MainCanvas/Menu/FlowerPanel/Cap");
 		Assert.True(Engine.RunUntil(() => GameManager.instance.loose || TurnManager.instance.GetCurrPlayer() != Hero, 5f), "the turn passes");
 		Assert.True(Engine.RunUntil(() => GameManager.instance.loose || TurnManager.instance.GetCurrPlayer() == Hero, 60f), "the hero's next turn");
-	}
-
-	public override void Dispose()
-	{
-		System.IO.File.WriteAllText("/tmp/battle.log", output.ToString()); // DEBUG
-		base.Dispose();
 	}
 
 	static GameObject Box(string tag, Vector3 position, Vector3 size)

@@ -66,11 +66,11 @@ public class BattleTests : BattleTest
 	public void MedkitAndGrenadeTakeEffectAndLeaveTheSave()
 	{
 		StartBattle(hp: 60);
-		int hp = Enemy.resultParams.HP;
+		int heroHp = Hero.resultParams.HP, hp = Enemy.resultParams.HP;
 		Tap(Hero.onTile);
 		Click(ItemButton("Aid"));
 		RunActions();
-		Assert.True(Hero.resultParams.HP > 60);
+		Assert.True(Hero.resultParams.HP > heroHp);
 
 		Tap(Enemy.onTile);
 		Click(ItemButton("GrenadeAssaultActiveItem"));
@@ -132,5 +132,17 @@ public class BattleTests : BattleTest
 		for (int turn = 0; turn < 5 && !GameManager.instance.loose; turn++) Skip();
 		Assert.True(Engine.RunUntil(() => GameObject.Find("UIDefeat") != null, 10f), "the defeat screen");
 		Assert.Equal(0, Hero.resultParams.HP);
+	}
+
+	[Fact]
+	public void FirstMissionsCameraHelpShowsItsHintsInTurnThenHandsOverToTheMoveStep()
+	{
+		StartBattle(mission: 1);
+		Engine.Run(1f);
+		Assert.Equal("Drag the screen to move the camera.", TextAt("TutorialScreen/tutorialText"));
+		Engine.Run(3f);
+		Assert.Equal("Use two fingers to rotate the camera.", TextAt("TutorialScreen/tutorialText"));
+		Assert.True(Engine.RunUntil(() => GameObject.Find("TutorialScreen") == null, 10f), "the camera help ends");
+		Assert.Equal("Tap a highlighted tile to move your character there.", TextAt("UITutorialCanvas/TutorialText(Clone)"));
 	}
 }
