@@ -4,8 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// A battle on a level built in code, as its scene would hold it (level scenes are not written), started as the game
-/// starts one: a saved hero in the city, then E_LoadLevel. The level (6 x 3 tiles):
+/// A battle on a level built in code, as its scene would hold it (level scenes are not written: the test registers it
+/// under the mission's scene name), started as a player starts one: a saved hero in the city, the missions screen, the
+/// inventory's "To battle" (E_LoadLevel). Only scene objects are built here; the hero, the enemy and their weapons come
+/// from the game's declared prefabs. The level (6 x 3 tiles):
 ///   y=2  .  .  .  .  .  .
 ///   y=1  S  .  c  E  .  .     S the start point, c a crate (half cover, its tile blocked), E the enemy
 ///   y=0  .  .  .  .  .  .
