@@ -41,9 +41,6 @@ public abstract class BattleTest : CityTest
 			inventory.AddItem(new CharacterItemModel { systemName = item, item_type = CharacterItemModel.ItemType.activeItem });
 		user.inventory.Add(inventory);
 		user.dailyRewardKey = UpdateDailyRewards.GetKeyPlayerPrefsDateNow;
-		// The hero has earned his first thousand iridium: a reward that completes those achievements is lost (their
-		// save refresh makes another model CharacterBuildModel.instance in the middle of the iridium setter).
-		user.done_achives.AddRange(new[] { (int)Achive.getIrridium, (int)Achive.getIrridium2 });
 		SaveLoadDelete._user = user;
 		SaveLoadDelete.Save(user.name);
 		// Saved just now: no HP has come back since.

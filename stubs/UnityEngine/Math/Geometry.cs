@@ -136,10 +136,11 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
 
-        // Unity's built-in layers; a project's own layer names (kept in its settings, not available here) get the
-        // free user slots 8..31 in the order they are first asked for, so a name always maps to the same layer.
+        // Unity's built-in layers, and "Ground" at 10, where the game's code looks for tiles both by that name and as
+        // 1 << 10; the project's other layer names (kept in its settings, not available here) get the free user
+        // slots 8..31 in the order they are first asked for, so a name always maps to the same layer.
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
-            null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+            null, null, "Ground", null, null, null, null, null, null, null, null, null, null, null, null, null,
             null, null, null, null, null, null, null, null };
         static readonly object gate = new object();
 
