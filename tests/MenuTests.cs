@@ -90,22 +90,27 @@ public class MenuTests : CityTest
 	}
 
 	[Fact]
-	public void InventoryListsRiflesAndPistolsApart()
+	public void InventoryListsRiflesAndPistolsApartAndEquipsARifleInItsSlot()
 	{
 		StartInCity(prepare: user =>
 		{
 			user.characters[0].weaponName_1 = "pistol_phys_01";
-			user.characters[0].weaponName_2 = "sniper_energo_02";
+			user.characters[0].weaponName_2 = "";
 			user.inventory[0].AddItem(new CharacterItemModel { systemName = "pistol_phys_01", item_type = CharacterItemModel.ItemType.weappons });
 			user.inventory[0].AddItem(new CharacterItemModel { systemName = "sniper_energo_02", item_type = CharacterItemModel.ItemType.weappons });
 		});
 		Click("UICityScreen/missions");
 		Click(Chapter1 + "missions0");
 
-		Click("UIInventory/Rifles");
-		Assert.Equal(new[] { "Sniper rifle Mk 1" }, Items());
 		Click("UIInventory/Pistols");
 		Assert.Equal(new[] { "Pistol Mk 1" }, Items());
+		Click("UIInventory/Rifles");
+		Assert.Equal(new[] { "Sniper rifle Mk 1" }, Items());
+		Click("UIInventory/contentForItems/inventoryItem(Clone)");
+		Click("UIInventory/Equip");
+
+		Assert.Equal("sniper_energo_02", CharacterBuildModel.instance.weaponName_2);
+		Assert.Equal("pistol_phys_01", CharacterBuildModel.instance.weaponName_1);
 		Assert.DoesNotContain("Exception", output.ToString());
 	}
 
