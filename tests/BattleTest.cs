@@ -170,13 +170,4 @@ public abstract class BattleTest : CityTest
 		Assert.True(Engine.RunUntil(() => GameManager.instance.loose || TurnManager.instance.GetCurrPlayer() != Hero, 5f), "the turn passes");
 		Assert.True(Engine.RunUntil(() => GameManager.instance.loose || TurnManager.instance.GetCurrPlayer() == Hero, 60f), "the hero's next turn");
 	}
-
-	static GameObject Box(string tag, Vector3 position, Vector3 size)
-	{
-		GameObject go = new GameObject(tag);
-		go.tag = tag;
-		go.transform.position = position;
-		go.AddComponent<BoxCollider>().size = size;
-		return go;
-	}
 }

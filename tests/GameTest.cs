@@ -42,6 +42,16 @@ public abstract class GameTest : IDisposable
 		return Assert.Single(Find(path).GetComponents<Text>()).text;
 	}
 
+	/// A level object with a box collider, tagged and named as the game looks for it.
+	protected static GameObject Box(string tag, Vector3 position, Vector3 size)
+	{
+		GameObject go = new GameObject(tag);
+		go.tag = tag;
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>().size = size;
+		return go;
+	}
+
 	protected static void Click(string path)
 	{
 		Assert.Single(Find(path).GetComponents<Button>());

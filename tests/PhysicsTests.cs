@@ -25,15 +25,6 @@ public class PhysicsTests : GameTest
 		}
 	}
 
-	static GameObject Box(string tag, Vector3 position, Vector3 size)
-	{
-		GameObject go = new GameObject(tag);
-		go.tag = tag;
-		go.transform.position = position;
-		go.AddComponent<BoxCollider>().size = size;
-		return go;
-	}
-
 	/// A unit with a man-high capsule, its eyes and hit point 1.5 above its feet.
 	static T Unit<T>(string tag, Vector3 position) where T : Player
 	{
