@@ -381,14 +381,18 @@ namespace UnityEngine
                     Object v = null;
                     if (t == typeof(GameObject)) v = c.go.tr.Find(f.Name).go;
                     else if (typeof(Component).IsAssignableFrom(t)) { if (Grows(c.go, t)) v = c.go.tr.Find(f.Name).go.GetComponent(t); }
-                    else if (!t.IsAbstract && t != typeof(GameObject))
-                    {
-                        try { v = (Object)Activator.CreateInstance(t, true); v.objName = f.Name; } catch (Exception) { }
-                    }
+                    else if (!t.IsAbstract) v = Blank(t, f.Name);
                     if (v != null) f.SetValue(c, v);
                 }
             }
             finally { fillDepth--; }
+        }
+
+        /// A blank asset of type t named name (null where t can't be made).
+        static Object Blank(Type t, string name)
+        {
+            try { var o = (Object)Activator.CreateInstance(t, true); o.objName = name; return o; }
+            catch (Exception) { return null; }
         }
 
         // Like Unity, only serialized fields are copied; the others keep what the constructor gave them.

@@ -86,7 +86,7 @@ namespace UnityEngine
         {
             int dot = key.LastIndexOf('.');
             string type = key.Substring(0, dot);
-            var c = g.comps.FirstOrDefault(x => x.GetType().Name == type) ?? g.GetComponent(type);
+            var c = g.GetComponent(type);
             var engineType = c == null ? typeof(Engine).Assembly.GetTypes().FirstOrDefault(t => t.Name == type && CanAdd(t)) : null;
             if (engineType != null) c = g.GetComponent(engineType);
             FieldInfo f = null;
@@ -117,8 +117,7 @@ namespace UnityEngine
         {
             if (t == typeof(GameObject)) return g.tr.Find(name).go;
             if (typeof(Component).IsAssignableFrom(t)) return g.tr.Find(name).go.GetComponent(t);
-            try { var o = (Object)Activator.CreateInstance(t, true); o.objName = name; return o; }
-            catch (Exception) { return null; }
+            return Blank(t, name);
         }
     }
 }
