@@ -185,21 +185,24 @@ public void IncrementCounter(Achive counterForAchive, int count)
 		SaveLoadDelete._user.done_achives.Add((int)passedAchive);
 
 		// Iridium goes to the character model only when lastPlayedCharacterId indexes a saved
-		// character. That character's save entry is then refreshed from the model.
+		// character. It goes to the static instance, which a level changes, and to the injected
+		// model, which the city shows; the save entry is then refreshed from the instance.
 		if(SaveLoadDelete._user.characters != null && SaveLoadDelete._user.characters.Count > SaveLoadDelete._user.lastPlayedCharacterId)
 		{
-
-			charModel.iridium += achiveData.irridium_reaward;
+			CharacterBuildModel charInstance = CharacterBuildModel.instance;
+			charInstance.iridium += achiveData.irridium_reaward;
+			if (charInstance != charModel)
+				charModel.iridium += achiveData.irridium_reaward;
 
 			Dictionary<string,string> eventData = new Dictionary<string, string>();
 			// Amount carries the iridium balance after the award.
-			eventData.Add ("Amount", charModel.iridium.ToString ());
+			eventData.Add ("Amount", charInstance.iridium.ToString ());
 			eventData.Add ("purchaseCurrency", "Irridiy");
 			eventData.Add ("AccrualType", "Earned");
 
 			AnalyticManager.ReportEvent ("currencyAccrual", eventData);
 
-			SaveLoadDelete._user.characters[SaveLoadDelete._user.lastPlayedCharacterId].UpdateField(charModel);
+			SaveLoadDelete._user.characters[SaveLoadDelete._user.lastPlayedCharacterId].UpdateField(charInstance);
 		}
 		// Money goes to the account whether or not a character matched above.
 		SaveLoadDelete._user.money += achiveData.ecoins_reward;

@@ -1171,9 +1171,9 @@ public class Player : IngameObject
     {
         Weapons weapon = playerInventory.lateWeapon;
         if (weapon.WeaponSlotType == Weapons.WeaponType.Secondary)
-            playerInventory.Equip<Weapons>(playerInventory.weaponSlot2);
-        else
             playerInventory.Equip<Weapons>(playerInventory.weaponSlot1);
+        else
+            playerInventory.Equip<Weapons>(playerInventory.weaponSlot2);
 
     }
 

@@ -20,8 +20,8 @@ public class UICityScreenView : BaseView
     private const string KEY_PVP_RESTORETIME = "PVP.Points.PointRestore";
     private const string KEY_PVP_MAXPOINTS = "PVP.Point.MaxCount";
 
-    private const string KEY_INAPP_WEEEK = "com.example.cyberunity.subscriptionweek2";
-    private const string KEY_INAPP_MONTH = "com.example.cyberunity.subscriptionmonth2";
+    private const string KEY_INAPP_WEEEK = "com.sunbeam.cyberunity.subscriptionweek2";
+    private const string KEY_INAPP_MONTH = "com.sunbeam.cyberunity.subscriptionmonth2";
 
     private const string KEY_CITY_ICON = "Textures/UI/LeaguePanels/LeaguePanel_0";
     #region View

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -84,6 +85,50 @@ public class BattleTests : BattleTest
 	}
 
 	[Fact]
+	public void WeaponPanelSwitchesToTheOtherSlotsWeaponAndBack()
+	{
+		StartBattle();
+		// The hero's draw at the start has played out.
+		Engine.Run(1f);
+		Assert.Equal("sniper_energo_02", Hero.playerInventory.currentWeapon.itemName);
+		Click("MainCanvas/Menu/WeapponPanel");
+		RunActions();
+		Assert.Equal("pistol_phys_01", Hero.playerInventory.currentWeapon.itemName);
+		// The controls come back a moment after the switch.
+		Engine.Run(1f);
+		Click("MainCanvas/Menu/WeapponPanel");
+		RunActions();
+		Assert.Equal("sniper_energo_02", Hero.playerInventory.currentWeapon.itemName);
+	}
+
+	[Fact]
+	public void ParallelWorldMiniGameTappedOnTheSkillsColourRunsTheSkill()
+	{
+		StartBattle(hp: 400, maxHP: 400);
+		// Two turns' unspent action points charge the Parallel World meter to its 12.
+		Skip();
+		Skip();
+		Assert.Equal(12, MenuView.instance.paraleleWorldPoints);
+		int hp = Enemy.resultParams.HP;
+		Tap(Enemy.onTile);
+		Click("MainCanvas/Menu/ParalelWorldButton");
+		Engine.Run(0.5f);
+		// The Parallel World's first skill, Pw_T1, on the raider.
+		Click(Hero.playerSkills[0].skill.Lep);
+		Assert.True(Engine.RunUntil(() => GameObject.Find("ParalelWorlsMiniGame") != null, 5f), "the mini-game");
+		// A player taps each bubble of Pw_T1's colour, pink, as it comes.
+		HashSet<QuickTimeEnergy> tapped = new HashSet<QuickTimeEnergy>();
+		Assert.True(Engine.RunUntil(() =>
+		{
+			foreach (QuickTimeEnergy bubble in Object.FindObjectsOfType<QuickTimeEnergy>())
+				if (bubble.thisSkillColorState == UIQuickTimeView.SkillColorState.pink && tapped.Add(bubble)) bubble.SendMessage("OnMouseDown");
+			return GameObject.Find("ParalelWorlsMiniGame") == null;
+		}, 30f), "the mini-game ends");
+		RunActions();
+		Assert.True(Enemy.resultParams.HP < hp);
+	}
+
+	[Fact]
 	public void SkipPassesTheTurnToTheEnemyWhoseAIMovesOrShoots()
 	{
 		StartBattle();
@@ -112,10 +157,12 @@ public class BattleTests : BattleTest
 		Engine.Run(5f);
 		string reward = TextAt("UIVictory/iridium");
 		Assert.StartsWith("+", reward);
+		Assert.True(int.Parse(reward.Substring(1)) > 0, "the raider's kill is rated");
 		SaveLoadDelete._user = new User();
 		SaveLoadDelete.Load("User1");
 		int iridium = SaveLoadDelete._user.characters[0].iridium;
-		Assert.True(iridium >= int.Parse(reward.Substring(1)));
+		// The victory's iridium and the achievements it completes (first mission, survival, alone: 10 each) both stand.
+		Assert.Equal(int.Parse(reward.Substring(1)) + 30, iridium);
 
 		Click("UIVictory/Ok");
 		Assert.True(Engine.RunUntil(() => GameObject.Find("UISelectMission") != null, 10f), "back to the missions");

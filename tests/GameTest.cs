@@ -20,6 +20,8 @@ public abstract class GameTest : IDisposable
 		// Statics that outlive Engine.Reset: the start reads and fills them.
 		SaveLoadDelete._user = new User();
 		CharacterBuildModel.instance = null;
+		RatingModel.instance = null;
+		Prime31.IAP.TestSetPurchaseSucceeds(false);
 		Console.SetOut(output);
 	}
 

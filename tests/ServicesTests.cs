@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// The game's jobs on the outside services: saved progress on Google Play (SaveGlobalProgressCommand,
@@ -10,7 +12,6 @@ public class ServicesTests : CityTest
 	{
 		// Statics that outlive Engine.Reset: the start's product request fills the prices.
 		PurchasesManager.itemsPrise.Clear();
-		Prime31.IAP.TestSetPurchaseSucceeds(false);
 	}
 
 	[Fact]
@@ -48,5 +49,24 @@ public class ServicesTests : CityTest
 		Assert.False(paid);
 		Assert.False(PurchasesManager.RestoreProduct("com.sunbeam.cyberunity.400"));
 		Assert.Equal(500, SaveLoadDelete._user.money);
+	}
+
+	[Fact]
+	public void BoughtWeekSubscriptionIsRestoredAtTheCitysStartForSevenDays()
+	{
+		StartInCity();
+		Image icon = Find("UICityScreen/pvpSubscription").transform.GetChild(0).GetComponent<Image>();
+		Assert.Equal(0.3f, icon.color.a);
+		Prime31.IAP.TestSetPurchaseSucceeds(true);
+		PurchasesManager.PurchaseNonConsumable("com.sunbeam.cyberunity.subscriptionweek2", null);
+
+		// The next start, with no end date stored.
+		SaveLoadDelete._user = new User();
+		CharacterBuildModel.instance = null;
+		Start(null);
+
+		TimeSpan left = DateTime.Parse(SaveLoadDelete._user.subscriptionBuyingDate) - DateTime.Now;
+		Assert.InRange(left.TotalDays, 6.99, 7);
+		Assert.Equal(1f, Find("UICityScreen/pvpSubscription").transform.GetChild(0).GetComponent<Image>().color.a);
 	}
 }
