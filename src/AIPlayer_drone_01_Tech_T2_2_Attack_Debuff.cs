@@ -11,6 +11,7 @@ public class AIPlayer_drone_01_Tech_T2_2_Attack_Debuff : DebuffSkill {
     private Player _player;
     private int _skillLvl;
     private Player playerThatAttacked;
+    private Player attackerOwner;
 
     public AIPlayer_drone_01_Tech_T2_2_Attack_Debuff(Player player, Player playerThatAttacked) {
         skillName = "AIPlayer_drone_01_Tech_T2_2_Attack_Debuff";
@@ -29,6 +30,7 @@ public class AIPlayer_drone_01_Tech_T2_2_Attack_Debuff : DebuffSkill {
         // must hit 3 exactly or the effect stays.
         CoroutineExecutor.instance.Execute( buffAnimation() );
         this.playerThatAttacked = playerThatAttacked;
+        attackerOwner = playerThatAttacked.gameObject.GetComponent<AIPlayer>().owner.GetComponent<Player>();
 
 
         SFXManager.PlaySFX("AIPlayer_drone_01_Tech_T2_2_Attack_Debuff", player.transform);
@@ -58,8 +60,8 @@ public class AIPlayer_drone_01_Tech_T2_2_Attack_Debuff : DebuffSkill {
 
         Log.Write("DEBUFF USE");
         AttackInfo attackInfo = new AttackInfo();
-        // The drone that attacked must still exist with an AIPlayer owner when each tick runs.
-        attackInfo.enemy = playerThatAttacked.gameObject.GetComponent<AIPlayer>().owner.GetComponent<Player>();
+        // The attacking drone's owner is resolved once, when the debuff is applied.
+        attackInfo.enemy = attackerOwner;
         attackInfo.evade = false;
         attackInfo.fall = false;
         attackInfo.hitEnum = AttackInfo.HitEnum.One_Shot;
