@@ -265,7 +265,7 @@ public class AI_Humanoid : AIPlayer {
                                     }
 
                                     if (pSkill.skill.skillType == Skill.SkillType.SelfBuff && pSkill.cooldown == 0 &&
-                                        pSkill.skill.actionPoints >= thisPlayer.actionPoints)
+                                        pSkill.skill.actionPoints <= thisPlayer.actionPoints)
                                     {
                                         
 
