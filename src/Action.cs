@@ -146,6 +146,12 @@ public abstract class Action: ActionInterface
         {
             yield return upd.Current;
         }
+        if (player == null)
+        {
+            started = true;
+            finished = true;
+            yield break;
+        }
         // Units in cover step out before acting; shelter, turning, standing up and idle skip this
         // because they do not leave the tile's cover pose.
         if (!player.IsDrone && !(this is ShelterAction) && !(this is Turninng) && !(this is Standup) && !(this is Idle))
