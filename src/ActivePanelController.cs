@@ -426,9 +426,8 @@ public class ActivePanelController : MonoBehaviour
                 case TileHold.Tile:
 
 
-                    // Unlike the other cases this uses OR. A move lock alone therefore still shows
-                    // the Move button.
-                    if (currPlayer.getBuffSkillByName("Warrior_T2_1_Buff") == null || currPlayer.MoveDisabled)
+                    // Like the other cases, that buff or a movement lock hides the Move button.
+                    if (currPlayer.getBuffSkillByName("Warrior_T2_1_Buff") == null && !currPlayer.MoveDisabled)
                     {
                         AddItem("Move", _tileHold);
                     }
@@ -1277,10 +1276,10 @@ public class ActivePanelController : MonoBehaviour
             ViewActionPoints(itemButton);
             return;
         }
-        // Distance here is taken as a Vector2 over the x and y of a 3D difference. A useDistance
+        // Distance here is taken over the full 3D difference. A useDistance
         // of 0 or less means no limit in this check. Exceeding it is shown the same way as lacking
         // action points.
-        if (!lepData.disable && item.useDistance > 0 && Vector2.SqrMagnitude((player.transform.position - activeTile.transform.position)) > item.useDistance * item.useDistance)
+        if (!lepData.disable && item.useDistance > 0 && Vector3.SqrMagnitude((player.transform.position - activeTile.transform.position)) > item.useDistance * item.useDistance)
         {
             lep.actionPoints = true;
             ViewActionPoints(itemButton);
@@ -1288,7 +1287,7 @@ public class ActivePanelController : MonoBehaviour
         }
         // Items usable on empty ground skip the range check. An item aimed at the player's own
         // tile is exempt when it may target the player.
-        if (!lepData.disable && !lepData.disable && !item.itemForTile.Contains(TileHold.None) && Vector2.SqrMagnitude((player.transform.position - activeTile.transform.position)) > item.useDistance * item.useDistance)
+        if (!lepData.disable && !lepData.disable && !item.itemForTile.Contains(TileHold.None) && Vector3.SqrMagnitude((player.transform.position - activeTile.transform.position)) > item.useDistance * item.useDistance)
         {
             if (!(activeTile == player.onTile && item.itemForTile.Contains(TileHold.Player)))
             {
@@ -1446,9 +1445,10 @@ public class ActivePanelController : MonoBehaviour
             }
         }
 
-        // Applies the weapon-type rule again without the null check. A skill that requires a
-        // weapon type therefore expects the current weapon to be a FireArm.
-        if ((player.playerSkills[skillID].skill as ActiveSkill).weaponTypeToUseSkill != FireArm.ClassWeaponType.any &&
+        // Applies the weapon-type rule again. It only applies to active skills while the current
+        // weapon is a FireArm.
+        if ((player.playerSkills[skillID].skill as ActiveSkill) != null && (player.playerSkills[skillID].skill as ActiveSkill).weaponTypeToUseSkill != FireArm.ClassWeaponType.any &&
+            (player.playerInventory.currentWeapon as FireArm) != null &&
             (player.playerSkills[skillID].skill as ActiveSkill).weaponTypeToUseSkill != (player.playerInventory.currentWeapon as FireArm).weaponType)
         {
             return;
@@ -2498,7 +2498,7 @@ public class ActivePanelController : MonoBehaviour
                     var canAttack = CanAddItem("Attack", _tileHold);
                     return canAttack ? "AttackButton" : null;
                 case TileHold.Tile:
-                    if (currPlayer.getBuffSkillByName("Warrior_T2_1_Buff") == null || currPlayer.MoveDisabled)
+                    if (currPlayer.getBuffSkillByName("Warrior_T2_1_Buff") == null && !currPlayer.MoveDisabled)
                     {
                         var canMove = CanAddItem("Move", _tileHold);
                         return canMove ? "MoveButton" : null;
@@ -2762,6 +2762,7 @@ public class ActivePanelController : MonoBehaviour
         if (sideButtons.Count == 0)
         {
             Midbutton.GetComponent<Button>().interactable = true;
+            skipButton.enabled = true;
             ControlBlocker.instance.flowerAnimation = false;
             animationOpenStop = true;
             yield break;
@@ -3194,9 +3195,8 @@ public class ActivePanelController : MonoBehaviour
             {
                 if (go == null)
                     break;
-                // Uses scaled deltaTime even though this is the unscaled close, so at timeScale 0
-                // this loop does not advance.
-                lerpCoef += speed * Time.deltaTime;
+                // Uses unscaled deltaTime, so this loop also advances at timeScale 0.
+                lerpCoef += speed * Time.unscaledDeltaTime;
                 go.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp(initPos, lepEndPos, lerpCoef);
                 go.transform.GetChild(1).GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp(initPos, lepEndPos, lerpCoef);
                 go.transform.GetChild(2).GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp(initPos, lepEndPos, lerpCoef);
