@@ -72,7 +72,8 @@ public class AdColonyTest : MonoBehaviour {
         // it runs once.
         if (_reawardedAction != null)
         {
-                _reawardedAction();
+                if (ad_was_shown)
+                    _reawardedAction();
                 _reawardedAction = null;
 
                 SFXManager.Instance.SetMusicVolume(musicVolume);
