@@ -136,8 +136,9 @@ public class AidItem : MonoBehaviour
             transform.FindChild("TopButton").GetComponent<Image>().enabled = false;
         }
 
-        // Listeners on BottomButton are never removed, so each redraw with a non-empty slot adds
-        // another Sell handler.
+        // Clears old sell handlers so repeated redraws do not stack extra Sell calls on one click.
+        transform.FindChild("BottomButton").GetComponent<Button>().onClick.RemoveAllListeners();
+
         if (GlobalData.aidSlot.itemCount > 0)
         {
             Log.Write("AidItem BottomButton GlobalData.aidSlot.itemCount > 0");
@@ -163,7 +164,8 @@ public class AidItem : MonoBehaviour
                     item.IconName = IconName;
                     item.ItemPrefabName = PrefabName;
                     item.itemName = itemName;
-                    item.itemCount = GlobalData.aidSlot.itemId - 1;
+                    item.itemCount = GlobalData.aidSlot.itemCount - 1;
+                    GlobalData.aidSlot = item;
                     GameObject.Find("ShopScreen").GetComponent<Shop>().Sell(ItemId, price);
                 }
 
