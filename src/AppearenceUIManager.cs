@@ -206,9 +206,6 @@ public class AppearenceUIManager : MonoBehaviour , IUnloadMemory {
         }else{
             glow = false;
         }
-        // Fires the Next handler at once: it saves the hair ID and leaves for the Corporation
-        // screen as soon as this screen is enabled.
-        next.onClick.Invoke();
 	}
 
     
