@@ -128,17 +128,14 @@ public class Attack : Action
                 if (player.playerInventory.currentWeapon != null && !animationAttack)
                 {
                     animationAttack = true;
-                    if (fireArm != null)
+                    // Every weapon looks up the target object; with none on the tile the
+                    // attack ends here without firing.
+                    IngameObject t = MapManager.instance.TileToIngameObject(_targetTile);
+                    if (t==null)
                     {
-                        // Only firearms look up the target object; with none on the tile the
-                        // attack ends here without firing.
-                        IngameObject t = MapManager.instance.TileToIngameObject(_targetTile);
-                        if (t==null)
-                        {
-                            yield break;
-                        }
-                        targetGO = t.gameObject;
+                        yield break;
                     }
+                    targetGO = t.gameObject;
                     FireArm currFireArm = player.playerInventory.currentWeapon.GetComponent<FireArm>();
                     // Aims at 60% of the target collider height; e.g. a 2 m collider is aimed at
                     // 1.2 m above its position.
