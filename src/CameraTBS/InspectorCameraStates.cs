@@ -85,10 +85,10 @@ namespace CameraTBS
             }
             else if (currentDiagonal > minDiagonal && currentDiagonal < maxDiagonal)
             {
-                // Between the limits the factor is diagonalMaxFactor times currentDiagonal /
-                // maxDiagonal; for example 8 inches gives 1.3 × 8 / 9.7 ≈ 1.07.
-                var percentDiagonalMax = (currentDiagonal * 100) / maxDiagonal;
-                diagonalCurrentFactor = (diagonalMaxFactor * percentDiagonalMax) / 100;
+                // Between the limits the factor goes linearly from diagonalMinFactor to
+                // diagonalMaxFactor; for example 8 inches gives 1 + 0.3 × 2.5 / 4.2 ≈ 1.18.
+                var percentDiagonalMax = (currentDiagonal - minDiagonal) / (maxDiagonal - minDiagonal);
+                diagonalCurrentFactor = Mathf.Lerp(diagonalMinFactor, diagonalMaxFactor, percentDiagonalMax);
             }
             else
             {
