@@ -193,6 +193,10 @@ public class ChapterView : BaseView {
 				{
 					if(button.transform.FindChild("Block") != null)
 						button.transform.FindChild("Block").gameObject.SetActive(false);
+					if(button.transform.FindChild("ProgresPanel") != null)
+						button.transform.FindChild("ProgresPanel").gameObject.SetActive(true);
+					if(button.GetComponent<Button>() != null)
+						button.GetComponent<Button>().enabled = true;
 				}
 				else
 				{
