@@ -226,7 +226,7 @@ namespace CharacterCustomization
 		public void SetGlowOnly(PartGlow part, System.Action delegateEndGlow)
 		{
 			// GlowUpdate runs through InvokeRepeating, not as a coroutine.
-			StopCoroutine("GlowUpdate");
+			CancelInvoke("GlowUpdate");
 			countGlowUpdate = 0;
 			// Both parts are restored first, so their oldMaterial fields must already be set, as
 			// FindModelInChildren does.
@@ -246,6 +246,7 @@ namespace CharacterCustomization
 		/// <param name="time">Time.</param>
 		public void Reset(float time)
 		{
+			CancelInvoke("GlowUpdate");
 			countGlowUpdate = 0;
 			// The first tick runs at once, then one every time seconds.
 			InvokeRepeating("GlowUpdate", 0, time);
@@ -256,6 +257,7 @@ namespace CharacterCustomization
 		/// </summary>
 		public void SetGlowAll (System.Action delegateEndGlow)
 		{
+			ClearGlow();
 			only = false;
 			this.delegateEndGlow = delegateEndGlow;
 			//Снова включить свечение.
@@ -309,8 +311,9 @@ namespace CharacterCustomization
 				throw new ArgumentNullException();
 			}
 
-			// Unlike FindModelInChildren, this does not update oldMaterial.
+			// As in FindModelInChildren, oldMaterial is updated from the new model.
 			this.hair.model = hair.GetComponent<Renderer>();
+			this.hair.oldMaterial = this.hair.model.material;
 		}
 
 		/// <summary>
@@ -325,6 +328,7 @@ namespace CharacterCustomization
 			}
 			
 			this.head.model = head.GetComponent<Renderer>();
+			this.head.oldMaterial = this.head.model.material;
 		}
 
 		/// <summary>
