@@ -48,14 +48,13 @@ namespace CharacterCustomization
                 rChild.transform.localRotation = Quaternion.identity;
                 rChild.transform.localScale = Vector3.one;
 
-                // Bones with no match under rParent are skipped, so the new array can be shorter
-                // than the old one and bone indices in the mesh shift.
+                // Bones with no match under rParent keep their old transform, so the new array
+                // keeps the old length and bone indices in the mesh stay valid.
                 List<Transform> newBones = new List<Transform>( mesh.bones.Length );
                 for( int j = 0; j < mesh.bones.Length; j++ )
                 {
                     Transform bone = FindBone( rParent.transform, mesh.bones[j].name );
-                    if( bone != null )
-                        newBones.Add( bone );
+                    newBones.Add( bone != null ? bone : mesh.bones[j] );
                 }
 
                 // Assign bones
@@ -65,9 +64,11 @@ namespace CharacterCustomization
                 mesh.rootBone = FindBone( rParent.transform, mesh.rootBone.name );
             }
 
-            // Destroy is deferred to the end of the frame, so the returned reference is still
-            // usable this frame and is destroyed object afterwards.
-            Destroy( rChild );
+            // rChild is kept when it carries a renderer itself. Otherwise Destroy is deferred to
+            // the end of the frame, so the returned reference is still usable this frame and is
+            // destroyed object afterwards.
+            if( rChild.GetComponent<SkinnedMeshRenderer>() == null )
+                Destroy( rChild );
 
             return rChild;
         }
@@ -126,21 +127,29 @@ namespace CharacterCustomization
                 {
                     AlbedoTextures.Add(smr.GetComponent<Renderer>().material.mainTexture as Texture2D);
                 }
+                else
+                    AlbedoTextures.Add(null);
 
                 if (smr.GetComponent<Renderer>().material.HasProperty("_BumpMap"))
                 {
                     NormalTextures.Add(smr.GetComponent<Renderer>().material.GetTexture("_BumpMap") as Texture2D);
                 }
+                else
+                    NormalTextures.Add(null);
 
                 if (smr.GetComponent<Renderer>().material.HasProperty("_Illum"))
                 {
                     EmissionTextures.Add(smr.GetComponent<Renderer>().material.GetTexture("_Illum") as Texture2D);
                 }
+                else
+                    EmissionTextures.Add(null);
 
                 if (smr.GetComponent<Renderer>().material.HasProperty("_SpecMap"))
                 {
                     SpecularTextures.Add(smr.GetComponent<Renderer>().material.GetTexture("_SpecMap") as Texture2D);
                 }
+                else
+                    SpecularTextures.Add(null);
 
                 // Bones are matched by exact name against everything under root; the first match
                 // wins and a missing bone is skipped.
@@ -176,13 +185,14 @@ namespace CharacterCustomization
 
             renderer.material = new Material(shader);
             Vector2[] newUV;
+            Vector2[] unusedUV;
             //atlas all textures in one
             renderer.material.mainTexture = AtlasCreate(AlbedoTextures.ToArray(), out newUV, uvList, uvCount);
-            // newUV is overwritten by every call, so the UVs applied to the mesh come from the
-            // last atlas, the specular one; all four are laid out from the same uvList.
-            renderer.material.SetTexture("_BumpMap", AtlasCreate(NormalTextures.ToArray(), out newUV, uvList, uvCount));
-            renderer.material.SetTexture("_Illum", AtlasCreate(EmissionTextures.ToArray(), out newUV, uvList, uvCount));
-            renderer.material.SetTexture("_SpecMap", AtlasCreate(SpecularTextures.ToArray(), out newUV, uvList, uvCount));
+            // The UVs applied to the mesh come from the albedo atlas; all four are laid out from
+            // the same uvList.
+            renderer.material.SetTexture("_BumpMap", AtlasCreate(NormalTextures.ToArray(), out unusedUV, uvList, uvCount));
+            renderer.material.SetTexture("_Illum", AtlasCreate(EmissionTextures.ToArray(), out unusedUV, uvList, uvCount));
+            renderer.material.SetTexture("_SpecMap", AtlasCreate(SpecularTextures.ToArray(), out unusedUV, uvList, uvCount));
 
             //assign new uv array to our final renderer
             renderer.sharedMesh.uv = newUV;
@@ -249,7 +259,8 @@ namespace CharacterCustomization
                         }
                     }
 
-                Destroy(smr.gameObject);
+                if (smr.gameObject != root.gameObject)
+                    Destroy(smr.gameObject);
             }
             //add a skinnedMeshRenderer to our object
             SkinnedMeshRenderer renderer = root.gameObject.GetComponent<SkinnedMeshRenderer>();
@@ -342,23 +353,38 @@ namespace CharacterCustomization
         {
             Texture2D newTexture = new Texture2D(wight, height);
 
+            // Null entries keep their place in textures but are left out of the atlas.
+            List<Texture2D> packed = new List<Texture2D>();
+            int[] rectIndex = new int[textures.Length];
+            for (int t = 0; t < textures.Length; t++)
+            {
+                rectIndex[t] = textures[t] != null ? packed.Count : -1;
+                if (textures[t] != null)
+                    packed.Add(textures[t]);
+            }
+
             //Create new texture.
-            Rect[] uvs = newTexture.PackTextures(textures, 0);
+            Rect[] uvs = newTexture.PackTextures(packed.ToArray(), 0);
 
             // uvCount must equal the total length of the uvList arrays read here.
             atlasUVs = new Vector2[uvCount];
 
             int uvIndex = 0;
 
-            // The loop runs over textures, not uvList, so a renderer with no texture in this
-            // channel shifts every later block onto the wrong rectangle.
+            // Texture j belongs to UV block uvList[j]; a block without a texture keeps zero UVs.
             for (int j = 0; j < textures.Length; j++)
             {
+                if (rectIndex[j] < 0)
+                {
+                    uvIndex += uvList[j].Length;
+                    continue;
+                }
+
                 foreach (Vector2 uv in uvList[j])
                 {
                     // Example: rect xMin 0.5, xMax 1 and uv.x 0.5 give 0.75.
-                    atlasUVs[uvIndex].x = Mathf.Lerp(uvs[j].xMin, uvs[j].xMax, uv.x);
-                    atlasUVs[uvIndex].y = Mathf.Lerp(uvs[j].yMin, uvs[j].yMax, uv.y);
+                    atlasUVs[uvIndex].x = Mathf.Lerp(uvs[rectIndex[j]].xMin, uvs[rectIndex[j]].xMax, uv.x);
+                    atlasUVs[uvIndex].y = Mathf.Lerp(uvs[rectIndex[j]].yMin, uvs[rectIndex[j]].yMax, uv.y);
 
                     uvIndex++;
                 }
