@@ -99,6 +99,15 @@ public class CombineMesher : MonoBehaviour
                 tt.Compress(true);
                 texture.Add(tt);
             }
+            else
+            {
+                // Keeps the texture list aligned with UV: a renderer without a main texture gets a
+                // single pixel of its material colour.
+                Texture2D tt = new Texture2D(1, 1);
+                tt.SetPixel(0, 0, smr.GetComponent<Renderer>().sharedMaterial.color);
+                tt.Apply();
+                texture.Add(tt);
+            }
 
             Texture2D illTT = null;
             if (smr.sharedMaterial.HasProperty("_Illum") && smr.sharedMaterial.GetTexture("_Illum") != null)
@@ -148,7 +157,8 @@ public class CombineMesher : MonoBehaviour
 
             // The source object is destroyed in the loop, so root must not be relied on to keep
             // these renderers after Combine.
-            DestroyImmediate(smr.gameObject);
+            if (smr.gameObject != root.gameObject)
+                DestroyImmediate(smr.gameObject);
             Resources.UnloadUnusedAssets();
             System.GC.Collect();
         }
@@ -193,7 +203,7 @@ public class CombineMesher : MonoBehaviour
         }
 
         //устанавливаем UV и текстуру для новуго меша
-        r.sharedMaterial = mat;
+        r.sharedMaterial = new Material(mat);
         r.sharedMaterial.mainTexture = tx;
         r.sharedMaterial.SetTexture("_Illum", illTx);
         r.sharedMesh.uv = newUV;
@@ -235,8 +245,8 @@ public class CombineMesher : MonoBehaviour
         skinnedMesh.transform.rotation = Quaternion.identity;
 
         Transform skinnedMesh_1 = SkinnedMeshTools.Combine(transform, skinnedMesh.transform, root.GetComponentsInChildren<SkinnedMeshRenderer>(), finalMaterial.shader);
-        // Rebind makes the Animator pick up the new skinned hierarchy; animator is only ever read
-        // here.
+        // Rebind makes the Animator pick up the new skinned hierarchy; animator is looked up here.
+        animator = GetComponentInChildren<Animator>();
         animator.Rebind();
 
         return skinnedMesh_1;
