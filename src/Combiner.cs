@@ -66,7 +66,7 @@ public class Combiner : MonoBehaviour {
 		gameObject.AddComponent<MeshRenderer>();
 
 		// Collected after the remap so the combined mesh uses the atlas UVs.
-		MeshFilter[] filters = GetComponentsInChildren<MeshFilter> ();
+		MeshFilter[] filters = meshFilterArray;
 
 		CombineInstance[] combine = new CombineInstance[filters.Length];
 		for(int i = 0; i < filters.Length; i++)
