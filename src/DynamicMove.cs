@@ -156,9 +156,10 @@ public class DynamicMove : Action
                 }
             }
         }
-        // If the NavMesh sampling or path calculation fails, turn stays null, and this call
-        // depends on a value having been set.
-        CoroutineExecutor.instance.Execute(turn.perform());
+        // If the NavMesh sampling or path calculation fails, turn stays null, and the initial
+        // turn is skipped.
+        if (turn != null)
+            CoroutineExecutor.instance.Execute(turn.perform());
     }
 
     public override IEnumerator Update()
