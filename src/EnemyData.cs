@@ -219,6 +219,7 @@ public class EnemyData : MonoBehaviour
         // Samples the footprint in 0.3 steps, inset 0.5 from each edge, and records each distinct
         // tile hit. With extents.x 1 at x 10.5, cx takes 10.0, 10.3, 10.6 and 10.9. With extents
         // 0.5 the range is empty on that axis.
+        if (enemy.GetComponent<Collider>() != null)
         for (float cx = enemy.transform.position.x - enemy.GetComponent<Collider>().bounds.extents.x + 0.5f; cx < enemy.transform.position.x + enemy.GetComponent<Collider>().bounds.extents.x - 0.5f; cx += 0.3f)
         {
             for (float cz = enemy.transform.position.z - enemy.GetComponent<Collider>().bounds.extents.z + 0.5f; cz < enemy.transform.position.z + enemy.GetComponent<Collider>().bounds.extents.z - 0.5f; cz += 0.3f)
