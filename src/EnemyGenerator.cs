@@ -354,7 +354,7 @@ public class EnemyGenerator : MonoBehaviour
             tmp_ED.skill1 = enemySkills[randomNum];
             randomNum = Random.Range(0, enemySkills.Count);
             tmp_ED.skill2 = enemySkills[randomNum];
-            while (tmp_ED.skill2 != tmp_ED.skill1)
+            while (tmp_ED.skill2 == tmp_ED.skill1 && enemySkills.Distinct().Count() > 1)
             {
                 randomNum = Random.Range(0, enemySkills.Count);
                 tmp_ED.skill2 = enemySkills[randomNum];
@@ -362,7 +362,7 @@ public class EnemyGenerator : MonoBehaviour
 
             randomNum = Random.Range(0, enemySkills.Count);
             tmp_ED.skill3 = enemySkills[randomNum];
-            while (tmp_ED.skill3 != tmp_ED.skill1 && tmp_ED.skill3 != tmp_ED.skill2)
+            while ((tmp_ED.skill3 == tmp_ED.skill1 || tmp_ED.skill3 == tmp_ED.skill2) && enemySkills.Distinct().Count() > 2)
             {
                 randomNum = Random.Range(0, enemySkills.Count);
                 tmp_ED.skill3 = enemySkills[randomNum];
@@ -441,7 +441,7 @@ public class EnemyGenerator : MonoBehaviour
     public int GetTotalRaiting()
     {
         int rate = totalReward;
-        foreach (GameObject go in GameObject.FindGameObjectsWithTag("Enemy"))
+        foreach (GameObject go in Resources.FindObjectsOfTypeAll<AIPlayer>().Select(a => a.gameObject).Where(g => g.scene.IsValid() && g.CompareTag("Enemy")))
         {
             if (go != null)
             {

@@ -148,15 +148,23 @@ namespace UnityEngine
             return list;
         }
 
+        static void AddAll(GameObject g, List<GameObject> list)
+        {
+            list.Add(g);
+            foreach (var k in g.tr.kids) if (!k.go.destroyed) AddAll(k.go, list);
+        }
+
         static void AddActive(GameObject g, List<GameObject> list)
         {
             list.Add(g);
             foreach (var k in g.tr.kids) if (!k.go.destroyed && k.go.selfActive) AddActive(k.go, list);
         }
 
-        internal static IEnumerable<Object> FindAll(Type type)
+        internal static IEnumerable<Object> FindAll(Type type, bool inactive = false)
         {
-            foreach (var g in ActiveObjects())
+            var all = new List<GameObject>();
+            if (inactive) foreach (var r in roots.ToArray()) if (!r.destroyed) AddAll(r, all);
+            foreach (var g in inactive ? all : ActiveObjects())
             {
                 if (type.IsInstanceOfType(g)) yield return g;
                 foreach (var c in g.comps.ToArray()) if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;

@@ -36,6 +36,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get { return tagName; } set { tagName = value ?? "Untagged"; } }
         public int layer { get; set; }
+        public SceneManagement.Scene scene { get { return tr.root.go.inScene ? Engine.active : default(SceneManagement.Scene); } }
         public bool activeSelf { get { return selfActive; } }
         public bool activeInHierarchy { get { return selfActive && !destroyed && (tr.parentT != null ? tr.parentT.go.activeInHierarchy : inScene); } }
         internal bool ActiveChain { get { return selfActive && (tr.parentT == null || tr.parentT.go.ActiveChain); } }

@@ -35,6 +35,7 @@ namespace UnityEngine
             [".controller"] = "RuntimeAnimatorController", [".shader"] = "Shader", [".ttf"] = "Font", [".otf"] = "Font", [".mesh"] = "Mesh"
         };
 
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Engine.FindAll(typeof(T), true).Cast<T>().ToArray(); }
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
