@@ -83,7 +83,7 @@ public class EnemyInList : MonoBehaviour {
             // The glow is set up only on the frame the turn starts; needAnimate keeps later frames
             // from resetting the pulse.
             if(TurnManager.instance.GetCurrPlayer() == playerThisEnemy) {
-                if(!needAnimate) {
+                if(!needAnimate && selectedGlow != null) {
                     curColor = UnityEngine.Color.black;
                     curColor.a = minSelectedAlpha;
                     selectedGlow.color = curColor;
@@ -92,10 +92,11 @@ public class EnemyInList : MonoBehaviour {
                     selectedGlow.gameObject.SetActive(true);
                 }
             } else {
-                // When the turn passes on, needAnimate stays true and the glow is reset to minimum
-                // alpha every frame, so it stays visible at its lowest level.
+                // When the turn passes on, needAnimate is cleared and the glow is reset to minimum
+                // alpha and hidden.
                 if(needAnimate) {
-                    selectedGlow.gameObject.SetActive(true);
+                    needAnimate = false;
+                    selectedGlow.gameObject.SetActive(false);
                     curColor = UnityEngine.Color.black;
                     curColor.a = minSelectedAlpha;
                     selectedGlow.color = curColor;
