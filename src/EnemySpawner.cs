@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 
 /// <summary>
 /// Builds one group at Init but does not activate it. Each OnEvent activates whatever EnemyData is
@@ -190,7 +191,7 @@ public class EnemySpawner : MonoBehaviour, IEventListener
             tmp_ED.skill1 = enemySkills[randomNum];
             randomNum = Random.Range(0, enemySkills.Count);
             tmp_ED.skill2 = enemySkills[randomNum];
-            while (tmp_ED.skill2 != tmp_ED.skill1)
+            while (tmp_ED.skill2 == tmp_ED.skill1 && enemySkills.Distinct().Count() > 1)
             {
                 randomNum = Random.Range(0, enemySkills.Count);
                 tmp_ED.skill2 = enemySkills[randomNum];
@@ -198,7 +199,7 @@ public class EnemySpawner : MonoBehaviour, IEventListener
 
             randomNum = Random.Range(0, enemySkills.Count);
             tmp_ED.skill3 = enemySkills[randomNum];
-            while (tmp_ED.skill3 != tmp_ED.skill1 && tmp_ED.skill3 != tmp_ED.skill2)
+            while ((tmp_ED.skill3 == tmp_ED.skill1 || tmp_ED.skill3 == tmp_ED.skill2) && enemySkills.Distinct().Count() > 2)
             {
                 randomNum = Random.Range(0, enemySkills.Count);
                 tmp_ED.skill3 = enemySkills[randomNum];
