@@ -200,7 +200,7 @@ public class GameManager : MonoBehaviour
 			{
 				winTimer += Time.deltaTime;
 				// The timer resets while more than one player remains; after 10 seconds alone the
-				// victory event fires every frame.
+				// match is won once.
 				if(TurnManager.instance != null && TurnManager.instance.GetPlayersList().Count > 1)
 				{
 					winTimer = 0;
@@ -208,7 +208,7 @@ public class GameManager : MonoBehaviour
 
 				if(winTimer > 10)
 				{
-					MainContextView.DispatchStrangeEvent(EventGlobal.E_UIVictoryShow);
+					Win();
 				}
 			}
 			yield return null;
