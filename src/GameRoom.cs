@@ -372,6 +372,9 @@ public class GameRoom : MonoBehaviour, IEventObservable
         // turrets stay hidden.
         foreach (var go in activeObjectsInRoom)
         {
+            if (go == null)
+                continue;
+
             if (GameRoom.GetRoomForPoint(go.transform.position) == this)
             {
                 Renderer[] rendererList = go.GetComponentsInChildren<Renderer>();
@@ -498,12 +501,13 @@ public class GameRoom : MonoBehaviour, IEventObservable
             FOW_go.SetActive(false);
             if (disablesEnemies != null)
             {
-                // Reveal entries stay in the list, so every later clear activates and registers
-                // them again.
+                // Reveal entries are cleared once activated, so a later clear does not activate
+                // and register them again.
                 for (int i = 0; i < disablesEnemies.Count; i++)
                 {
                     EnableDisabledEnemy(i);
                 }
+                disablesEnemies.Clear();
             }
         }
     }
