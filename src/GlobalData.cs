@@ -370,6 +370,9 @@ public class GlobalData : MonoBehaviour {
 		skillSlot_1 =new SkillSlot();
 		skillSlot_2 = new SkillSlot();
 		skillSlot_3 = new SkillSlot();
+
+		aidSlot = new ItemSlot();
+		passives_names = new List<string>();
 	}
 
 	/// <summary>
@@ -518,6 +521,7 @@ public class GlobalData : MonoBehaviour {
 			if(LacalSaveDate != String.Empty)
 			{
 				Log.Write("local save date is not empty");
+				GlobalData.instance.gameObject.GetComponent<iCloudUseExample>()._iCloudData = null;
 				GlobalData.instance.gameObject.GetComponent<iCloudUseExample>().GetString(userName + "SaveDate");
 
 				// Waits frame by frame until the cloud reply arrives. There is no timeout, so this
