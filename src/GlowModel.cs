@@ -42,7 +42,7 @@ public class GlowModel : MonoBehaviour
 
     /// <summary>
     /// The first tick, at time 0, applies the glow and the second tick restores it, so the glow
-    /// lasts one interval of timeGlow. endGlowDeligate is stored but never invoked.
+    /// lasts one interval of timeGlow. endGlowDeligate is invoked once the original is restored.
     /// </summary>
     void GlowUpdate()
     {
@@ -54,6 +54,10 @@ public class GlowModel : MonoBehaviour
         {
             End();
             CancelInvoke("GlowUpdate");
+            countGlowUpdate++;
+            if (endGlowDeligate != null)
+                endGlowDeligate();
+            return;
         }
         countGlowUpdate++;
     }
@@ -91,13 +95,14 @@ public class GlowModel : MonoBehaviour
     }
 
     /// <summary>
-    /// This overload does not set colorResult, so the colour from the previous call is reused.
+    /// This overload uses the serialized colour.
     /// </summary>
     public void Glow(float timeGlow, System.Action endGlowDeligate = null)
     {
         countGlowUpdate = 0;
         this.endGlowDeligate = endGlowDeligate;
         pulseSpeedResult = pulseSpeed;
+        colorResult = color;
 
         InvokeRepeating("GlowUpdate", 0, timeGlow);
     }
