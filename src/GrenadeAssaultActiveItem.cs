@@ -43,19 +43,15 @@ public class GrenadeAssaultActiveItem : ActiveItem
         granade.transform.position = player.leftHand.transform.position;
         // Parented to the hand so the grenade follows the throw animation until Init detaches it.
         granade.transform.SetParent(player.leftHand);
-        // When needToSendData is false no action is queued, so ThrowGranade never runs and the
-        // grenade stays in the hand.
-        if (needToSendData)
-        {
-            Grenade grenadeAction = new Grenade(player, targetTile, GrenadeType.Assault,
-                () =>
-                {
-                    // Runs from the queued action, presumably when the throw animation releases
-                    // the grenade.
-                    ThrowGranade(player, targetTile);
-                }, true, GrenadeState.End);
-            player.actionsManager.AddAction(grenadeAction, true);
-        }
+        // When needToSendData is false the action is queued but not sent.
+        Grenade grenadeAction = new Grenade(player, targetTile, GrenadeType.Assault,
+            () =>
+            {
+                // Runs from the queued action, presumably when the throw animation releases
+                // the grenade.
+                ThrowGranade(player, targetTile);
+            }, true, GrenadeState.End);
+        player.actionsManager.AddAction(grenadeAction, needToSendData);
     }
 
     private void ThrowGranade(Player player, Tile targetTile)
