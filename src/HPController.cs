@@ -90,9 +90,8 @@ public class HPController : MonoBehaviour
     public void UpdateSector(float hp, int maxHP)
     {
         // Rounds health up to tenths of the ring. For example, hp 43 with maxHP 100 gives
-        // ceil(43/10)=5, so 180/360=0.5. maxHP/10 is integer division, so a maxHP below 10 divides
-        // by zero.
-        sprite.fillAmount = (36f*Mathf.Ceil(hp / (maxHP / 10)))/360f;
+        // ceil(43/10)=5, so 180/360=0.5. A maxHP of zero divides by zero.
+        sprite.fillAmount = (36f*Mathf.Ceil(hp / (maxHP / 10f)))/360f;
     }
 
     public void SetSelected(bool state)
