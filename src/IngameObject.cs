@@ -16,7 +16,7 @@ public class IngameObject : MonoBehaviour
 	/// </summary>
 	public Tile onTile {
 		get { 
-			if (onTiles == null || (onTiles.Count > 0 && onTiles [0] == null)) {
+			if (onTiles == null || onTiles.Count == 0 || onTiles [0] == null) {
 				onTiles = new List<Tile>();
 				if (MapManager.instance != null && gameObject != null) {
 					onTiles.Add(MapManager.instance.Vector3ToTile (this.transform.position, true));
@@ -163,7 +163,7 @@ public class IngameObject : MonoBehaviour
 	public Skill getSkillByName(string name)
 	{
 		foreach (PlayerSkill skill in playerSkills) {
-			if (skill.skill.skillName.Equals (name))
+			if (skill.skill != null && skill.skill.skillName.Equals (name))
 				return skill.skill;
 		}
 		return null;
@@ -1201,8 +1201,8 @@ public class IngameObject : MonoBehaviour
 		}
 
         Log.Write("DeadePRC");
-		// Looks the object up by name, so it acts on the first GameObject found with that name.
-		GameObject deadGO = GameObject.Find(deadGOname);
+		// Uses this object when the name is its own; otherwise looks the object up by name.
+		GameObject deadGO = deadGOname == gameObject.name ? gameObject : GameObject.Find(deadGOname);
 		if (deadGO == null) {
 			return;
 		}
