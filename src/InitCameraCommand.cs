@@ -54,7 +54,7 @@ public class InitCameraCommand : BaseCommand
         // and the position is the origin.
         float angleY = Mathf.Round(eulerAngle.eulerAngles.y);
 
-        // Yaw from (270, 360) matches no branch and leaves the previous desiredAngle unchanged.
+        // Yaw from (270, 360] falls into the last branch together with 0.
         if (angleY > 0 && angleY <= 90)
         {
             cameraSettings.rotation.desiredAngle = Vector3.zero;
@@ -67,7 +67,7 @@ public class InitCameraCommand : BaseCommand
         {
             cameraSettings.rotation.desiredAngle = new Vector3(0, 90, 0);
         }
-        else if (angleY == 0)
+        else
         {
             cameraSettings.rotation.desiredAngle = new Vector3(0, 270, 0);
         }
