@@ -32,8 +32,7 @@ public class Inventory {
     private Player _thisPlayer;
 
     /// <summary>
-    /// animator may be null; only the weapon branch of Equip checks it, while the Device branch and
-    /// DeEquip call it unchecked.
+    /// animator may be null; every call on it in Equip and DeEquip is checked.
     /// </summary>
     public Inventory(Player thisPlayer, CharacterItemPosition itemsPosition, Animator animator)
     {
@@ -95,8 +94,8 @@ public class Inventory {
                     else
                     {
                         // если в слотах нет нужного предмета
-                        if (weaponSlot1 == null && (weaponSlot2 != null && weaponSlot2.itemName != item.itemName || weaponSlot2 == null) ||
-                            weaponSlot2 == null && (weaponSlot1 != null && weaponSlot1.itemName != item.itemName || weaponSlot1 == null))
+                        if (!(weaponSlot1 != null && weaponSlot1.itemName == item.itemName ||
+                              weaponSlot2 != null && weaponSlot2.itemName == item.itemName))
                         {
                             currentWeapon = GameObject.Instantiate(WeaponsManager.instance.getWeaponPrefab(item.GetComponent<Weapons>().prefabName)).GetComponent<Weapons>();
                         }
@@ -204,8 +203,9 @@ public class Inventory {
                 device = GameObject.Instantiate(item.gameObject).GetComponent<Device>();
             }
             device.SetPositionWeapon(_itemsPosition.device.Out);
-            // Unchecked, unlike the weapon branch, so a null animator throws here.
-            _animator.SetInteger("Weapon",0);
+            // Checked like the weapon branch, since the animator may be null.
+            if (_animator != null)
+                _animator.SetInteger("Weapon",0);
         }
     }
 
@@ -223,7 +223,8 @@ public class Inventory {
                     return;
                 // Counts the weapon under the plain-item list, keyed by the instance.
                 AddItem(currentWeapon);
-                _animator.SetInteger("Weapon", 0);
+                if (_animator != null)
+                    _animator.SetInteger("Weapon", 0);
                 Log.Write("change");
             }
         }
@@ -256,10 +257,9 @@ public class Inventory {
     public void AddItem(ActiveItem item)
     {
         //если есть такой локально
-        if (ItemContains(item.itemName))
+        if (GetActiveItemByName(item.itemName) != null)
         {
-            // ItemContains also matches names in the plain-item list, so a name found only there
-            // makes the lookup return null and the indexer throws ArgumentNullException.
+            // Only the active-item list is searched, so the lookup returns the stored key.
             activeItemList[GetActiveItemByName(item.itemName)]++;
         }
         //то + 1. иначе добавляем этот тип предметапредмет
