@@ -23,6 +23,7 @@ public class KickActiveItem : ActiveItem
         itemForTile.Clear();
         base.Init(player, targetTile);
         needMinAP = -1;
+        closestTile = null;
         itemActionPoints = 0;
         useDistance = 15f;
         itemForTile.Add(TileHold.Enemy);
@@ -104,7 +105,7 @@ public class KickActiveItem : ActiveItem
         }
         navMeshPath = new NavMeshPath();
         NavMeshAgent agent_draw = player.GetComponent<NavMeshAgent>();
-        if (agent_draw != null && agent_draw.isActiveAndEnabled)
+        if (agent_draw != null && agent_draw.isActiveAndEnabled && closestTile != null)
         {
             agent_draw.CalculatePath(closestTile.transform.position, navMeshPath);
             List<Tile> tilePath = MapManager.instance.NavMeshPathToTilePath(navMeshPath);
