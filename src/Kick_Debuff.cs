@@ -31,6 +31,7 @@ public class Kick_Debuff : DebuffSkill
 			_debuff.TimePassed = 0;
 			_debuff.TimeOfEffect = TimeOfEffect;
 			onDeleteDebuf = true;
+			pointsReduction = 0;
 			return;
 		}
 		
@@ -48,8 +49,8 @@ public class Kick_Debuff : DebuffSkill
 	{
 		if(onDeleteDebuf)
 		{
-			// Subtracting the negative reduction restores the maximum, but this only runs on
-			// instances flagged for deletion, and a duplicate never applied its reduction.
+			// Subtracting the negative reduction restores the maximum; a duplicate holds 0, so it
+			// changes nothing.
 			target.resultParams.actionPointsMax -= pointsReduction;
 			Log.Write("Action points after debuff removing:" + target.GetComponent<Player>().resultParams.actionPointsMax + " in " + target.name);
 			target.debuffs.Remove(this);
