@@ -88,6 +88,8 @@ public class Kinekt_T1_1 : ActiveSkill
 	public override IEnumerator Update()
 	{
 		for (var it = base.Update();it.MoveNext();) yield return it.Current;
+		if (player.playerInventory.currentWeapon == null)
+			yield break;
 		if (player.playerInventory.currentWeapon != null && !animationAttack)
 		{
 			animationAttack = true;
