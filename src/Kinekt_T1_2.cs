@@ -153,8 +153,9 @@ public class Kinekt_T1_2 : ActiveSkill
 			AttackAngle(targetGO);
 			player.animator.SetInteger("Attack", player.playerInventory.currentWeapon.AttackAnimationType);
 		}
-		// The projectile must leave on the animation's attack frame, which sets player.Attack.
-		while (player != null && !player.Attack)//пока не наступит кадр атаки - ждать
+		// The projectile must leave on the animation's attack frame, which sets player.Attack;
+		// without a weapon no attack animation plays, so there is no frame to wait for.
+		while (player != null && player.playerInventory.currentWeapon != null && !player.Attack)//пока не наступит кадр атаки - ждать
 		{
 			yield return new WaitForSeconds(0.1f);
 		}
@@ -181,8 +182,14 @@ public class Kinekt_T1_2 : ActiveSkill
 		{
 			yield break;
 		}
-		// Casts the current weapon to FireArm; a non-firearm weapon throws here, and a null weapon
-		// fails on pushPosition.
+		// Without a firearm there is no push position, so the flight is skipped and the hit shows
+		// at once.
+		fireArm = player.playerInventory.currentWeapon as FireArm;
+		if (fireArm == null)
+		{
+			projectileAnimationEnd = true;
+			yield break;
+		}
 		projectileInstance = Instantiate(projectile, ((FireArm)player.playerInventory.currentWeapon).pushPosition.position, ((FireArm)player.playerInventory.currentWeapon).pushPosition.rotation) as GameObject;
 		if (projectileInstance == null)
 		{
