@@ -97,6 +97,8 @@ public class Kinekt_T3_1 : ActiveSkill {
 		animationAttack = false;
 		LerpCoef = 0;
 		projectileAnimationEnd = false;
+		explosionStart = false;
+		explosionEnd = false;
 
 		projectile = GameManager.instance.GetComponent<SkillsManager>().SoreStabProjectile;
 		
@@ -127,13 +129,13 @@ public class Kinekt_T3_1 : ActiveSkill {
 		
 		// Polls every 0.1 s until the attack animation raises player.Attack, then releases the
 		// projectile.
-		while(!player.Attack)
+		while(player.playerInventory.currentWeapon != null && !player.Attack)
 		{
 			yield return new WaitForSeconds(0.1f);
 		}
 
 		player.animator.SetInteger ("Attack", 0);
-		projectileInstance = Instantiate (projectile, (player.playerInventory.currentWeapon as FireArm).pushPosition.position, Quaternion.identity) as GameObject;
+		projectileInstance = Instantiate (projectile, player.playerInventory.currentWeapon != null ? (player.playerInventory.currentWeapon as FireArm).pushPosition.position : player.HitPosition.position, Quaternion.identity) as GameObject;
         projectileInstance.transform.LookAt(targetGO.transform);
 		CoroutineExecutor.instance.Execute(projectileAnimation());
 
