@@ -94,7 +94,7 @@ public class Kinekt_T3_2 : ActiveSkill
     {
         // The short delay lets the turning animation start before the sphere appears.
         yield return new WaitForSeconds(0.2f);
-        if (player == null) yield break;
+        if (player == null) { projectileAnimationEnd = true; yield break; }
         
         GameObject anim = Instantiate(GameManager.instance.GetComponent<SkillsManager>().Weappon_Sphere_Effect, player.HitPosition.position, Quaternion.identity) as GameObject;
        
@@ -213,8 +213,8 @@ public class Kinekt_T3_2_Debuff : DebuffSkill
     public IEnumerator buffAnimation()
     {
 
-        // The effect stays while the time is unfinished or the target is missing or dead.
-        while ( (TimePassed != TimeOfEffect) || (_target == null) || (_target != null&&(_target.GetComponent<Player>()!=null && _target.GetComponent<Player>().resultParams.HP <= 0)))
+        // The effect stays while the time is unfinished and the target is present and alive.
+        while ( (TimePassed != TimeOfEffect) && (_target != null) && !(_target.GetComponent<Player>()!=null && _target.GetComponent<Player>().resultParams.HP <= 0))
         {
             yield return new WaitForEndOfFrame();
         }
