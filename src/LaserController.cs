@@ -36,9 +36,9 @@ public class LaserController : MonoBehaviour {
             GameObject ImpactEffect = Instantiate(impactEffect, point, transform.rotation) as GameObject;
         }
 
-        //Makes a Raycast from own position in the direction given by point
+        //Makes a Raycast from own position toward point
         RaycastHit hitInfo1;
-        if (Physics.Raycast(transform.position, point, out hitInfo1))
+        if (Physics.Raycast(transform.position, point - transform.position, out hitInfo1))
         {
             boxCollider.size = new Vector2(boxCollider.size.x, hitInfo1.distance);
             boxCollider.center += new Vector3(0, hitInfo1.distance / 2f, 0);
