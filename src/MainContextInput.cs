@@ -165,7 +165,7 @@ public class MainContextInput : MainContextRoot
 
             // The injected model is copied into the shared instance first so the counts below
             // reflect current play.
-            if (charModel != null)
+            if (charModel != null && CharacterBuildModel.instance != null)
                 CharacterBuildModel.instance.UpdateField(charModel);
         
             if (CharacterBuildModel.instance != null && CharacterBuildModel.instance.pvpPoints < maxPvpPoints)
@@ -215,7 +215,7 @@ public class MainContextInput : MainContextRoot
 
         // With no inventory saved there is nothing left to check, so upgrade, daily, regeneration
         // and subscription reminders are all skipped.
-        if (SaveLoadDelete._user.inventory.Count == 0)
+        if (SaveLoadDelete._user.inventory.Count == 0 || CharacterBuildModel.instance == null)
             return;
 
         CharacterInventoryModel inventory = SaveLoadDelete._user.inventory[SaveLoadDelete._user.lastPlayedCharacterId];
@@ -350,6 +350,8 @@ public class MainContextInput : MainContextRoot
                         return;
 
                     DoubleTouch = true;
+                    moved = false;
+                    movedBegin = false;
                     touchZero = Input.GetTouch(0);
                     touchOne = Input.GetTouch(1);
                     MultyGesture();
@@ -649,6 +651,9 @@ public class MainContextInput : MainContextRoot
                     movedBegin = false;
                     break;
                 case TouchPhase.Canceled:
+                    touchMovePosOld = Vector2.zero;
+                    moved = false;
+                    movedBegin = false;
                     break;
                 default:
                     break;
