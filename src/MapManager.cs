@@ -600,6 +600,7 @@ public class MapManager
 					if(NavMesh.SamplePosition(currPlayer.transform.position,out navPosFrom,navMeshAproximateDistance,NavMesh.AllAreas) && 
 						NavMesh.SamplePosition(itlem.transform.position,out navPosTo,navMeshAproximateDistance,NavMesh.AllAreas))
 					{
+                        NavMesh.CalculatePath(navPosFrom.position, navPosTo.position, -1, navPath);
                         float dist = Vector3.SqrMagnitude(itlem.transform.position - destTile.transform.position);
                         if (dist<nearestDistFromDestTile && navPath.status == NavMeshPathStatus.PathComplete)
 						{
@@ -617,6 +618,7 @@ public class MapManager
                         }
                         else if (NavMesh.SamplePosition(currPlayer.transform.position, out navPosFrom, navMeshAproximateDistance, NavMesh.AllAreas))
                         {
+                            NavMesh.CalculatePath(navPosFrom.position, navPosTo.position, -1, navPath);
                             float dist = Vector3.SqrMagnitude(itlem.transform.position - destTile.transform.position);
                             if (dist < nearestDistFromDestTile && navPath.status == NavMeshPathStatus.PathComplete)
                             {
@@ -627,6 +629,7 @@ public class MapManager
                     }
                     else if (NavMesh.SamplePosition(currPlayer.transform.position, out navPosFrom, navMeshAproximateDistance, NavMesh.AllAreas))
                     {
+                        NavMesh.CalculatePath(navPosFrom.position, navPosTo.position, -1, navPath);
                         float dist = Vector3.SqrMagnitude(itlem.transform.position - destTile.transform.position);
                         if (dist < nearestDistFromDestTile && navPath.status == NavMeshPathStatus.PathComplete)
                         {
@@ -691,6 +694,10 @@ public class MapManager
                 }
 
                 Tile step = Vector3ToTile(Vector3.Lerp(path.corners[i], path.corners[i - 1], j));
+                if (step == null)
+                {
+                    continue;
+                }
                 // Consecutive samples often land on the same tile, so repeats are skipped.
                 if (previousStep != null && step == previousStep)
                 {
@@ -783,7 +790,7 @@ public class MapManager
         // reset movementrange
         currPlayer.RecalculateMoveRange();
 
-        float distToTarget = Vector3.SqrMagnitude(currPlayer.transform.position - targetPlayer.transform.position);
+        float distToTarget = Vector3.Distance(currPlayer.transform.position, targetPlayer.transform.position);
 
         Tile onTile = currPlayer.onTile;
         Tile targetTile = targetPlayer.onTile;
@@ -799,8 +806,8 @@ public class MapManager
 
         foreach (Tile node in nodesWithinRange)
         {
-            // distToTarget is already squared, and the limit subtracts half of freeActionPoints
-            // from it before squaring again.
+            // distToTarget is a plain distance, and the limit subtracts half of freeActionPoints
+            // from it before squaring.
             if(Vector3.SqrMagnitude(node.transform.position - targetPlayer.transform.position) > (distToTarget - currPlayer.thisAI.freeActionPoints * 0.5f)* (distToTarget - currPlayer.thisAI.freeActionPoints * 0.5f))
             {
                 continue;
@@ -898,12 +905,12 @@ public class MapManager
 
         Tile result = currPlayer.onTile;
 
-        if (path.Count >= currPlayer.resultParams.MovementRange)
+        if (path.Count >= currPlayer.resultParams.MovementRange && currPlayer.resultParams.MovementRange != 0)
         {
-            // A MovementRange of 0 gives index -1 here and throws.
+            // A MovementRange of 0 takes the last path tile instead.
             result = path[currPlayer.resultParams.MovementRange - 1];
         }
-        else
+        else if (path.Count > 0)
         {
             result = path[path.Count - 1];
         }
