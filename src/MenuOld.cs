@@ -21,7 +21,7 @@ public class MenuOld : MonoBehaviour {
         // While the menu is open, releasing the last touch outside any UI element closes it.
         if (menuShown && Input.touchCount>0) {
             if (Input.GetTouch(Input.touchCount - 1).phase == TouchPhase.Ended) {
-                if (!EventSystem.current.IsPointerOverGameObject()) {
+                if (!EventSystem.current.IsPointerOverGameObject(Input.GetTouch(Input.touchCount - 1).fingerId)) {
                     ToggleMenu();
                 }
             }
