@@ -189,9 +189,9 @@ public class Move : Action
 						navPath.status == NavMeshPathStatus.PathComplete)
 					{
 						// The tile list read back from the navmesh route gets the destination and
-						// start tiles added when absent. The last entry is then either the navmesh
-						// result's own last tile or one of these two, and that tile is the one
-						// checked for cover and walk or run distance.
+						// start tiles added when absent, the start at the front. The last entry is
+						// then either the navmesh result's own last tile or the destination, and
+						// that tile is the one checked for cover and walk or run distance.
 						navPathTiled = MapManager.instance.NavMeshPathToTilePath(navPath, false);
                         
 						if (!navPathTiled.Contains(_moveToTile))
@@ -201,7 +201,7 @@ public class Move : Action
 						
 						if (!navPathTiled.Contains(_moveFromTile))
 						{
-                            navPathTiled.Add(_moveFromTile);
+                            navPathTiled.Insert(0, _moveFromTile);
 						}
 
 						// The initial turn faces the first navmesh corner after the start, or the
@@ -528,9 +528,12 @@ public class Move : Action
 		            Log.Write("Searching for tile!!");
 		            
 		            Log.Write("newTile == null: " + (newTile == null));
-		            Log.Write("newTile.impassible: " + newTile.impassible);
-		            Log.Write("!newTile.constraint: " + !newTile.constraint);
-		            Log.Write("Vector3.Dot(newTile.transform.position - player.transform.position, player.transform.forward): " + Vector3.Dot(newTile.transform.position - player.transform.position, player.transform.forward));
+		            if (newTile != null)
+		            {
+			            Log.Write("newTile.impassible: " + newTile.impassible);
+			            Log.Write("!newTile.constraint: " + !newTile.constraint);
+			            Log.Write("Vector3.Dot(newTile.transform.position - player.transform.position, player.transform.forward): " + Vector3.Dot(newTile.transform.position - player.transform.position, player.transform.forward));
+		            }
 		            
 					yield return new WaitForEndOfFrame();
 	                newTile = MapManager.instance.Vector3ToTile(player.transform.position, true);
@@ -778,7 +781,7 @@ public class Move : Action
 		    }
 	    }
 	    
-	    if (TurnManager.instance.GetCurrPlayer() == TurnManager.instance.GetMainPlayer())
+	    if (TurnManager.instance.GetCurrPlayer() != null && TurnManager.instance.GetCurrPlayer().gameObject == TurnManager.instance.GetMainPlayer())
 	    {
 		    TurnManager.instance.GetMainPlayer().GetComponent<UserPlayer>().RecalculateMoveRange();
 	    }
