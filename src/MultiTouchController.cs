@@ -53,6 +53,8 @@ public class MultiTouchController : MonoBehaviour
         if (Input.touchCount == 2)
         {
             DoubleTouch = true;
+            moved = false;
+            movedBegin = false;
             touchZero = Input.GetTouch(0);
             touchOne = Input.GetTouch(1);
 
@@ -272,6 +274,9 @@ public class MultiTouchController : MonoBehaviour
                     movedBegin = false;
                     break;
                 case TouchPhase.Canceled:
+                    touchMovePosOld = Vector2.zero;
+                    moved = false;
+                    movedBegin = false;
                     break;
             }
         }
