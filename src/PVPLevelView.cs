@@ -42,10 +42,6 @@ public class PVPLevelView : BaseView
         // isNetworking gates the half-second server poll in Update.
         if (networkCache != null) networkCache.isNetworking = true;
     }
-    ~PVPLevelView()
-    {
-        if (networkCache != null) networkCache.isNetworking = false;
-    }
     public void InitLevel()
     {
         // InitLevel may run more than once. The flag sends the build only on the first call, while
@@ -134,7 +130,7 @@ public class PVPLevelView : BaseView
                     // When the countdown ends with the blocker still shown and it is this client's
                     // turn, the turn is passed once. Hiding the blocker stops this from repeating,
                     // and with no blocker the turn is never passed here.
-                    if (bloack.activeSelf && TurnManager.instance.GetMainPlayer() == TurnManager.instance.GetCurrPlayer())
+                    if (bloack.activeSelf && TurnManager.instance.GetCurrPlayer() != null && TurnManager.instance.GetMainPlayer() == TurnManager.instance.GetCurrPlayer().gameObject)
                     {
                         TurnManager.instance.NextTurn();
                     }
