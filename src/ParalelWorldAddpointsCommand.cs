@@ -66,7 +66,7 @@ public class ParalelWorldAddpointsCommand : BaseCommand
             // While far, each step pushes the ball 20 units to the right and then to the left,
             // giving a curved path.
             if (
-                Vector3.SqrMagnitude(new Vector3(startPos.x, vfx.transform.localPosition.y, vfx.transform.localPosition.z) - menuView.ParalelWorldButton.transform.localPosition) >
+                Vector3.SqrMagnitude(new Vector3(menuView.ParalelWorldButton.transform.localPosition.x, vfx.transform.localPosition.y, vfx.transform.localPosition.z) - menuView.ParalelWorldButton.transform.localPosition) >
                 (distanceStart / 2f) * (distanceStart / 2f))
             {
                 vfx.transform.localPosition =
@@ -74,7 +74,7 @@ public class ParalelWorldAddpointsCommand : BaseCommand
                     new Vector3(20f, 0f, 0f);
             }
             else if (
-                Vector3.SqrMagnitude(new Vector3(startPos.x, vfx.transform.localPosition.y, vfx.transform.localPosition.z) - menuView.ParalelWorldButton.transform.localPosition) >
+                Vector3.SqrMagnitude(new Vector3(menuView.ParalelWorldButton.transform.localPosition.x, vfx.transform.localPosition.y, vfx.transform.localPosition.z) - menuView.ParalelWorldButton.transform.localPosition) >
                 (distanceStart / 1.3f) * (distanceStart / 1.3f))
             {
                 vfx.transform.localPosition =

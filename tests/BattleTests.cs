@@ -129,6 +129,16 @@ public class BattleTests : BattleTest
 	}
 
 	[Fact]
+	public void UnspentActionPointsFlyToAParallelWorldButtonLevelWithTheBar()
+	{
+		StartBattle();
+		// The button stands to the right of the action points, at their height.
+		MenuView.instance.ParalelWorldButton.transform.localPosition = new Vector3(300, 0, 0);
+		Skip();
+		Assert.Equal(10, MenuView.instance.paraleleWorldPoints);
+	}
+
+	[Fact]
 	public void SkipPassesTheTurnToTheEnemyWhoseAIMovesOrShoots()
 	{
 		StartBattle();
