@@ -150,8 +150,7 @@ public class ParamsStruct {
     {
     }
     /// <summary>
-    /// Copy constructor. shieldMaxHP is not copied and stays 0 in the new instance, and HpUIUpdate
-    /// listeners are not carried over.
+    /// Copy constructor. HpUIUpdate listeners are not carried over.
     /// </summary>
     public ParamsStruct(ParamsStruct other)
     {
@@ -161,6 +160,7 @@ public class ParamsStruct {
         // Goes through the HP setter, but this instance has no listener yet, so nothing fires
         // here.
         HP = other.HP;
+        shieldMaxHP = other.shieldMaxHP;
         shieldHP = other.shieldHP;
         attackRange = other.attackRange;
         attackChanceModifier = other.attackChanceModifier;
