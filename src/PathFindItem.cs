@@ -26,8 +26,8 @@ public class PathFindItem : ActiveItem
     public override void Use(Player player, Tile targetTile)
     {
         cooldown = cooldownMax;
-        // questMark is only assigned in FindPath, so FindPath has to run before Use.
-        questMark.DrawPath();
+        // FindPath looks up the quest mark and draws the path.
+        FindPath();
         ActivePanelController.instance.activeTile.Down(true, true);
         MainContextView.DispatchStrangeEvent(EventGlobal.E_CheckParallelWorldActivation);
     }
