@@ -193,9 +193,7 @@ public class Player : IngameObject
             if (Mathf.Floor(Mathf.Abs(angle)) > lookingAngle) canLook = false;
         }
 
-        // The range test uses Vector2.Distance, which compares only x and y, not the ground-plane
-        // x/z.
-        if (Vector2.Distance(target.transform.position, fromTile.transform.position) <= lookingRange && canLook)
+        if (Vector3.Distance(target.transform.position, fromTile.transform.position) <= lookingRange && canLook)
         {
             var z1 = positionFromTile + ((Quaternion.Euler(0, 90, 0) * LookFromTileToTarget).normalized * 0.1f);
             var z2 = positionFromTile + ((Quaternion.Euler(0, -90, 0) * LookFromTileToTarget).normalized * 0.1f);
@@ -775,7 +773,7 @@ public class Player : IngameObject
                     }
                 }
 
-                Destroy(s);
+                Destroy(s.gameObject);
             }
             summons.Clear();
         }
