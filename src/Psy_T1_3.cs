@@ -77,9 +77,14 @@ public class Psy_T1_3 : ActiveSkill {
 	}
 	IEnumerator projectileAnimation() {// update pos
 		if (player == null || target == null) {
+			projectileAnimationEnd = true;
 			yield break;
 		}
 		SFXManager.PlaySFX ("ActiveSkill_" + skillName, player.transform);
+		if (projectileInstance == null) {
+			projectileAnimationEnd = true;
+			yield break;
+		}
 		float lerpCoef = 0;
 		// lerpCoef grows by deltaTime*3, so the flight takes about a third of a second. Stops
 		// early if either end is destroyed.
