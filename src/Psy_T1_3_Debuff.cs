@@ -112,7 +112,7 @@ public class Psy_T1_3_Debuff : DebuffSkill {
 			List<Player> players = TurnManager.instance.GetPlayersList();
 			foreach (Player item in players) {//search other targets in spread Radius 
 				if (item != null && _player != null && target != null) {
-					if(item.tag == _player.enemyTag){
+					if(item.tag == _player.enemyTag && !(item.resultParams != null && item.resultParams.HP <= 0)){
 						// Strictly inside the radius. Only the first matching enemy is infected,
 						// because of the break.
 						if(Vector3.SqrMagnitude(item.transform.position - target.transform.position) < spreadRadius*spreadRadius && GameManager.instance != null){
