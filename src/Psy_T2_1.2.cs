@@ -111,14 +111,18 @@ public class Psy_T2_1_Buff : BuffSkill
 		// The shot flies from the effect to the target's hit point, moving `speed` of the path per
 		// second, so with speed 2 it arrives in about half a second.
 		if (target != null) {
-            boolet = GameObject.Instantiate (GameManager.instance.GetComponent<SkillsManager> ().exoBoolet, buff_effect.transform.position, Quaternion.identity) as GameObject;
+            Vector3 startPos = buff_effect != null ? buff_effect.transform.position : playerClass.transform.position + new Vector3 (0, 2, 0);
+            boolet = GameObject.Instantiate (GameManager.instance.GetComponent<SkillsManager> ().exoBoolet, startPos, Quaternion.identity) as GameObject;
 			boolet.transform.LookAt (target.HitPosition.position);
 
 			float lerpCoef = 0;
 			
 			// Stops early if the target object is destroyed mid-flight.
 			while(lerpCoef < 1 && target != null) {
-				boolet.transform.position = Vector3.Lerp(buff_effect.transform.position, target.HitPosition.transform.position, lerpCoef);
+				if (buff_effect != null) {
+					startPos = buff_effect.transform.position;
+				}
+				boolet.transform.position = Vector3.Lerp(startPos, target.HitPosition.transform.position, lerpCoef);
 				lerpCoef += Time.deltaTime * speed;
 				yield return new WaitForEndOfFrame();
 			}
