@@ -69,7 +69,7 @@ public class Pw_T2 : ActiveSkill
         }
 
         // Waits for the attack animation signal before spawning any effects.
-        while (!player.Attack)
+        while (player.playerInventory.currentWeapon != null && !player.Attack)
         {
             yield return new WaitForSeconds(0.1f);
         }
@@ -84,8 +84,15 @@ public class Pw_T2 : ActiveSkill
         player.animator.SetInteger("Attack", 0);
 
         // Needs a FireArm with pushPosition; the same cast is repeated on every projectile frame.
-        projectileInstance = UnityEngine.Object.Instantiate(projectile, ((FireArm)player.playerInventory.currentWeapon).pushPosition.position, ((FireArm)player.playerInventory.currentWeapon).pushPosition.rotation) as GameObject;
-        CoroutineExecutor.instance.Execute(projectileAnimation());
+        if (player.playerInventory.currentWeapon != null)
+        {
+            projectileInstance = UnityEngine.Object.Instantiate(projectile, ((FireArm)player.playerInventory.currentWeapon).pushPosition.position, ((FireArm)player.playerInventory.currentWeapon).pushPosition.rotation) as GameObject;
+            CoroutineExecutor.instance.Execute(projectileAnimation());
+        }
+        else
+        {
+            projectileAnimationEnd = true;
+        }
 
         player.Attack = false;
 
