@@ -111,7 +111,7 @@ public class RatingModel
 
 
 	public int OneMurderRating(int missionNumber, int _enemyRating){
-		return missionNumber/10+1 * _enemyRating;
+		return (missionNumber/10+1) * _enemyRating;
 	}
 
 
