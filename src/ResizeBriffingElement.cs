@@ -62,12 +62,12 @@ public class ResizeBriffingElement : MonoBehaviour
 
         buttonRect.sizeDelta = new Vector2(buttonRect.sizeDelta.x, controlElement.sizeDelta.y + 40);
 
-        // Compares world-space y. The parent moves up by its own local x in x and by the new
+        // Compares world-space y. The parent keeps its x and moves up by the new
         // height in y.
         if (gameObject.GetComponent<RectTransform>().position.y < gameObject.transform.parent.parent.GetComponent<RectTransform>().position.y)
         {
             RectTransform rt = gameObject.transform.parent.GetComponent<RectTransform>();
-            rt.localPosition = rt.localPosition + new Vector3(gameObject.transform.parent.GetComponent<RectTransform>().localPosition.x, gameObject.GetComponent<RectTransform>().sizeDelta.y, 0);
+            rt.localPosition = rt.localPosition + new Vector3(0, gameObject.GetComponent<RectTransform>().sizeDelta.y, 0);
         }
     }
 
