@@ -276,7 +276,6 @@ public class SFXManager
 	public void PlayBGMFile(string musicName)
 	{
         if (lastMusic == musicName) return;
-        lastMusic = musicName;
 		AudioClip clip = (AudioClip)Resources.Load(musicName, typeof(AudioClip));
 		if (clip != null)
 		{
@@ -284,6 +283,7 @@ public class SFXManager
 			
 			if (CameraObject != null)
 			{
+				lastMusic = musicName;
 				// add a background music audio source to the camera
 				if (CameraObject.GetComponent<AudioSource>() == null)
 				{
@@ -316,7 +316,6 @@ public class SFXManager
     public void AddNewPlayBGMFile(string musicName)
     {
         if (lastMusic == musicName) return;
-        lastMusic = musicName;
         AudioClip clip = (AudioClip)Resources.Load(musicName, typeof(AudioClip));
         if (clip != null)
         {
@@ -324,6 +323,7 @@ public class SFXManager
 
             if (CameraObject != null)
             {
+                lastMusic = musicName;
                 // add a background music audio source to the camera
                 AudioSource source2 = CameraObject.AddComponent<AudioSource>(); 
                 source2.volume = GetMusicVolume();
@@ -351,13 +351,17 @@ public class SFXManager
 
     public void StopBGM()
     {
+        lastMusic = string.Empty;
         var Cameras = UnityEngine.Object.FindObjectsOfType(typeof(Camera)) as Camera[];
         foreach (var item in Cameras)
         {
             if (null != item.gameObject && null != item.gameObject.GetComponent<AudioSource>())
             {
-                item.gameObject.GetComponent<AudioSource>().Stop();
-                item.gameObject.GetComponent<AudioSource>().clip = null;
+                foreach (AudioSource source in item.gameObject.GetComponents<AudioSource>())
+                {
+                    source.Stop();
+                    source.clip = null;
+                }
             }
         }
     }
@@ -368,7 +372,10 @@ public class SFXManager
         foreach(var item in Cameras)
         {
             if(null != item.gameObject && null != item.gameObject.GetComponent<AudioSource>()) {
-                item.gameObject.GetComponent<AudioSource>().volume = volume;
+                foreach (AudioSource source in item.gameObject.GetComponents<AudioSource>())
+                {
+                    source.volume = volume;
+                }
             }
         }
     }
