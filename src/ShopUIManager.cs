@@ -349,6 +349,8 @@ public class ShopUIManager : MonoBehaviour
 					// Ownership passes to the slot; clearing the reference keeps later previews
 					// from destroying the equipped weapon.
 					weaponInstance = null;
+					tempWeapon = null;
+					tryWeapon = false;
 					currentAnimator.SetInteger("Weapon", 0);
 				}
 				else 
@@ -401,6 +403,8 @@ public class ShopUIManager : MonoBehaviour
 						wpns.SetPositionWeapon(currentItemPosition.automat.Out);
 					}
 					weaponInstance = null;
+					tempWeapon = null;
+					tryWeapon = false;
 					currentAnimator.SetInteger("Weapon", 0);
 				}
 				else
