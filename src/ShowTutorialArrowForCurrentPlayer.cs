@@ -13,17 +13,18 @@ public class ShowTutorialArrowForCurrentPlayer : BaseCommand
     public override void Execute()
     {
         UITutorialModel model = eventData.data as UITutorialModel;
-        // Requires at least two arrow items; with only one, the index below throws.
+        // Requires at least one arrow item; the second one is removed only when present.
         if (model == null || model.arrowItems.Count == 0)
             return;
 
         if (TurnManager.instance != null)
         {
             Player player = TurnManager.instance.GetCurrPlayer();
-            if (player == TurnManager.instance.GetMainPlayer())
+            if (player != null && player.gameObject == TurnManager.instance.GetMainPlayer())
             {
                 // The model is changed in place, so whoever reads it next sees the shorter list.
-                model.arrowItems.Remove(model.arrowItems[1]);
+                if (model.arrowItems.Count > 1)
+                    model.arrowItems.Remove(model.arrowItems[1]);
             }
             else
             {
