@@ -683,12 +683,13 @@ public class Tech_T1_3_toggle_off : ActiveSkill
 	public override void Exit()
 	{
 		
-		var buff = player.getBuffSkillByName("Tech_T1_3_Buff");
+		Player owner = (player.thisAI != null && player.thisAI.owner != null) ? player.thisAI.owner.GetComponent<Player>() : player;
+		var buff = owner.getBuffSkillByName("Tech_T1_3_Buff");
 		
 		if(buff != null)
 		{
 			buff.TimeOfEffect = buff.TimePassed;
-			player.buffs.Remove(buff);
+			owner.buffs.Remove(buff);
 		}
 		
 		
