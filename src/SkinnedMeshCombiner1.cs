@@ -55,26 +55,26 @@ public class SkinnedMeshCombiner1 : MonoBehaviour
             ci.mesh = smr.sharedMesh;
             // vertexCounts is sized by submesh count but indexed per renderer.
             vertexCounts[i] = ci.mesh.vertexCount;
-            // The world matrix is baked into the vertices, so the bind poses below must match that
-            // space.
-            ci.transform = smr.transform.localToWorldMatrix;
+            // The matrix into this object's local space is baked into the vertices, so the bind
+            // poses below must match that space.
+            ci.transform = transform.worldToLocalMatrix * smr.transform.localToWorldMatrix;
             combine.Add(ci);
             // Destroy takes effect at the end of the frame, so meshes and bones read in this loop
             // are still valid.
-            Destroy(smr.gameObject); 
+            if (smr.gameObject != gameObject) Destroy(smr.gameObject); 
         }
         List<Matrix4x4> bindposes = new List<Matrix4x4>();
         for (int i = 0; i < transforms.Count; i++)
         {
             // One bind pose per entry in transforms, in the same order as the bones assigned
             // below.
-            bindposes.Add(transforms[i].worldToLocalMatrix * transform.worldToLocalMatrix);
+            bindposes.Add(transforms[i].worldToLocalMatrix * transform.localToWorldMatrix);
         }
-        SkinnedMeshRenderer smrNew = gameObject.AddComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer smrNew = GetComponent<SkinnedMeshRenderer>();
+        if (smrNew == null) smrNew = gameObject.AddComponent<SkinnedMeshRenderer>();
         smrNew.sharedMesh = new Mesh();
-        // Submeshes are merged into one, and transforms are applied, unlike Combine which also
-        // sets lightmap scale data.
-        smrNew.sharedMesh.CombineMeshes(combine.ToArray(), true, false);
+        // Submeshes are merged into one, and transforms are applied, as in Combine.
+        smrNew.sharedMesh.CombineMeshes(combine.ToArray(), true, true);
         Material material = new Material(Shader.Find("Diffuse"));
         smrNew.bones = transforms.ToArray();
         smrNew.sharedMesh.boneWeights = boneWeights.ToArray();
@@ -129,16 +129,17 @@ public class SkinnedMeshCombiner1 : MonoBehaviour
             CombineInstance ci = new CombineInstance();
             ci.mesh = smr.sharedMesh;
             vertexCounts[i] = ci.mesh.vertexCount;
-            ci.transform = smr.transform.localToWorldMatrix;
+            ci.transform = transform.worldToLocalMatrix * smr.transform.localToWorldMatrix;
             combine.Add(ci);
-            Destroy(smr.gameObject);
+            if (Application.isPlaying && smr.gameObject != gameObject) Destroy(smr.gameObject);
         }
         List<Matrix4x4> bindposes = new List<Matrix4x4>();
         for (int i = 0; i < transforms.Count; i++)
         {
-            bindposes.Add(transforms[i].worldToLocalMatrix * transform.worldToLocalMatrix);
+            bindposes.Add(transforms[i].worldToLocalMatrix * transform.localToWorldMatrix);
         }
-        SkinnedMeshRenderer smrNew = gameObject.AddComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer smrNew = GetComponent<SkinnedMeshRenderer>();
+        if (smrNew == null) smrNew = gameObject.AddComponent<SkinnedMeshRenderer>();
         smrNew.sharedMesh = new Mesh();
         smrNew.sharedMesh.CombineMeshes(combine.ToArray(), true, true);
         Material material = new Material(Shader.Find("Diffuse"));
@@ -147,5 +148,12 @@ public class SkinnedMeshCombiner1 : MonoBehaviour
         smrNew.sharedMesh.boneWeights = boneWeights.ToArray();
         smrNew.sharedMesh.bindposes = bindposes.ToArray();
         smrNew.sharedMesh.RecalculateBounds();
+        if (!Application.isPlaying)
+        {
+            foreach (SkinnedMeshRenderer smr in meshFilters)
+            {
+                if (smr != null && smr.gameObject != gameObject) DestroyImmediate(smr.gameObject);
+            }
+        }
     }
 }
