@@ -151,7 +151,9 @@ public class Tech_T2_1 : ActiveSkill
 		if (targetGO != null && (player!=null)) {
 			// Debuff is added before the direct damage so it is attached even if this hit kills
 			// the target.
-			targetGO.GetComponent<Player> ().debuffs.Add (new Tech_T2_1_Debuff (targetGO, player));
+			Player targetPlayer = targetGO.GetComponent<Player> ();
+			if (targetPlayer != null)
+				targetPlayer.debuffs.Add (new Tech_T2_1_Debuff (targetGO, player));
 			AttackInfo attack = new AttackInfo ();
 
 			attack.hitEnum = AttackInfo.HitEnum.One_Shot;
