@@ -143,8 +143,10 @@ public class Tech_T3_1 : ActiveSkill
 
 	public override void Exit()
 	{
-        GameObject hitInstance = Instantiate(GameManager.instance.GetComponent<SkillsManager> ().FocusHit, targetGO.transform.position + Vector3.up * 1.5f, Quaternion.identity) as GameObject;
-        Destroy(hitInstance, 3 );
+        if (targetGO != null) {
+            GameObject hitInstance = Instantiate(GameManager.instance.GetComponent<SkillsManager> ().FocusHit, targetGO.transform.position + Vector3.up * 1.5f, Quaternion.identity) as GameObject;
+            Destroy(hitInstance, 3 );
+        }
         if (targetGO != null && player!=null) {
 			Player target= targetGO.GetComponent<Player>();
 
