@@ -57,14 +57,11 @@ public class Tech_T3_3 : ActiveSkill
 			waitStart = true;
 			yield return new WaitForEndOfFrame();
 		}
-		if (waitStart && Time.time < time + 1)
+		while (waitStart && Time.time < time + 1)
 		{
 			yield return new WaitForEndOfFrame();
 		}
-		else
-		{
-			waitEnd = true;
-		}
+		waitEnd = true;
 		if (waitEnd) {
 			yield break;
 		}
