@@ -181,7 +181,7 @@ public class TurnManagerLocal : ITurnManager {
 					i++;
 					Log.Write("Player " + (i) + ": " + pl.gameObject.name);
 				}
-				Log.Write("Curr player: " + GetCurrPlayer().name);
+				Log.Write("Curr player: " + (GetCurrPlayer() != null ? GetCurrPlayer().name : "null"));
 			}
 			if (GetCurrPlayer() != null && turnStarted) {
 				GetCurrPlayer().TurnUpdate();
@@ -269,7 +269,7 @@ public class TurnManagerLocal : ITurnManager {
 			} else	{
 				// With noIcrememnt set, the index is kept so it lands on whoever moved into the
 				// removed slot, and it is reset to 0 if that slot is now past the end.
-				if (GetCurrPlayer() == null && currentPlayerIndex > 0) {
+				if ((GetCurrPlayer() == null || currentPlayerIndex >= players.Count) && currentPlayerIndex > 0) {
 					currentPlayerIndex = 0;
 				}
 			}
@@ -308,11 +308,13 @@ public class TurnManagerLocal : ITurnManager {
 				Log.Write("Incemeted turn number", "size=15", "color=blue");
 			}
 		} else {
-			if (GetCurrPlayer() == mainPlayer.GetComponent<Player>()) {
+			if (mainPlayer != null && GetCurrPlayer() == mainPlayer.GetComponent<Player>()) {
 				TurnNumber ++;
 			}
 		}
-		latePlayer = GetCurrPlayer().gameObject;
+		if (GetCurrPlayer() != null) {
+			latePlayer = GetCurrPlayer().gameObject;
+		}
 	}
 
 	public void SetTurnStart (bool state) {
