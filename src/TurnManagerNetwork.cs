@@ -18,6 +18,7 @@ public class TurnManagerNetwork : ITurnManager {
 	private bool turnStarted = false;
 
 	private bool isTurnUpdate = false;
+	private int navMeshEnableId = 0;
 	public TurnManagerNetwork () {
 	}
 
@@ -158,7 +159,7 @@ public class TurnManagerNetwork : ITurnManager {
 					i++;
 					Log.Write("Player " + (i) + ": " + pl.gameObject.name);
 				}
-				Log.Write("Curr player: " + GetCurrPlayer().name);
+				Log.Write("Curr player: " + (GetCurrPlayer() != null ? GetCurrPlayer().name : "none"));
 			}
 			if (GetCurrPlayer() != null && turnStarted) {
 				GetCurrPlayer().TurnUpdate();
@@ -168,6 +169,7 @@ public class TurnManagerNetwork : ITurnManager {
 	}
 	
 	private IEnumerator lateNavMeshAgentEnable() {
+		int _id = ++navMeshEnableId;
 		NavMeshHit hit;
 		// Unlike the local variant, this has no timeout and no null checks; it waits until the
 		// current player is on the navmesh.
@@ -192,7 +194,7 @@ public class TurnManagerNetwork : ITurnManager {
 			yield return new WaitForEndOfFrame();
 		}
 		
-		if (GetCurrPlayer() != null) {
+		if (_id == navMeshEnableId && GetCurrPlayer() != null) {
 			GetCurrPlayer().TurnStart();
 		}
 	}
@@ -315,7 +317,7 @@ public class TurnManagerNetwork : ITurnManager {
 			}
 			
 		} else	{
-			if (GetCurrPlayer() == null && currentPlayerIndex > 0) {
+			if ((GetCurrPlayer() == null || currentPlayerIndex >= players.Count) && currentPlayerIndex > 0) {
 				currentPlayerIndex = 0;
 			}
 		}
