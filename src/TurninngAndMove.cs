@@ -172,7 +172,7 @@ public class TurninngAndMove : Action
                 
 			}
 		} 
-		else if (speedLerp != 0 && Mathf.Abs(Quaternion.Angle(player.transform.rotation, lookRotation)) > InaccuracyAngle)
+		else while (speedLerp != 0 && Mathf.Abs(Quaternion.Angle(player.transform.rotation, lookRotation)) > InaccuracyAngle)
 		{
 			player.transform.rotation = Quaternion.Slerp(player.transform.rotation, lookRotation, speedLerp * Time.deltaTime);
 			yield return new WaitForEndOfFrame();
