@@ -223,7 +223,7 @@ public class TurretMove : Action
 
 		//Start rotate to enemy
 
-		if (player.GetComponent<AIPlayer> () != null && player.GetComponent<AIPlayer> ().GetBestTarget () == null) {
+		if (player.GetComponent<AIPlayer> () == null || player.GetComponent<AIPlayer> ().GetBestTarget () == null) {
 			yield break;
 		}
 		turn = new TurretTurning (player, player.GetComponent<AIPlayer> ().GetBestTarget ().transform.position, _rotateSpeed);
