@@ -76,8 +76,8 @@ public class UIBoostersPopUpView : BaseView
                 levelloadAction();
         });
 
-        // LoadBoosters appends to the list without clearing it, so a second LoadView grows it past
-        // three entries.
+        // LoadBoosters appends to the list, so it is cleared first to keep exactly three entries.
+        boosters.Clear();
         LoadBoosters();
 
         bool isAnyBoosterAvailable = false;
