@@ -126,7 +126,7 @@ public class UICityScreenView : BaseView
         // hasSubscription.
         CheckForSubscription();
         CalculatePoints();
-        // This adds a listener to pvpPoints without removing earlier ones first, unlike the
+        // This replaces the listener on pvpPoints, removing earlier ones first, like the
         // buttons below.
         InstallPointsListeners();
         GetComponent<Canvas>().worldCamera = GameObject.Find("UIMain Camera").GetComponent<Camera>();
@@ -856,6 +856,7 @@ public class UICityScreenView : BaseView
 
         }
 
+        pvpPoints.onClick.RemoveAllListeners();
         pvpPoints.onClick.AddListener(() =>
         {
           
