@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using strange.extensions.mediation.impl;
 using strange.extensions.injector.api;
+using System.Globalization;
 
 public class UICreateCharacterView : BaseView {
 	public UICreateCharacterModel.LastScreenState lastscreen;
@@ -89,6 +90,8 @@ public class UICreateCharacterView : BaseView {
 		// A new model per load, so the preview and save never reuse a character from an earlier
 		// visit.
 		charModel = new CharacterBuildModel();
+		chosenCorp = default(CorporationState);
+		chosenClass = default(ClasesStateEnum);
 		//localisation
 		screenTitle.text = texts.GetLocalizationText("ui.createCharacter.title");
 		corpTitle.text = texts.GetLocalizationText("ui.corporation.title");
@@ -484,12 +487,12 @@ public class UICreateCharacterView : BaseView {
 	
 	/// <summary>
 	/// Parses "r,g,b" into a Color with alpha 1. It needs at least three comma-separated numbers,
-	/// or it throws. Parsing follows the current culture's decimal separator.
+	/// or it throws. Parsing uses the invariant culture, so the decimal separator is a dot.
 	/// </summary>
 	private Color parseColor(string color_string){
-		float r = float.Parse(color_string.Split(new char[]{','})[0]);
-		float g = float.Parse(color_string.Split(new char[]{','})[1]);
-		float b = float.Parse(color_string.Split(new char[]{','})[2]);
+		float r = float.Parse(color_string.Split(new char[]{','})[0], CultureInfo.InvariantCulture);
+		float g = float.Parse(color_string.Split(new char[]{','})[1], CultureInfo.InvariantCulture);
+		float b = float.Parse(color_string.Split(new char[]{','})[2], CultureInfo.InvariantCulture);
 		
 		return new Color(r,g,b);
 	}
