@@ -59,6 +59,7 @@ public class UIDailyMissionView : BaseView {
     int selectedChapter;
 	int selectedMission = 1;
 	string selectedDaily = string.Empty;
+	private List<Coroutine> timerCoroutines = new List<Coroutine>();
 
 	/// <summary>
 	/// Returns the first entry with a matching key, or -1 when none matches.
@@ -86,9 +87,10 @@ public class UIDailyMissionView : BaseView {
 		foreach(SaveObjectStringString daily in (charModel.dailies_in_update.ToArray())){
 			if(daily != null){
 				if(daily.key == _name){
-					// DateTime.Parse runs before the empty check on the next line, so an empty
-					// value throws here rather than falling through to the unlocked branch.
-					DateTime daily1Date = DateTime.Parse(daily.value);
+					// An empty or unparsable value yields DateTime.MinValue, so the entry falls
+					// through to the unlocked branch.
+					DateTime daily1Date;
+					DateTime.TryParse(daily.value, out daily1Date);
                     float recotTimeOfTheDaily = BalanceManager.Instance.GetI(daily.key + "." + restoreKey, 180);
 					if(daily1Date.AddMinutes(recotTimeOfTheDaily) > DateTime.Now && daily.value != string.Empty){
 
@@ -102,7 +104,7 @@ public class UIDailyMissionView : BaseView {
 						// it shows "02:5:3", and from 10 hours up it shows an extra digit.
 						TimeSpan _tSpan = daily1Date.AddMinutes(recotTimeOfTheDaily) - DateTime.Now;
 						missions[_index].transform.FindChild("Timer").GetComponent<Text>().text = "0"+_tSpan.Hours.ToString() + ":" + _tSpan.Minutes.ToString() + ":" + _tSpan.Seconds.ToString();
-						StartCoroutine(Timer(missions[_index].transform.FindChild("Timer").GetComponent<Text>(),_tSpan));
+						timerCoroutines.Add(StartCoroutine(Timer(missions[_index].transform.FindChild("Timer").GetComponent<Text>(),_tSpan)));
 					}else{
 						missions[_index].transform.FindChild("Timer").gameObject.SetActive(false);
 
@@ -181,7 +183,11 @@ public class UIDailyMissionView : BaseView {
     /// first to keep a single entry.
     /// </summary>
     public void LoadView(){
-		for (int i = 0; i < charModel.dailies_in_update.Count; i++) {
+		foreach (Coroutine timerCoroutine in timerCoroutines) {
+			StopCoroutine(timerCoroutine);
+		}
+		timerCoroutines.Clear();
+		for (int i = 0; charModel.dailies_in_update != null && i < charModel.dailies_in_update.Count; i++) {
 			Log.Write("ON LOADED:"+charModel.dailies_in_update[i].key + " and value " + charModel.dailies_in_update[i].value);
 		}
         screenMapModel.screenMapStack.Push(EventGlobal.E_UIShowDailyMission);
@@ -233,7 +239,7 @@ public class UIDailyMissionView : BaseView {
             SaveLoadDelete.iNeedRecover = false;
 		}
 
-		// This null check comes after the list was already read at the top of the method.
+		// The list is created here when it does not exist yet.
 		if (charModel.dailies_in_update == null) {
 			charModel.dailies_in_update = new List<SaveObjectStringString>();
 		}
