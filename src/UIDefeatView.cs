@@ -45,8 +45,8 @@ public class UIDefeatView : BaseView {
 
 		CharacterBuildModel.instance.UpdateField (charModel);
 
-		// In a networked match the achievement is counted here and again below, so it gets two
-		// increments per defeat.
+		// In a networked match the achievement is counted here; the count below covers every
+		// other defeat.
 		if (networkCache != null && networkCache.isNetworking == true) {
 			MakingAchievement ();
 			dispatcher.Dispatch(EventGlobal.E_WWPlayerDefeat);
@@ -73,7 +73,9 @@ public class UIDefeatView : BaseView {
 		StartCoroutine(Anim());
 		Ok.transform.GetComponent<Text>().text = texts.GetLocalizationText("ui.exit");
 		ClearBoosters ();
-		MakingAchievement ();
+		if (!_itsPVP) {
+			MakingAchievement ();
+		}
 
         StartCoroutine(WaitForVFXActivation());
     }
