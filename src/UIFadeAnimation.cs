@@ -51,8 +51,8 @@ public class UIFadeAnimation : MonoBehaviour
 		{
 			_objectImage = base.gameObject.GetComponent<Text>();
 		}
-		// A new enumerator is made on every enable. Stop halts only this one, not fades started
-		// through Play.
+		// A new enumerator is made on every enable. Play replaces it, so Stop halts the fade
+		// started last.
 		play = PlayCor(null);
 		if (StartOnEnable)
 		{
@@ -111,6 +111,7 @@ public class UIFadeAnimation : MonoBehaviour
 				_objectImage.color = new Color(_objectImage.color.r, _objectImage.color.g, _objectImage.color.b, _from);
 				_from = from;
 				step = 0f;
+				yield return null;
 			}
 		}
 		if (playStyle == PlayStyle.PingPong)
@@ -140,6 +141,7 @@ public class UIFadeAnimation : MonoBehaviour
 				}
 				_from = from;
 				_to = to;
+				yield return null;
 			}
 		}
 		Stop();
@@ -151,7 +153,12 @@ public class UIFadeAnimation : MonoBehaviour
 	/// </summary>
 	public void Play(FinishAction action = null)
 	{
-		StartCoroutine(PlayCor(action));
+		if (play != null)
+		{
+			StopCoroutine(play);
+		}
+		play = PlayCor(action);
+		StartCoroutine(play);
 	}
 
 	public void Stop()
