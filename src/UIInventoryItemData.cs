@@ -33,10 +33,12 @@ public class UIInventoryItemData : MonoBehaviour {
 		
 		// Iterate over a copy, because a finished entry is removed from item_in_upgrade inside the
 		// loop.
+		bool found = false;
 		foreach (var elem in CharacterBuildModel.instance.item_in_upgrade.ToArray())
 		{
 			if (elem.key == itemModel.systemName)
 			{
+				found = true;
 				DateTime parsedTime;
 				parsedTime = new System.DateTime();
 				// If parsing fails, parsedTime stays DateTime.MinValue, so diff is huge and the
@@ -84,9 +86,10 @@ public class UIInventoryItemData : MonoBehaviour {
 			}
 			else
 			{
-				// Entries for other items also reach here, so inUpgrade is reset whenever the last
-				// entry checked belongs to another item.
-				itemModel.inUpgrade = false;
+				// Entries for other items also reach here; inUpgrade is reset only while this
+				// item's entry has not been found.
+				if (!found)
+					itemModel.inUpgrade = false;
 			}
 			
 		}
