@@ -83,14 +83,14 @@ public class UIManager : MonoBehaviour
 	public GameObject ServiceInformation;
 
 	/// <summary>
-	/// Built once and cached in comics. The async load started here fills comicsPrefab only when
-	/// the coroutine finishes, not during this call.
+	/// Built once and cached in comics. When comicsPrefab is not cached yet, it is loaded
+	/// synchronously during this call.
 	/// </summary>
 	public GameObject Comics {
 		get{ 
 			if (comics == null) {
 				if (comicsPrefab == null) {
-					LoadPrefabAsync (GlobalData.levelName + "Comics");
+					comicsPrefab = Resources.Load ("Prefabs/UI/" + GlobalData.levelName + "Comics") as GameObject;
 
 					comics = InstantiateScrOnly (comicsPrefab);
 					return comics;
