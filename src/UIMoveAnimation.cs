@@ -113,6 +113,7 @@ public class UIMoveAnimation : MonoBehaviour
 					end = true;
 					_to = from;
 				}
+				yield return null;
 			}
 		}
 		Stop();
@@ -123,7 +124,12 @@ public class UIMoveAnimation : MonoBehaviour
 		// Unity's overloaded null check means a destroyed component starts nothing.
 		if (!(this == null) && !(base.gameObject == null))
 		{
-			StartCoroutine(PlayCor(action));
+			if (play != null)
+			{
+				StopCoroutine(play);
+			}
+			play = PlayCor(action);
+			StartCoroutine(play);
 		}
 	}
 
