@@ -112,6 +112,7 @@ public class UIMoveAnimationAnchored : MonoBehaviour
 					end = true;
 					_to = from;
 				}
+				yield return null;
 			}
 		}
 		Stop();
@@ -123,7 +124,9 @@ public class UIMoveAnimationAnchored : MonoBehaviour
 		// check.
 		if (!(this == null) && !(base.gameObject == null) && base.gameObject.activeInHierarchy)
 		{
-			StartCoroutine(PlayCor(action));
+			Stop();
+			play = PlayCor(action);
+			StartCoroutine(play);
 		}
 	}
 
