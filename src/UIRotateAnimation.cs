@@ -64,7 +64,7 @@ public class UIRotateAnimation : MonoBehaviour
 			while (true)
 			{
 				// _to is the amount left to turn, counted down by each frame's step. Its sign sets
-				// the direction, and the last short step is replaced by setting the angle to to.
+				// the direction, and the last short step is replaced by setting the angle to from plus to.
 				if (_to >= 0f)
 				{
 					float rotation = speed * Time.unscaledDeltaTime;
@@ -75,7 +75,7 @@ public class UIRotateAnimation : MonoBehaviour
 					}
 					else
 					{
-						base.transform.localEulerAngles = new Vector3(0f, 0f, to);
+						base.transform.localEulerAngles = new Vector3(0f, 0f, _from + to);
 						_to = to;
 						break;
 					}
@@ -90,7 +90,7 @@ public class UIRotateAnimation : MonoBehaviour
 					}
 					else
 					{
-						base.transform.localEulerAngles = new Vector3(0f, 0f, to);
+						base.transform.localEulerAngles = new Vector3(0f, 0f, _from + to);
 						_to = to;
 						break;
 					}
