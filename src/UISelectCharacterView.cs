@@ -205,6 +205,7 @@ public class UISelectCharacterView : BaseView
                         // index.
                         SaveLoadDelete._user.characters.RemoveAt(chatacterSelectModel.selectedCharacterId);
                         SaveLoadDelete._user.inventory.RemoveAt(chatacterSelectModel.selectedCharacterId);
+                        chatacterSelectModel.selectedCharacterId = SaveLoadDelete._user.lastPlayedCharacterId;
                         dispatcher.Dispatch(EventGlobal.E_SaveProgress);
                         LoadItems();
                     }
@@ -431,6 +432,7 @@ public class UISelectCharacterView : BaseView
         PopUpModel PopUpWarning = new PopUpModel(PopUpModel.PopUpType.PopUpWarning, texts.GetLocalizationText("ui.noads.title"), texts.GetLocalizationText("ui.noads.descr"), delegate (PopUpReturnModel Result)
         {
             Log.Warning("There is no video available!");
+            dispatcher.Dispatch(EventGlobal.E_UIPopUpHide);
         }, null, new Color(), true);
 
         dispatcher.Dispatch(EventGlobal.E_UIPopUpShow, PopUpWarning);
