@@ -1206,13 +1206,13 @@ public class UIShopView : BaseView
                     // A weapon is shown if it has no class type, matches the class weapon type, or
                     // is a pistol.
                     if (itemType == ItemType.weappons &&
-                        node ["items"] ["item" + i] ["ClassWeaponType"].Value != null &&
+                        node ["items"] ["item" + i] ["ClassWeaponType"].Value != string.Empty &&
                         node ["items"] ["item" + i] ["ClassWeaponType"].Value != _weappType &&
                         node ["items"] ["item" + i] ["ClassWeaponType"].Value != "pistol")
                     {
                         continue;
                     }else if (itemType == ItemType.armor &&
-                        node ["items"] ["item" + i] ["ForClass"].Value != null &&
+                        node ["items"] ["item" + i] ["ForClass"].Value != string.Empty &&
                         node ["items"] ["item" + i] ["ForClass"].Value != selectedCharModel.className.ToString())
                     {
                         continue;

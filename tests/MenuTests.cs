@@ -81,7 +81,7 @@ public class MenuTests : CityTest
 
 		Click("UIShop/armor");
 		Engine.Frame();
-		Assert.Equal(new[] { "ShopItem5" }, Names("UIShop/Content"));
+		Assert.Equal(new[] { "ShopItem4", "ShopItem5" }, Names("UIShop/Content"));
 		Click("UIShop/activeItem");
 		Engine.Frame();
 		Assert.Contains("ShopItem8", Names("UIShop/Content"));
