@@ -3,8 +3,8 @@ using System;
 using strange.extensions.mediation.api;
 
 /// <summary>
-/// Opens the item upgrade popup and initialises it with the item payload, but only when a new
-/// instance is created.
+/// Opens the item upgrade popup and initialises it with the item payload, whether a new
+/// instance is created or an existing one is shown again.
 /// </summary>
 public class UIShowItemUpgradePopupCommand : BaseCommand
 {    
@@ -58,8 +58,17 @@ public class UIShowItemUpgradePopupCommand : BaseCommand
         else
         {
             
-            // Re-showing an existing popup does not call InitView again, so a new payload is
-            // ignored.
+            // Re-showing an existing popup calls InitView and LoadView again with the current payload.
+            UIItenUpgradePopUpView existingView = _UIDefeat.GetComponent<UIItenUpgradePopUpView>();
+            if (existingView)
+            {
+                ItemTransferModel existingModel = (ItemTransferModel) eventData.data;
+                if (existingModel != null)
+                {
+                    existingView.InitView(existingModel);
+                    existingView.LoadView();
+                }
+            }
             if (convas != null)
             {
                 convas.enabled = true;
