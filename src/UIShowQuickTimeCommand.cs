@@ -3,8 +3,8 @@ using System;
 using strange.extensions.mediation.api;
 
 /// <summary>
-/// Hides the main menu and opens the mini-game, initialising it with the skill payload only on
-/// first creation.
+/// Hides the main menu and opens the mini-game, initialising it with the skill payload each time
+/// it is opened.
 /// </summary>
 public class UIShowQuickTimeCommand : BaseCommand
 {       
@@ -51,8 +51,12 @@ public class UIShowQuickTimeCommand : BaseCommand
         }
         else
         {
-            // Re-showing an existing mini-game does not call Init again, so a new skill payload is
-            // ignored.
+            // Re-showing an existing mini-game calls Init again with the new skill payload.
+            UIQuickTimeView existingView = UIQuickTimeScreen.GetComponent<UIQuickTimeView>();
+            if (existingView && eventData.data != null)
+            {
+                existingView.Init(eventData.data as ActiveSkill);
+            }
             if (convas != null)
             {
                 convas.enabled = true;
