@@ -12,6 +12,7 @@ public class UITextTypingAnimation : MonoBehaviour
     private string _inputText;
     private char[] _inputArray;
     private AudioSource audioSource;
+    private bool _typing;
 
     [SerializeField]
     private int clipIndex;
@@ -22,6 +23,19 @@ public class UITextTypingAnimation : MonoBehaviour
         {
             audioSource = GetComponent<AudioSource>();
             StartCoroutine(TextTyping());
+        }
+        else if (_typing)
+        {
+            StartCoroutine(TextTyping());
+        }
+    }
+
+    public void OnDisable()
+    {
+        if (_typing)
+        {
+            StopAllCoroutines();
+            GetComponent<UnityEngine.UI.Text>().text = _inputText;
         }
     }
 
@@ -35,7 +49,10 @@ public class UITextTypingAnimation : MonoBehaviour
         // The parent must carry a ComicsUIManager. While it is skipping, the text is left whole.
         if (transform.parent.GetComponent<ComicsUIManager>().skip)
         { yield break; }
+        if (audioSource == null)
+        { audioSource = GetComponent<AudioSource>(); }
         _inputText = GetComponent<UnityEngine.UI.Text>().text;
+        _typing = true;
         // The full string is copied into _inputText before the Text is cleared, so nothing is
         // lost.
         GetComponent<UnityEngine.UI.Text>().text = string.Empty;
@@ -51,6 +68,7 @@ public class UITextTypingAnimation : MonoBehaviour
             // speed is characters per second: 1 waits 1 s per character, 20 waits 0.05 s.
             yield return new WaitForSeconds(1 / speed);
         }
+        _typing = false;
     }
 
     private AudioClip Next()
