@@ -49,7 +49,7 @@ public class UiCharacterRotation : MonoBehaviour, IDragHandler, IPointerDownHand
             desiredAngle = (platform.rotation * Quaternion.Euler(0, x, 0)).eulerAngles;
             currentAngle = desiredAngle;
             if (invert)
-            { currentAngle *= -1; }
+            { currentAngle = (platform.rotation * Quaternion.Euler(0, -x, 0)).eulerAngles; }
             platform.rotation = Quaternion.Euler(currentAngle);
         }
     }
