@@ -169,7 +169,7 @@ public class UserPlayer : Player
                 {
                     Log.Error("eventData.data as NetworkingEventJsonModel == null");
 
-                    return;
+                    continue;
                 }
 
                 Log.Write(" WWAIT FOR COMAND FROm SRVER");
