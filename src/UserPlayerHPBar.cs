@@ -50,7 +50,7 @@ public class UserPlayerHPBar : MonoBehaviour {
     /// instead of animating from an old value.
     /// </summary>
     int _lastHp = -1;
-    int _lastShieldHp;
+    int _lastShieldHp = -1;
 
     float shiningTime = 2f;
     float shiningSpeed = 1f;
@@ -419,14 +419,18 @@ public class UserPlayerHPBar : MonoBehaviour {
             for (int i = 0; i < 3; i++)
                 bar.transform.GetChild(i).GetComponent<Image>().color = hpBarUsualColor;
 
-        // Zero health still leaves index 0, so all segments are hidden explicitly. Only the health
-        // marker is checked, even when this call is for the shield bar.
-        if (current == 0 && _lastHp != -1)
+        // Zero health still leaves index 0, so all segments are hidden explicitly. The marker of
+        // the bar being drawn is checked and reset to -1, so the next nonzero value redraws directly.
+        if (current == 0 && (_hpBar ? _lastHp : _lastShieldHp) != -1)
         {
             for (int i = 0; i < bar.transform.childCount; i++)
             {
                 bar.transform.GetChild(i).gameObject.SetActive(false);                
             }
+            if (_hpBar)
+                _lastHp = -1;
+            else
+                _lastShieldHp = -1;
         }
     }
     #endregion
