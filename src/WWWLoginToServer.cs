@@ -8,7 +8,7 @@ public class WWWLoginToServer : BaseCommand
 {
   public override void Execute()
   {
-    // Retained across the chain of async requests; the success path and the failed known-id login
+    // Retained across the chain of async requests; the success path and every error path
     // call Release.
     Retain();
     
@@ -34,6 +34,7 @@ public class WWWLoginToServer : BaseCommand
 		{
 			if(result.jsonNode["errors"] != null){
 				Log.Error("Server ERROR:" + result.jsonNode["errors"].ToString());
+				Release();
 			}
 			else{
 				// A positive stored id means an existing account; otherwise a new one is
@@ -67,17 +68,19 @@ public class WWWLoginToServer : BaseCommand
 					{
 						if(resultregister.errorResult){
 							Log.Error("Server ERROR:" + WWWResult.lastServerError);
+							Release();
 						}
 						else{
 							try
 							{
-								// If the id cannot be parsed, 1 is used as the server id.
+								// If the id cannot be parsed, the login is abandoned.
 								networkCache.PlayerServerID = int.Parse(resultregister.jsonNode["user_id"].Value);
 							}
 							catch(System.Exception e)
 							{
 								Log.Write(e.ToString(), "");
-								networkCache.PlayerServerID = 1;
+								Release();
+								return;
 							}
 							networkCache.user_id = networkCache.PlayerServerID;
 							
@@ -88,6 +91,7 @@ public class WWWLoginToServer : BaseCommand
 							dispatcher.Dispatch (EventGlobal.E_Www, new WWWModel ("auth/login", json2, resultlogin => {
 								if(resultlogin.errorResult){
 									Log.Error("Server ERROR:" + WWWResult.lastServerError);
+									Release();
 								}
 								else{
 									Login ();
