@@ -178,11 +178,11 @@ public class Warrior_T2_1_Buff : BuffSkill
             GameObject.Destroy(shine, 0.5f);
         }
 
-        // The fraction is read from the min-shield key as a float, default 0.3: with 200 max HP
+        // The fraction is read from the shield percent key as a float, default 0.3: with 200 max HP
         // the shield is 60.
-        shieldMaxHP += (int)(playerClass.resultParams.MaxHP * BalanceManager.Instance.GetF("Destructor.Skill.T2.minHpShield", 0.3f));
+        shieldMaxHP += (int)(playerClass.resultParams.MaxHP * BalanceManager.Instance.GetF(Warrior_T2_1.KEY_HP_SHIELD_PERCENT, 0.3f));
         shieldHP += shieldMaxHP;
-        // The same key read as an int sets the floor, default 30: with 50 max HP the computed 15
+        // The min-shield key read as an int sets the floor, default 30: with 50 max HP the computed 15
         // is raised to 30. shieldMaxHP stays unclamped.
         if(shieldHP < BalanceManager.Instance.GetI("Destructor.Skill.T2.minHpShield", 30))
         {
