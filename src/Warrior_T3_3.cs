@@ -46,6 +46,9 @@ public class Warrior_T3_3 : ActiveSkill
 
 		targetGO = MapManager.instance.TileToIngameObject(_targetTile).gameObject;
 
+		// With no qualifying neighbour, the player stays on its own tile.
+		tileToBlink = player.onTile;
+
 		// Takes the first passable neighbour within 45 degrees of the target's back, the direction
 		// opposite its forward. Vector3.Angle returns 0 to 180, so only the upper bound filters.
 		foreach (Tile tile in targetGO.GetComponent<IngameObject>().onTile.neighbors)
