@@ -79,9 +79,8 @@ public class WeaponChangeAction : Action
                 {
                     idleBaseLayer = true;
                     string str =  playerPerform.playerInventory.currentWeapon.WeaponWeightType.ToString() + " Weapon.Idle";
-                    // The crouch flag is read from the performing player's animator even when this
-                    // coroutine is watching the copy's animator.
-                    hashAnimationDeEquipWeapon = Animator.StringToHash(player.animator.GetBool("Crouch") ? "Crouch.Idle" : playerPerform.playerInventory.currentWeapon.WeaponWeightType.ToString() + " Weapon.Idle");
+                    // The crouch flag is read from the animator this coroutine is watching.
+                    hashAnimationDeEquipWeapon = Animator.StringToHash(animator.GetBool("Crouch") ? "Crouch.Idle" : playerPerform.playerInventory.currentWeapon.WeaponWeightType.ToString() + " Weapon.Idle");
                 }
             }
             
