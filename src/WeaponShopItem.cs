@@ -56,8 +56,8 @@ public class WeaponShopItem : MonoBehaviour {
     public int range;
 
     /// <summary>
-    /// Rebuilds every visible part of the card from the current field values; each call adds
-    /// another listener to the buttons rather than replacing the old ones.
+    /// Rebuilds every visible part of the card from the current field values; each call replaces
+    /// the listeners that earlier calls added to the buttons.
     /// </summary>
     public void redrawItem()
     {
@@ -210,6 +210,8 @@ public class WeaponShopItem : MonoBehaviour {
         // Equiped offers take off plus sell, Bought offers put on plus sell, and Available offers
         // only buy. Buttons hidden for Available or Unavailable are never shown again here, so a
         // later status change needs them reactivated elsewhere.
+        transform.FindChild("TopButton").GetComponent<Button>().onClick.RemoveAllListeners();
+        transform.FindChild("BottomButton").GetComponent<Button>().onClick.RemoveAllListeners();
         switch (itemStatus)
         {
             case "Equiped":
