@@ -131,8 +131,8 @@ public abstract class Weapons : Item
                 return weaponDamageMin/2;
             }
             // The float overload includes both ends, so with min 10 and max 20 the result can be
-            // anything from 10 to 21.
-            return UnityEngine.Random.Range(weaponDamageMin, weaponDamageMax + 1f);
+            // anything from 10 to 20.
+            return UnityEngine.Random.Range(weaponDamageMin, weaponDamageMax);
         }
     }
     /// <summary>
