@@ -26,5 +26,6 @@ public class WinCondition_KillEnemies : MonoBehaviour {
         }
 
         GameManager.instance.Win();
+        enabled = false;
 	}
 }
