@@ -82,7 +82,7 @@ public class intro : MonoBehaviour
         GameObject[] objects = GameObject.FindObjectsOfType<GameObject>();
         foreach (GameObject go in objects)
         {
-            if (go.GetComponent<iCloudUseExample>() == null && go.GetComponent<iCloudManager>() == null && go.GetComponent<IOSNotificationController>() && go.GetComponent<IOSNativeUtility>() && !go.name.Contains("prime[31]"))
+            if (go.GetComponent<iCloudUseExample>() == null && go.GetComponent<iCloudManager>() == null && go.GetComponent<IOSNotificationController>() == null && go.GetComponent<IOSNativeUtility>() == null && !go.name.Contains("prime[31]"))
             {
                 if (go.GetComponent<CoroutineWorker>())
                 {
@@ -137,6 +137,7 @@ public class intro : MonoBehaviour
                         yield return new WaitForSeconds(1f / spriteAnimation.frame);
                     }
                 }
+                yield return null;
             }
         }
 
