@@ -179,8 +179,8 @@ public class ArmorShopItem : MonoBehaviour
             transform.FindChild("Stat_2").GetChild(1).GetComponent<Text>().text = string.Empty;
         }
 
-        // No listeners are cleared before adding, so redrawing the same row repeats every action
-        // on one click.
+        transform.FindChild("TopButton").GetComponent<Button>().onClick.RemoveAllListeners();
+        transform.FindChild("BottomButton").GetComponent<Button>().onClick.RemoveAllListeners();
         switch (itemStatus)
         {
             // An equipped item can be taken off or sold back for price, shown in green as income.
