@@ -37,16 +37,13 @@ public class GrenadeStunningActiveItem : ActiveItem
             WeaponsManager.instance.GetActiveItemObject("Grenade_Stunning"));
         granade.transform.position = player.leftHand.transform.position;
         granade.transform.SetParent(player.leftHand);
-        // If needToSendData is false nothing is queued, and the spawned grenade stays in the hand.
-        if (needToSendData)
-        {
-            var grenadeAction = new Grenade(player, targetTile, GrenadeType.Stunning,
-                () =>
-                {
-                    ThrowGranade(player, targetTile);
-                }, true, GrenadeState.End);
-            player.actionsManager.AddAction(grenadeAction, true);
-        }
+        // When needToSendData is false the action is queued but not sent.
+        var grenadeAction = new Grenade(player, targetTile, GrenadeType.Stunning,
+            () =>
+            {
+                ThrowGranade(player, targetTile);
+            }, true, GrenadeState.End);
+        player.actionsManager.AddAction(grenadeAction, needToSendData);
     }
 
     private void ThrowGranade(Player player, Tile targetTile)
