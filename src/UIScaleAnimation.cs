@@ -34,8 +34,8 @@ public class UIScaleAnimation : MonoBehaviour
 	private void OnEnable()
 	{
 		this._rectTransform = base.transform.GetComponent<RectTransform>();
-		// A new enumerator on every enable, since a finished one cannot restart; Stop halts only
-		// this one, not those begun by Play.
+		// A new enumerator on every enable, since a finished one cannot restart; Play replaces
+		// it, so Stop halts the one started last.
 		this.play = this.PlayCor();
 		if (this.StartOnEnable)
 		{
@@ -45,7 +45,12 @@ public class UIScaleAnimation : MonoBehaviour
 
 	public void Play()
 	{
-		base.StartCoroutine(this.PlayCor());
+		if (this.play != null)
+		{
+			base.StopCoroutine(this.play);
+		}
+		this.play = this.PlayCor();
+		base.StartCoroutine(this.play);
 	}
 
 	private void OnDisable()
@@ -115,6 +120,7 @@ public class UIScaleAnimation : MonoBehaviour
 				}
 				this._from = this.from;
 				this._to = this.to;
+				yield return null;
 			}
 		}
 		yield return null;
