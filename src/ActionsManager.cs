@@ -306,7 +306,7 @@ public class ActionsManager : MonoBehaviour
                     Log.Write("We got idle action in action buffer!", "size=20", "color=green");
                     // A PvP idle that arrives during the opponent's turn is thrown away before it
                     // is buffered or charged. Other idles go through.
-                    if (TurnManager.instance.GetCurrPlayer() != TurnManager.instance.GetMainPlayer())
+                    if (TurnManager.instance.GetCurrPlayer() == null || TurnManager.instance.GetCurrPlayer().gameObject != TurnManager.instance.GetMainPlayer())
                     {
                         if (idle.fromPVP)
                         {
