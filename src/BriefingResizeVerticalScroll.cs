@@ -168,7 +168,7 @@ using System.Xml;
 		        // When the new entry falls below the viewport, the content is shifted up by the
 		        // entry's height.
 		        if (elem.GetComponent<RectTransform>().position.y < content.parent.GetComponent<RectTransform>().position.y)
-		            content.localPosition += new Vector3(content.localPosition.x, elem.GetComponent<RectTransform>().sizeDelta.y, 0);
+		            content.localPosition += new Vector3(0, elem.GetComponent<RectTransform>().sizeDelta.y, 0);
 	        }
 
 		    // isLoaded is set only after the last entry shows, so a LoadView before then runs the
