@@ -61,6 +61,8 @@ public class Pw_T1 : ActiveSkill
         {
             yield return upd.Current;
         }
+        if (player.playerInventory.currentWeapon == null)
+            yield break;
 
         // Uses the non-short-circuit &; both operands are evaluated, with the same result as &&.
         if (player.playerInventory.currentWeapon != null & !animationAttack)
@@ -85,8 +87,7 @@ public class Pw_T1 : ActiveSkill
 
         player.animator.SetInteger("Attack", 0);
 
-        // The cast assumes the current weapon is a FireArm with pushPosition; a null weapon fails
-        // here.
+        // The cast assumes the current weapon is a FireArm with pushPosition.
         projectileInstance = UnityEngine.Object.Instantiate(projectile, ((FireArm)player.playerInventory.currentWeapon).pushPosition.position, ((FireArm)player.playerInventory.currentWeapon).pushPosition.rotation) as GameObject;
         CoroutineExecutor.instance.Execute(projectileAnimation());
 
@@ -132,7 +133,8 @@ public class Pw_T1 : ActiveSkill
             attackInfo.hitEnum = AttackInfo.HitEnum.One_Shot;
             // ResultDamage fills the other fields, and its damage is then overwritten with MaxHP *
             // percent; e.g. 200 * 0.5 = 100.
-            player.playerInventory.currentWeapon.ResultDamage(ref attackInfo, player,targetIO);
+            if (player.playerInventory.currentWeapon != null)
+                player.playerInventory.currentWeapon.ResultDamage(ref attackInfo, player,targetIO);
             attackInfo.damage = (Int32)(targetIO.resultParams.MaxHP * BalanceManager.Instance.GetF(KEY_DAMAGE_PERCENT, 0.5f));
             attackInfo.enemy = player;
             DamageTarget(targetIO, attackInfo);
