@@ -93,7 +93,7 @@ public class Kinekt_T2_1 : ActiveSkill
 			AttackAngle(targetGO);
 			player.animator.SetInteger("Attack", player.playerInventory.currentWeapon.AttackAnimationType);
 		}
-		while (!player.Attack)//пока не наступит кадр атаки - ждать
+		while (player.playerInventory.currentWeapon != null && !player.Attack)//пока не наступит кадр атаки - ждать
 		{
 			yield return new WaitForSeconds(0.1f);
 		}
