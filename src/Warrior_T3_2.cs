@@ -268,21 +268,24 @@ public class Warrior_T3_2 : ActiveSkill
             MapManager.instance.removeTileHighlights();
             MapManager.instance.highlightTilesAt(player.onTile.indexList, player.resultParams.MovementRange);
 
-            targetGO.GetComponent<Player>().debuffs.Add(new Warrior_T3_2_Debuff(targetGO));
+            Player targetPlayer = targetGO.GetComponent<Player>();
+            if (targetPlayer != null)
+                targetPlayer.debuffs.Add(new Warrior_T3_2_Debuff(targetGO));
 
             AttackInfo info = new AttackInfo();
             info.hitEnum = AttackInfo.HitEnum.One_Shot;
             // Damage is rolled as a one-shot, scaled by the balance percentage (default 1.5, so 40
             // becomes 60), and flagged to knock the target down.
-            player.playerInventory.currentWeapon.ResultDamage(ref info, player, targetGO.GetComponent<Player>());
+            player.playerInventory.currentWeapon.ResultDamage(ref info, player, targetGO.GetComponent<IngameObject>());
             info.damage = (int)((float)info.damage * BalanceManager.Instance.GetF(KEY_DAMAGE_PERCENT, 1.5f));
             info.fall = true;
-            DamageTarget(targetGO.GetComponent<Player>(), info);
+            DamageTarget(targetGO.GetComponent<IngameObject>(), info);
 
             player.playerSkills[player.getSkillSlot(this)].cooldown = cooldown;
 
             // Recalculates after the debuff is added so its armour change applies at once.
-            targetGO.GetComponent<Player>().recalcStatsAndParams(true);
+            if (targetPlayer != null)
+                targetPlayer.recalcStatsAndParams(true);
         }
     }
 }
