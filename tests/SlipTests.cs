@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// Slips on the jobs' paths (issue 18): the save date, the character slot price, the daily reward's labels, a
+/// Slips on the jobs' paths: the save date, the character slot price, the daily reward's labels, a
 /// victory's iridium, the defeat event, the Credits screen and the fetched localization table.
 public class SlipTests : CityTest
 {
