@@ -49,21 +49,21 @@ public class Player : IngameObject
     public string enemyTag{
         get{
             if(NetworkingDataCacheModel.instance!=null&&NetworkingDataCacheModel.instance.isNetworking&&NetworkingDataCacheModel.instance.isBot){
-                float tempSumDistance = float.PositiveInfinity;
+                float nearestDistance = float.PositiveInfinity;
                 float tempDistance = 0f;
-                Player player = null;
+                Player nearestPlayer = null;
                 if(TurnManager.instance.GetPlayersList().Count>1){
                     foreach(Player p in TurnManager.instance.GetPlayersList()){
                         if(p!=this){
                             tempDistance = Vector3.Distance(transform.position, p.transform.position);
-                            if(tempDistance<tempSumDistance){
-                                tempSumDistance = tempDistance;
-                                player = p;
+                            if(tempDistance<nearestDistance){
+                                nearestDistance = tempDistance;
+                                nearestPlayer = p;
                             }
                         }
                     }
                 }
-                if(player!=null&&player.tag=="Player"){
+                if(nearestPlayer!=null&&nearestPlayer.tag=="Player"){
                     _enemyTag = "Player";
                 }else{
                     _enemyTag = "Enemy";

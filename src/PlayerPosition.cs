@@ -54,9 +54,9 @@ public class PlayerPosition : MonoBehaviour
 
         if ((InfoPlayer == info_player.info_player_start) || (InfoPlayer == info_player.info_player_rebel ))
         {
-            GameObject hack = Instantiate(GameManager.instance.GetComponent<SkillsManager>().PlayerAppearing, transform.position, transform.rotation) as GameObject;
+            GameObject appearingEffect = Instantiate(GameManager.instance.GetComponent<SkillsManager>().PlayerAppearing, transform.position, transform.rotation) as GameObject;
             // The appearing effect is removed after 4 seconds.
-            Destroy(hack, 4f);
+            Destroy(appearingEffect, 4f);
         }
     }
 

@@ -29,7 +29,7 @@ public class Psy_T1_1_Debuff : DebuffSkill {
 		// A reduction of 0.6 multiplies attack chance by 0.4, so a 75% chance becomes 30%.
 		attackChanceReduction = BalanceManager.Instance.GetF("MediumDestructor.Skill.T1.attackChanceReduction", 0.6f);
 		Transform headHit = FindChild (player.transform, "Head");
-		buff_effect = (GameObject)GameObject.Instantiate (GameManager.instance.GetComponent<SkillsManager> ().PsyFlashLoop, headHit.position, Quaternion.identity) as GameObject;
+		buff_effect = (GameObject)GameObject.Instantiate (GameManager.instance.GetComponent<SkillsManager> ().PsyFlashLoop, headHit.position, Quaternion.identity);
 		buff_effect.transform.parent = headHit;
 		
 		CoroutineExecutor.instance.Execute (buffAnimation());

@@ -30,7 +30,7 @@ public class Psy_T1_2_Debuff : DebuffSkill {
 		amplifyDamagePerc = BalanceManager.Instance.GetF("MediumGuardian.Skill.T1.amplifyDamagePerc", 0.5f);
 		// The effect is placed on the caster's neck, not the target's.
 		Transform neckHit = FindChild (player.transform, "Neck");
-		buff_effect = (GameObject)GameObject.Instantiate (GameManager.instance.GetComponent<SkillsManager> ().RedLoop, neckHit.position, Quaternion.identity) as GameObject;
+		buff_effect = (GameObject)GameObject.Instantiate (GameManager.instance.GetComponent<SkillsManager> ().RedLoop, neckHit.position, Quaternion.identity);
 		buff_effect.transform.parent = neckHit;
 		
 		CoroutineExecutor.instance.Execute (buffAnimation());

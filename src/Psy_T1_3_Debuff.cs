@@ -44,7 +44,7 @@ public class Psy_T1_3_Debuff : DebuffSkill {
 		spreadRadius = BalanceManager.Instance.GetF("MediumMaster.Skill.T1.spreadRadius", 5);
 		damageFromNeiroPerc = BalanceManager.Instance.GetF("MediumMaster.Skill.T1.damageFromNeiroPerc", 0.5f);
 		Transform neckHit = FindChild (target.transform, "Neck");
-		buff_effect = (GameObject)GameObject.Instantiate (GameManager.instance.GetComponent<SkillsManager> ().MassChannelDebuff, neckHit.position, Quaternion.identity) as GameObject;
+		buff_effect = (GameObject)GameObject.Instantiate (GameManager.instance.GetComponent<SkillsManager> ().MassChannelDebuff, neckHit.position, Quaternion.identity);
 		buff_effect.transform.parent = neckHit;
 
 		SFXManager.PlaySFX ("ActiveSkill_" + skillName, buff_effect.transform);

@@ -126,8 +126,8 @@ public class Psy_T3_1 : ActiveSkill
 	}
 	public override void Exit() {
         // The buff is added, then stats are recalculated so its use bonuses apply at once.
-        Psy_T3_1_Buff sb = new Psy_T3_1_Buff(player.gameObject);
-		player.buffs.Add (sb);
+        Psy_T3_1_Buff buff = new Psy_T3_1_Buff(player.gameObject);
+		player.buffs.Add (buff);
 		player.recalcStatsAndParams (true);
 		player.playerSkills [player.getSkillSlot (this)].cooldown = cooldown;
 	}

@@ -84,10 +84,10 @@ public class QuestMark : MonoBehaviour
             NavMeshHit nmh, nmh2;
             // Both ends snap to the NavMesh within 3 units, in all areas. A target that cannot
             // snap gets no particle.
-            if (NavMesh.SamplePosition(go.transform.position, out nmh, 3f, -1)
-                && NavMesh.SamplePosition(mainPlayer.transform.position, out nmh2, 3f, -1))
+            if (NavMesh.SamplePosition(go.transform.position, out nmh, 3f, NavMesh.AllAreas)
+                && NavMesh.SamplePosition(mainPlayer.transform.position, out nmh2, 3f, NavMesh.AllAreas))
             {
-                NavMesh.CalculatePath(nmh2.position, nmh.position, -1, path);
+                NavMesh.CalculatePath(nmh2.position, nmh.position, NavMesh.AllAreas, path);
                 // The particle starts 0.6 above the player and follows the path through its
                 // NavMeshAgent.
                 GameObject instance = Instantiate(particle, 

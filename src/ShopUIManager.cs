@@ -172,37 +172,37 @@ public class ShopUIManager : MonoBehaviour
 	/// </summary>
 	public void ChangeShopState(UIManager.ShopState setState)
 	{
-		GameObject sD = null;
+		GameObject selectedTab = null;
 		switch (setState)
 		{
 			case UIManager.ShopState.Shop:
-				sD = shop.gameObject;
+				selectedTab = shop.gameObject;
 				shopPanel.SetActive(true);
 				premiumShopPanel.SetActive(false);
 				break;
 				
 			case UIManager.ShopState.PremiumShop:
-				sD = premiumShop.gameObject;
+				selectedTab = premiumShop.gameObject;
 				shopPanel.SetActive(false);
 				premiumShopPanel.SetActive(true);
 				break;
 
 		}
 		
-		GameObject dD = null;
+		GameObject deselectedTab = null;
 		switch (_shopState)
 		{
 			case UIManager.ShopState.Shop:
-				dD = shop.gameObject;
+				deselectedTab = shop.gameObject;
 				break;
 				
 			case UIManager.ShopState.PremiumShop:
-				dD = premiumShop.gameObject;
+				deselectedTab = premiumShop.gameObject;
 				break;
 		}
 		
-		if (dD != null)dD.GetComponent<UnityEngine.UI.Image>().sprite = StandartButtonSprite;
-		if (sD != null)sD.GetComponent<UnityEngine.UI.Image>().sprite = ActiveButtonSprite;
+		if (deselectedTab != null)deselectedTab.GetComponent<UnityEngine.UI.Image>().sprite = StandartButtonSprite;
+		if (selectedTab != null)selectedTab.GetComponent<UnityEngine.UI.Image>().sprite = ActiveButtonSprite;
 		_shopState = setState;
 	}
 

@@ -15,13 +15,13 @@ public class Standup : Action
     bool end = false;
     bool play = false;
     AnimatorStateInfo stateInfo;
-    int stringToHash;
+    int hashWeaponIdle;
 
     public Standup(Player _player) : base(_player)
     {
         // This requires a current weapon. The hash names the idle state of the weapon-weight
         // sub-machine that the player returns to.
-        stringToHash = Animator.StringToHash(player.playerInventory.currentWeapon.WeaponWeightType.ToString() + " Weapon.Idle");
+        hashWeaponIdle = Animator.StringToHash(player.playerInventory.currentWeapon.WeaponWeightType.ToString() + " Weapon.Idle");
         name = "Standup action";
         animationSumMachine = "Base Layer.";
     }
@@ -56,7 +56,7 @@ public class Standup : Action
                 stateInfo = player.animator.GetCurrentAnimatorStateInfo(0);
                 // The wait ends on the first frame after the idle state was seen, or on early
                 // completion.
-                if (!play && stateInfo.nameHash == stringToHash)
+                if (!play && stateInfo.nameHash == hashWeaponIdle)
                 {
                     play = true;
                 }

@@ -67,16 +67,16 @@ public class StartLevelCommand : BaseCommand
 		};
 
 		//camera
-		UITutorialModel model1 = new UITutorialModel("TutorialCamera", 1);
-		model1.blockControll = true;
-		model1.waitTapToScreen = false;
+		UITutorialModel modelTutorCamera = new UITutorialModel("TutorialCamera", 1);
+		modelTutorCamera.blockControll = true;
+		modelTutorCamera.waitTapToScreen = false;
 
-		model1.finishCallback = () => {
+		modelTutorCamera.finishCallback = () => {
 			dispatcher.Dispatch(EventGlobal.E_TutorialMove, modelTutorCharacterMove);
 		};
 
 		// Only the camera step is dispatched now; each finishCallback dispatches the next, running
 		// camera, move, next turn, then quest.
-		dispatcher.Dispatch(EventGlobal.E_TutorialCamera, model1);
+		dispatcher.Dispatch(EventGlobal.E_TutorialCamera, modelTutorCamera);
     }
 }

@@ -11,7 +11,7 @@ public class Tech_T2_1_Debuff : DebuffSkill
     const string KEY_DAMAGETURN2 = "Sniper.Skill.T2.DamagePercentTurn2";
 
     GameObject buff_effect;
-    GameObject red_thunderball;
+    GameObject punishingShotEffect;
     GameObject _target;
     int _skillLvl;
     Player _player;
@@ -43,8 +43,8 @@ public class Tech_T2_1_Debuff : DebuffSkill
 		{
 			Transform _parent = FindChild (target.transform,"Spine");
 			// The visual is parented to the "Spine" bone so it follows the target's animation.
-			red_thunderball =  Instantiate (GameManager.instance.GetComponent<SkillsManager> ().PunishingShotDebuff, _parent.position, Quaternion.identity) as GameObject;
-			red_thunderball.transform.parent = _parent;
+			punishingShotEffect =  Instantiate (GameManager.instance.GetComponent<SkillsManager> ().PunishingShotDebuff, _parent.position, Quaternion.identity) as GameObject;
+			punishingShotEffect.transform.parent = _parent;
 			CoroutineExecutor.instance.Execute(buffAnimation());
 		}
         attack = new AttackInfo();
@@ -80,7 +80,7 @@ public class Tech_T2_1_Debuff : DebuffSkill
         // A duplicate instance removes itself on its first tick without dealing damage.
         if (onDeleteDebuf == true)
             {
-			if(red_thunderball!=null)GameObject.Destroy(red_thunderball);
+			if(punishingShotEffect!=null)GameObject.Destroy(punishingShotEffect);
 			player.debuffs.Remove (this);
 			return;
             }
@@ -106,7 +106,7 @@ public class Tech_T2_1_Debuff : DebuffSkill
 	{
 		if(onDeleteDebuf == true && player!=null)
 		{
-			if(red_thunderball!=null)GameObject.Destroy(red_thunderball);
+			if(punishingShotEffect!=null)GameObject.Destroy(punishingShotEffect);
 			player.debuffs.Remove (this);
 			return;
 		}
@@ -117,20 +117,20 @@ public class Tech_T2_1_Debuff : DebuffSkill
 		// earlier, when the last damage turn is reached.
 		while (TimePassed != TimeOfEffect)
 		{
-			if(red_thunderball!=null)
+			if(punishingShotEffect!=null)
 			{
                 // Rotation is paused while the game is paused via timeScale.
                 if (Time.timeScale > 0)
                 {
-				    red_thunderball.transform.Rotate(Vector3.up, 3.0f);
-				    red_thunderball.transform.Rotate(Vector3.forward, Random.Range(-5, 5));
+				    punishingShotEffect.transform.Rotate(Vector3.up, 3.0f);
+				    punishingShotEffect.transform.Rotate(Vector3.forward, Random.Range(-5, 5));
                 }
 				if(TimePassed==TimeOfEffect-1)
-					Destroy(red_thunderball);
+					Destroy(punishingShotEffect);
 			}
 			yield return new WaitForEndOfFrame();
 		}
-		if(red_thunderball!=null)Destroy(red_thunderball);
+		if(punishingShotEffect!=null)Destroy(punishingShotEffect);
 		yield break;
 	}
 }

@@ -92,8 +92,8 @@ public class Tech_T3_1_shot : ActiveSkill
 		GameObject light = Object.Instantiate (GameManager.instance.gameObject.GetComponent<SkillsManager> ().multiLight, (player.playerInventory.currentWeapon as FireArm).pushPosition.position, (player.playerInventory.currentWeapon as FireArm).pushPosition.rotation) as GameObject;
 		light.GetComponent<ParticleSystem> ().startSize = 1;
 		light.GetComponent<ParticleSystem> ().startColor = Color.red;
-		var aVar = light.GetComponent<ParticleSystem> ().sizeOverLifetime;
-		aVar.enabled = false;
+		var sizeOverLifetime = light.GetComponent<ParticleSystem> ().sizeOverLifetime;
+		sizeOverLifetime.enabled = false;
 		light.GetComponent<ParticleSystem>().Stop();
 		light.GetComponent<ParticleSystem> ().Play ();
 

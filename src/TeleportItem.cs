@@ -56,20 +56,20 @@ public class TeleportItem : ActiveItem
         // Only taken when the player stands on a door tile and the target is outside that door.
         if (player.onTile.door != null && targetTile.door != player.onTile.door)
         {
-            var _do = player.onTile.door.GetComponent<DoorBehaviour>();
-            if (_do != null)
+            var door = player.onTile.door.GetComponent<DoorBehaviour>();
+            if (door != null)
             {                
-                Tile[] doorTiles = _do.OnTiles;
+                Tile[] doorTiles = door.OnTiles;
                 // True when anything other than the player stands on a door tile, so the door
                 // stays open.
-                bool countPlayer = false;
+                bool doorOccupied = false;
                 IngameObject _io = null;
                 foreach (var _dTile in doorTiles)
                 {
                     _io = MapManager.instance.TileToIngameObject(_dTile);
                     if (_io != null && _io != player)
                     {
-                        countPlayer = true;
+                        doorOccupied = true;
                         break;
                     }
                 }
@@ -82,13 +82,13 @@ public class TeleportItem : ActiveItem
                 player.GetComponent<UnityEngine.NavMeshAgent>().Warp(player.transform.position);
                 CameraToPositionModel model = new CameraToPositionModel(player.transform.position, null);
                 MainContextView.DispatchStrangeEvent(EventGlobal.E_CameraFlyToPosition, model);
-                if (!countPlayer)
+                if (!doorOccupied)
                 {
-                    CoroutineExecutor.instance.Execute(_do.Close());
+                    CoroutineExecutor.instance.Execute(door.Close());
                 }
                 // Holds the coroutine until the door animation ends, so the end effect plays after
                 // the door.
-                while (!_do.animationFinished)
+                while (!door.animationFinished)
                 {
                     yield return new UnityEngine.WaitForSeconds(0.1f);
                 }

@@ -418,14 +418,14 @@ public class TileCursor : MonoBehaviour
             actionsPointsUI.transform.FindChild("AP").gameObject.SetActive(false);
             // The path length is shown as the move cost; a null path means unreachable and
             // SetActionPoints(-1) clears the text.
-            List<Tile> tt = MapManager.instance.getPath(TurnManager.instance.GetCurrPlayer(), tile, true);
-            if (tt == null)
+            List<Tile> path = MapManager.instance.getPath(TurnManager.instance.GetCurrPlayer(), tile, true);
+            if (path == null)
             {
                 SetActionPoints(-1);
             }
             else
             {
-                SetActionPoints(tt.Count);
+                SetActionPoints(path.Count);
             }
             Back.gameObject.SetActive(false);
             HP.gameObject.SetActive(false);
@@ -444,14 +444,14 @@ public class TileCursor : MonoBehaviour
         #region Moving - move possibility
         else if (tile.constraint && !tile.character && !tile.impassible)
         {
-            List<Tile> tt = MapManager.instance.getPath(TurnManager.instance.GetCurrPlayer(), tile, true);
-            if (tt == null)
+            List<Tile> path = MapManager.instance.getPath(TurnManager.instance.GetCurrPlayer(), tile, true);
+            if (path == null)
             {
                 SetActionPoints(-1);
             }
             else
             {
-                SetActionPoints(tt.Count);
+                SetActionPoints(path.Count);
             }
             actionsPointsUI.transform.FindChild("AP").gameObject.SetActive(true);
             HP.gameObject.SetActive(false);
