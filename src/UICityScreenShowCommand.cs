@@ -26,11 +26,11 @@ public class UICityScreenShowCommand : BaseCommand
                 return;
             }
             
-            var boarderGo = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
-            boarderGo.transform.position = Vector3.one;
-            boarderGo.name = "UICityScreen";
+            var cityScreenGo = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            cityScreenGo.transform.position = Vector3.one;
+            cityScreenGo.name = "UICityScreen";
             
-            convas = boarderGo.GetComponent<Canvas>();
+            convas = cityScreenGo.GetComponent<Canvas>();
 
             // Assigning the camera at this point happens before the tutorial event below is
             // dispatched.
@@ -41,7 +41,7 @@ public class UICityScreenShowCommand : BaseCommand
             
             if (mediationBinder != null)
             {
-                UICityScreenView view = boarderGo.GetComponent<UICityScreenView>();
+                UICityScreenView view = cityScreenGo.GetComponent<UICityScreenView>();
                 if (view)
                 {
                     // The city tutorial is dispatched only on first creation and only when the

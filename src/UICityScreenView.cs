@@ -1098,7 +1098,7 @@ public class UICityScreenView : BaseView
             }
             Log.Write("HP:" + charModelSingleton.HP + " added hp:" + SaveLoadDelete.AddedHP + " charModel " + charModelSingleton.MaxHP);
 
-            UpdateBar(HPBar, (int)charModelSingleton.MaxHP, charModelSingleton.MaxHP);
+            UpdateBar(HPBar, charModelSingleton.MaxHP, charModelSingleton.MaxHP);
         }
         else
         {

@@ -22,11 +22,11 @@ public class UICreateCharacterShowCommand : BaseCommand
                 return;
             }
             
-            var boarderGo = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
-            boarderGo.transform.position = Vector3.one;
-            boarderGo.name = "UICreateCharacter";
+            var createCharacterGo = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            createCharacterGo.transform.position = Vector3.one;
+            createCharacterGo.name = "UICreateCharacter";
             
-            convas = boarderGo.GetComponent<Canvas>();
+            convas = createCharacterGo.GetComponent<Canvas>();
 
             if (GameObject.Find("UIMain Camera") != null && GameObject.Find("UIMain Camera").GetComponent<Camera>() != null)
             {
@@ -35,7 +35,7 @@ public class UICreateCharacterShowCommand : BaseCommand
             
             if (mediationBinder != null)
             {
-                UICreateCharacterView _view = boarderGo.GetComponent<UICreateCharacterView>();
+                UICreateCharacterView _view = createCharacterGo.GetComponent<UICreateCharacterView>();
                 if (_view)
                 {
                     // The payload is optional. Without it, the view keeps its default lastscreen

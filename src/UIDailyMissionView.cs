@@ -330,7 +330,7 @@ public class UIDailyMissionView : BaseView {
         // Waits a frame so the shop view opened by the dispatch above exists before it is searched
         // for.
         yield return new WaitForEndOfFrame();
-        UIShopView shop_view = (UIShopView)FindObjectOfType<UIShopView>();
+        UIShopView shop_view = FindObjectOfType<UIShopView>();
         shop_view.ecoins.onClick.Invoke();
     }
 

@@ -109,7 +109,7 @@ public class UIItenUpgradePopUpView  : BaseView
 			// the next enchant level, rounded; e.g. base 40 times 1.25 gives 50.
 			int weaponDamageBasic = BalanceManager.Instance.GetI("Weapon."+ itemModel.weaponType +".weaponDamageMaxBasic");
 			float enchantValue = BalanceManager.Instance.GetF("Weapon.Enchant.Grade_"+ itemModel.grade +".Enchant_"+(itemModel.EnchantLvl+1));
-			int weaponDamageNext = (int)Mathf.RoundToInt(((float)weaponDamageBasic * enchantValue));
+			int weaponDamageNext = Mathf.RoundToInt(((float)weaponDamageBasic * enchantValue));
 
 
 

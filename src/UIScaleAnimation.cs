@@ -85,8 +85,8 @@ public class UIScaleAnimation : MonoBehaviour
 			{
 				if ((this._rectTransform.localScale - this._to).sqrMagnitude > 0.010000001f)
 				{
-					float step2 = this.speed * Time.unscaledDeltaTime;
-					this._rectTransform.localScale = Vector3.MoveTowards(this._from, this._to, step2);
+					float step = this.speed * Time.unscaledDeltaTime;
+					this._rectTransform.localScale = Vector3.MoveTowards(this._from, this._to, step);
 					this._from = this._rectTransform.localScale;
 				}
 				else
@@ -104,8 +104,8 @@ public class UIScaleAnimation : MonoBehaviour
 			{
 				while ((this._rectTransform.localScale - this._to).sqrMagnitude > 9.999999E-09f)
 				{
-					float step3 = this.speed * Time.unscaledDeltaTime;
-					this._rectTransform.localScale = Vector3.MoveTowards(this._from, this._to, step3);
+					float step = this.speed * Time.unscaledDeltaTime;
+					this._rectTransform.localScale = Vector3.MoveTowards(this._from, this._to, step);
 					this._from = this._rectTransform.localScale;
 					yield return null;
 				}
@@ -113,8 +113,8 @@ public class UIScaleAnimation : MonoBehaviour
 				this._to = this.from;
 				while ((this._rectTransform.localScale - this._to).sqrMagnitude > 9.999999E-09f)
 				{
-					float step4 = this.speed * Time.unscaledDeltaTime;
-					this._rectTransform.localScale = Vector3.MoveTowards(this._from, this._to, step4);
+					float step = this.speed * Time.unscaledDeltaTime;
+					this._rectTransform.localScale = Vector3.MoveTowards(this._from, this._to, step);
 					this._from = this._rectTransform.localScale;
 					yield return null;
 				}

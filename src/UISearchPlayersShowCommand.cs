@@ -9,12 +9,12 @@ public class UISearchPlayersShowCommand : BaseCommand
 	{
 		// The path is relative to a Resources folder. A missing prefab is logged and nothing is
 		// created.
-		var UIMainUI = Resources.Load("Prefabs/UI/UISearchPlayers", typeof( GameObject )) as GameObject;
-		if(!UIMainUI)
+		var prefab = Resources.Load("Prefabs/UI/UISearchPlayers", typeof( GameObject )) as GameObject;
+		if(!prefab)
 			Log.Error("Resources.Load  prefab == NULL");
 		else
 		{
-			GameObject goLayerItem = Instantiate(UIMainUI, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject goLayerItem = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
 			goLayerItem.transform.position = Vector3.one;
 			goLayerItem.name = "UISearchPlayers";
 			// Moves the screen to the first place among its root siblings.

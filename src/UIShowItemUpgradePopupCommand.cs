@@ -13,9 +13,9 @@ public class UIShowItemUpgradePopupCommand : BaseCommand
     {
         
         // The name must match the one assigned below and the one searched for by the hide command.
-        GameObject _UIDefeat = GameObject.Find("UIItenUpgradePopUp");
+        GameObject _UIItenUpgradePopUp = GameObject.Find("UIItenUpgradePopUp");
 
-        if (_UIDefeat == null)
+        if (_UIItenUpgradePopUp == null)
         {
             UnityEngine.Object prefab = Resources.Load("Prefabs/UI/UIItenUpgradePopUp", typeof(GameObject));
             if (prefab == null)
@@ -59,7 +59,7 @@ public class UIShowItemUpgradePopupCommand : BaseCommand
         {
             
             // Re-showing an existing popup calls InitView and LoadView again with the current payload.
-            UIItenUpgradePopUpView existingView = _UIDefeat.GetComponent<UIItenUpgradePopUpView>();
+            UIItenUpgradePopUpView existingView = _UIItenUpgradePopUp.GetComponent<UIItenUpgradePopUpView>();
             if (existingView)
             {
                 ItemTransferModel existingModel = (ItemTransferModel) eventData.data;

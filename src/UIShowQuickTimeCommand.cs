@@ -26,21 +26,21 @@ public class UIShowQuickTimeCommand : BaseCommand
                 return;
             }
 
-            var boarderGo = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
-            boarderGo.transform.position = Vector3.one;
-            boarderGo.name = "ParalelWorlsMiniGame";
+            var miniGameGo = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            miniGameGo.transform.position = Vector3.one;
+            miniGameGo.name = "ParalelWorlsMiniGame";
             
-            convas = boarderGo.GetComponent<Canvas>();
+            convas = miniGameGo.GetComponent<Canvas>();
             
             if (mediationBinder != null)
             {
-                UIQuickTimeView UIQuickTimeScreen1 = boarderGo.GetComponent<UIQuickTimeView>();
-                if (UIQuickTimeScreen1)
+                UIQuickTimeView view = miniGameGo.GetComponent<UIQuickTimeView>();
+                if (view)
                 {
                     if (eventData.data != null)
                     {
                         // With "as", a payload that is not an ActiveSkill reaches Init as null.
-                        UIQuickTimeScreen1.Init(eventData.data as ActiveSkill);
+                        view.Init(eventData.data as ActiveSkill);
                     }                    
                 }
                 else

@@ -69,12 +69,12 @@ public class UpdateDailyRewards : BaseCommand
 
 		TextAsset textAsset = Resources.Load<TextAsset>("XML/DailyRewards");
 		json = JSONNode.Parse(textAsset.text);
-		int num = 0;
-		string @string = SaveLoadDelete._user.dailyRewardKey;
+		int day = 0;
+		string lastClaimKey = SaveLoadDelete._user.dailyRewardKey;
 		// A missed day or no previous claim restarts the streak at day 1.
-		if (@string == string.Empty || GetKeyPlayerPrefsDateYesterday != @string)
+		if (lastClaimKey == string.Empty || GetKeyPlayerPrefsDateYesterday != lastClaimKey)
 		{
-			num = 1;
+			day = 1;
 		}
 		else if (json != null)
 		{
@@ -83,39 +83,39 @@ public class UpdateDailyRewards : BaseCommand
 			// Past the last day in the file, the streak wraps back to 1.
 			if (lastDay >= count)
 			{
-				num = 1;
+				day = 1;
 			}
 			else
 			{
-				num = lastDay + 1;
+				day = lastDay + 1;
 			}
 		}
 		// Progress is saved before the popup, so closing or cancelling the popup still uses up
 		// today's claim.
-		SaveLoadDelete._user.dailyRewardValue = num;
+		SaveLoadDelete._user.dailyRewardValue = day;
 		SaveLoadDelete._user.dailyRewardKey = GetKeyPlayerPrefsDateNow;
 		dispatcher.Dispatch(EventGlobal.E_SaveProgress);
-		DailyRewardData thisDaily = GetData(num);
+		DailyRewardData thisDaily = GetData(day);
 		if (thisDaily == null)
 		{
-			Log.Write("No dailyReward DailyReward_Day" + num + " in DailyRewards.json file!");
+			Log.Write("No dailyReward DailyReward_Day" + day + " in DailyRewards.json file!");
 			return;
 		}
-		string[] array = new string[thisDaily.items_reward.Keys.Count];
-		thisDaily.items_reward.Keys.CopyTo(array, 0);
+		string[] itemKeys = new string[thisDaily.items_reward.Keys.Count];
+		thisDaily.items_reward.Keys.CopyTo(itemKeys, 0);
 		List<DailyItemInfo> dItems = new List<DailyItemInfo>();
 		CharacterItemModel _gettingItem = null;
 		int _gettingItemCount = 0;
 		// Only the first item key is granted, repeated by its count.
-		if (array.Length > 0)
+		if (itemKeys.Length > 0)
 		{
-			_gettingItem = itemManager.GetItem(array[0]);
-			_gettingItemCount = thisDaily.items_reward[array[0]];
+			_gettingItem = itemManager.GetItem(itemKeys[0]);
+			_gettingItemCount = thisDaily.items_reward[itemKeys[0]];
 		}
 
 		// The popup lists days around today; the fixed cases keep day numbers within 1 to 28,
 		// wrapping past 28 back to 1 and 2.
-		switch (num)
+		switch (day)
 		{
 			case 1:
 				dItems.Add(GenerateDailyItem(1));
@@ -144,11 +144,11 @@ public class UpdateDailyRewards : BaseCommand
 				break;
 			// Middle days show two days either side, e.g. day 10 shows days 8 to 12.
 			default:
-				dItems.Add(GenerateDailyItem(num - 2));
-				dItems.Add(GenerateDailyItem(num - 1));
-				dItems.Add(GenerateDailyItem(num));
-				dItems.Add(GenerateDailyItem(num + 1));
-				dItems.Add(GenerateDailyItem(num + 2));
+				dItems.Add(GenerateDailyItem(day - 2));
+				dItems.Add(GenerateDailyItem(day - 1));
+				dItems.Add(GenerateDailyItem(day));
+				dItems.Add(GenerateDailyItem(day + 1));
+				dItems.Add(GenerateDailyItem(day + 2));
 				break;
 		}
 		DailyRewardData nextReward = thisDaily;

@@ -73,11 +73,11 @@ public class UserPlayer : Player
             {
                 if (NetworkingPlayerNumber == NetworkingDataCacheModel.instance.PlayerNumber)
                 {
-                    Player tpm = this.GetComponent<Player>();
+                    Player thisPlayer = this.GetComponent<Player>();
 
-                    if (tpm != null && !tpm.actionsManager.HaveAction("Idle"))
+                    if (thisPlayer != null && !thisPlayer.actionsManager.HaveAction("Idle"))
                     {
-                        tpm.actionsManager.AddAction(new Idle(tpm, true), true);
+                        thisPlayer.actionsManager.AddAction(new Idle(thisPlayer, true), true);
                     }
                 }
             }
@@ -159,7 +159,7 @@ public class UserPlayer : Player
     {
         ControlBlocker.instance.enemyTurn = true;
 
-        Player tpm = this.GetComponent<Player>();
+        Player thisPlayer = this.GetComponent<Player>();
 
         if (NetworkingDataCacheModel.instance.EventFromServer.Count > 0)
         {
@@ -174,18 +174,18 @@ public class UserPlayer : Player
 
                 Log.Write(" WWAIT FOR COMAND FROm SRVER");
 
-                if (nejm.PlayerNumber == tpm.NetworkingPlayerNumber)
+                if (nejm.PlayerNumber == thisPlayer.NetworkingPlayerNumber)
                 {
                     this.EventSendNetAction(nejm);
 
                     Log.Write("nejm.PlayerNumber = " + nejm.PlayerNumber);
-                    Log.Write("thisPlayer.NetworkingPlayerNumber" + tpm.NetworkingPlayerNumber);
+                    Log.Write("thisPlayer.NetworkingPlayerNumber" + thisPlayer.NetworkingPlayerNumber);
                 }
                 else
                 {
                     Log.Write(" IT IS NOT OUR PLAYER");
                     Log.Write("nejm.PlayerNumber =- " + nejm.PlayerNumber);
-                    Log.Write("thisPlayer.NetworkingPlayerNumber" + tpm.NetworkingPlayerNumber);
+                    Log.Write("thisPlayer.NetworkingPlayerNumber" + thisPlayer.NetworkingPlayerNumber);
                     Log.Write("njem data" + nejm.data.ToString());
                 }
             }

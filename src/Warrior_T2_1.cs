@@ -58,7 +58,7 @@ public class Warrior_T2_1 : ActiveSkill
             projectileAnimationEnd = false;
             projectile = GameManager.instance.GetComponent<SkillsManager>().Shelter_Cast_effect;
             projectileInstance = GameObject.Instantiate(
-                (GameObject)projectile,
+                projectile,
                 player.transform.position,
                 projectile.transform.rotation) as GameObject;
             projectileInstance.transform.parent = player.transform;

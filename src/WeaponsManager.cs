@@ -147,7 +147,7 @@ public class WeaponsManager : I_ItemManager
         weapons.Add(Resources.Load<GameObject>("Prefabs/Weapons/BotsWeapon/flying_turret_weapon"));
         weapons.Add(Resources.Load<GameObject>("Prefabs/Weapons/BotsWeapon/turret_big_weapon"));
 
-        device = Resources.Load<GameObject>("Prefabs/Device") as GameObject;
+        device = Resources.Load<GameObject>("Prefabs/Device");
 
         TextAsset txt = Resources.Load<TextAsset>("XML/ShopItems");
         // Throws if the ShopItems asset is missing, because txt is null.
