@@ -246,26 +246,26 @@ public class AIPlayer: MonoBehaviour
 
     protected void RecalcFreeActionPoints() // получаем сколько ходов остаётся после выстрела + оставляем минимум на следующую атаку
     {
-        List<float> foo = new List<float>();
+        List<float> attackCosts = new List<float>();
 		if( thisPlayer == null || thisPlayer.playerInventory == null || thisPlayer.playerInventory.currentWeapon == null )
 		{
 			Log.Error("thisPlayer.playerInventory.currentWeapon == NULL");
 			return;
 		}
         int weaponAP = thisPlayer.playerInventory.currentWeapon.ActionPoints;
-        foo.Add((float)weaponAP);
+        attackCosts.Add((float)weaponAP);
         #region min Slots
         // Only the first three skill slots are checked, and only skills that are off cooldown and
         // offensive or AOE offensive.
         for (int i = 0; i < 3; i++)
         {			
 			if (thisPlayer.playerSkills != null && thisPlayer.playerSkills[i].skill != null && thisPlayer.playerSkills[i].cooldown == 0 && (thisPlayer.playerSkills[i].skill.skillType == Skill.SkillType.Offensive || thisPlayer.playerSkills[i].skill.skillType == Skill.SkillType.AOEOffensive))
-                foo.Add((float)thisPlayer.playerSkills[i].skill.actionPoints);
+                attackCosts.Add((float)thisPlayer.playerSkills[i].skill.actionPoints);
         }
         #endregion
         // Takes the cheapest of the weapon shot and the ready offensive skills and keeps that much
         // in reserve. Example: 10 AP with a 4 AP weapon and a 3 AP skill gives 7 free.
-        freeActionPoints = thisPlayer.actionPoints - (int)Mathf.Min(foo.ToArray());
+        freeActionPoints = thisPlayer.actionPoints - (int)Mathf.Min(attackCosts.ToArray());
         // Clamped at zero when the remaining points cannot pay for even the cheapest attack.
         if (freeActionPoints < 0)
             freeActionPoints = 0;

@@ -29,7 +29,7 @@ public class AIPlayer_drone_01_Tech_T2_2_Heal : ActiveSkill
 	{
 		base.Enter();
 
-		projectile = (GameObject)GameManager.instance.GetComponent<SkillsManager>().saber_shot;
+		projectile = GameManager.instance.GetComponent<SkillsManager>().saber_shot;
 		// Stretches the shared beam prefab along Y to the muzzle-to-hit distance; this writes to
 		// the prefab asset itself, so every later instance inherits the new length.
 		projectile.transform.localScale = new Vector3(projectile.transform.localScale.x, Vector3.Distance(player.LookFromPosition.position, targetPlayer.HitPosition.transform.position), projectile.transform.localScale.z);
@@ -75,18 +75,18 @@ public class AIPlayer_drone_01_Tech_T2_2_Heal : ActiveSkill
 
 	IEnumerator projectileAnimation()
 	{
-		GameObject projectileShotLightStart = Instantiate(((GameObject)GameManager.instance.GetComponent<SkillsManager>().multiLight), player.LookFromPosition.position, Quaternion.identity) as GameObject;
+		GameObject projectileShotLightStart = Instantiate(GameManager.instance.GetComponent<SkillsManager>().multiLight, player.LookFromPosition.position, Quaternion.identity) as GameObject;
 		projectileShotLightStart.GetComponent<ParticleSystem>().startSize = 0.5f;
 		projectileShotLightStart.GetComponent<ParticleSystem>().Stop();
 		projectileShotLightStart.GetComponent<ParticleSystem>().Play();
 		Destroy(projectileShotLightStart, 1f);
 		
-		GameObject projectileShotLightEnd = Instantiate(((GameObject)GameManager.instance.GetComponent<SkillsManager>().multiLight), targetPlayer.HitPosition.transform.position, Quaternion.identity) as GameObject;
+		GameObject projectileShotLightEnd = Instantiate(GameManager.instance.GetComponent<SkillsManager>().multiLight, targetPlayer.HitPosition.transform.position, Quaternion.identity) as GameObject;
 		projectileShotLightEnd.GetComponent<ParticleSystem>().Stop();
 		projectileShotLightEnd.GetComponent<ParticleSystem>().Play();
 		Destroy(projectileShotLightEnd, 1f);
 		
-		GameObject postEffect = Instantiate(((GameObject)GameManager.instance.GetComponent<SkillsManager>().healthEffect), targetPlayer.HitPosition.transform.position, GameManager.instance.GetComponent<SkillsManager>().healthEffect.transform.rotation) as GameObject;
+		GameObject postEffect = Instantiate(GameManager.instance.GetComponent<SkillsManager>().healthEffect, targetPlayer.HitPosition.transform.position, GameManager.instance.GetComponent<SkillsManager>().healthEffect.transform.rotation) as GameObject;
 		postEffect.GetComponent<ParticleSystem>().Play();
 		Destroy(postEffect, 3f);
 		

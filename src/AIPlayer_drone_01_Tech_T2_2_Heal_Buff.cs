@@ -20,7 +20,7 @@ public class AIPlayer_drone_01_Tech_T2_2_Heal_Buff : BuffSkill
 		TimePassed = 0;
 		
 		Transform _neck = FindChild(player.transform, "Head");
-		cross = Object.Instantiate(((GameObject)GameManager.instance.GetComponent<SkillsManager>().green_cross_particle), _neck.position, GameManager.instance.GetComponent<SkillsManager>().green_cross_particle.transform.rotation) as GameObject;
+		cross = Object.Instantiate(GameManager.instance.GetComponent<SkillsManager>().green_cross_particle, _neck.position, GameManager.instance.GetComponent<SkillsManager>().green_cross_particle.transform.rotation) as GameObject;
 		cross.transform.parent = _neck;
 		// Raises the cross 0.2 above the bone's local origin, zeroing X and Z so it sits centred.
 		cross.transform.localPosition = new Vector3(0, cross.transform.localPosition.y + 0.2f, 0);

@@ -60,8 +60,8 @@ public class ActionsManager : MonoBehaviour
         if (NetworkingDataCacheModel.instance.isNetworking && needToSave)
         {
             //Не отправлка действий для Турниг
-            Turninng obj1 = action as Turninng;
-            if (obj1 != null)
+            Turninng turning = action as Turninng;
+            if (turning != null)
                 return;
 
             // The session's own player number is the default. A player that has a positive

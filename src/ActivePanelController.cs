@@ -1007,129 +1007,129 @@ public class ActivePanelController : MonoBehaviour
     /// </summary>
     private void SortButtons()
     {
-        List<GameObject> skin = new List<GameObject>();
-        List<Lep> tmp = new List<Lep>();
+        List<GameObject> sortedButtons = new List<GameObject>();
+        List<Lep> leps = new List<Lep>();
 
-        Lep tl = null;
+        Lep lep = null;
 
         for (int i = 0; i < sideButtons.Count; i++)
         {
-            tl = sideButtons[i].GetComponent<Lep>();
-            if (tl != null)
+            lep = sideButtons[i].GetComponent<Lep>();
+            if (lep != null)
             {
-                tmp.Add(tl);
+                leps.Add(lep);
             }
         }
 
         //1
-        for (int i = 0; i < tmp.Count; i++)
+        for (int i = 0; i < leps.Count; i++)
         {
             // A button counts as fully usable only when none of the blocking flags is set.
             // Range-blocked and disabled buttons fall through to the final catch-all pass.
-            if (tmp[i].thisSkill && !tmp[i].cooldown && !tmp[i].actionPoints && !tmp[i].range && !tmp[i].disable && //от менее важного к более важному
-                !tmp[i].tileHold)
+            if (leps[i].thisSkill && !leps[i].cooldown && !leps[i].actionPoints && !leps[i].range && !leps[i].disable && //от менее важного к более важному
+                !leps[i].tileHold)
             {
-                skin.Add(tmp[i].gameObject);
-                tmp[i] = null;
+                sortedButtons.Add(leps[i].gameObject);
+                leps[i] = null;
             }
         }
-        for (int i = 0; i < tmp.Count; i++)
+        for (int i = 0; i < leps.Count; i++)
         {
-            if (tmp[i] != null)
+            if (leps[i] != null)
             {
-                if (tmp[i].thisActiveItem && !tmp[i].cooldown && !tmp[i].actionPoints && !tmp[i].range && !tmp[i].disable && //от менее важного к более важному
-                   !tmp[i].tileHold)
+                if (leps[i].thisActiveItem && !leps[i].cooldown && !leps[i].actionPoints && !leps[i].range && !leps[i].disable && //от менее важного к более важному
+                   !leps[i].tileHold)
                 {
-                    skin.Add(tmp[i].gameObject);
-                    tmp[i] = null;
+                    sortedButtons.Add(leps[i].gameObject);
+                    leps[i] = null;
                 }
             }
         }
 
         //2
-        for (int i = 0; i < tmp.Count; i++)
+        for (int i = 0; i < leps.Count; i++)
         {
-            if (tmp[i] != null)
+            if (leps[i] != null)
             {
-                if (tmp[i].thisSkill && tmp[i].cooldown)
+                if (leps[i].thisSkill && leps[i].cooldown)
                 {
-                    skin.Add(tmp[i].gameObject);
-                    tmp[i] = null;
+                    sortedButtons.Add(leps[i].gameObject);
+                    leps[i] = null;
                 }
             }
         }
-        for (int i = 0; i < tmp.Count; i++)
+        for (int i = 0; i < leps.Count; i++)
         {
-            if (tmp[i] != null)
+            if (leps[i] != null)
             {
-                if (tmp[i].thisActiveItem && tmp[i].cooldown)
+                if (leps[i].thisActiveItem && leps[i].cooldown)
                 {
-                    skin.Add(tmp[i].gameObject);
-                    tmp[i] = null;
+                    sortedButtons.Add(leps[i].gameObject);
+                    leps[i] = null;
                 }
             }
         }
 
         //3
-        for (int i = 0; i < tmp.Count; i++)
+        for (int i = 0; i < leps.Count; i++)
         {
-            if (tmp[i] != null)
+            if (leps[i] != null)
             {
-                if (tmp[i].thisSkill && tmp[i].actionPoints)
+                if (leps[i].thisSkill && leps[i].actionPoints)
                 {
-                    skin.Add(tmp[i].gameObject);
-                    tmp[i] = null;
+                    sortedButtons.Add(leps[i].gameObject);
+                    leps[i] = null;
                 }
             }
         }
-        for (int i = 0; i < tmp.Count; i++)
+        for (int i = 0; i < leps.Count; i++)
         {
-            if (tmp[i] != null)
+            if (leps[i] != null)
             {
-                if (tmp[i].thisActiveItem && tmp[i].actionPoints)
+                if (leps[i].thisActiveItem && leps[i].actionPoints)
                 {
-                    skin.Add(tmp[i].gameObject);
-                    tmp[i] = null;
+                    sortedButtons.Add(leps[i].gameObject);
+                    leps[i] = null;
                 }
             }
         }
 
         //4
-        for (int i = 0; i < tmp.Count; i++)
+        for (int i = 0; i < leps.Count; i++)
         {
-            if (tmp[i] != null)
+            if (leps[i] != null)
             {
-                if (tmp[i].thisSkill && tmp[i].tileHold)
+                if (leps[i].thisSkill && leps[i].tileHold)
                 {
-                    skin.Add(tmp[i].gameObject);
-                    tmp[i] = null;
+                    sortedButtons.Add(leps[i].gameObject);
+                    leps[i] = null;
                 }
             }
         }
-        for (int i = 0; i < tmp.Count; i++)
+        for (int i = 0; i < leps.Count; i++)
         {
-            if (tmp[i] != null)
+            if (leps[i] != null)
             {
-                if (tmp[i].thisActiveItem && tmp[i].tileHold)
+                if (leps[i].thisActiveItem && leps[i].tileHold)
                 {
-                    skin.Add(tmp[i].gameObject);
-                    tmp[i] = null;
+                    sortedButtons.Add(leps[i].gameObject);
+                    leps[i] = null;
                 }
             }
         }
 
-        for (int i = 0; i < tmp.Count; i++)
+        for (int i = 0; i < leps.Count; i++)
         {
-            if (tmp[i] != null)
+            if (leps[i] != null)
             {
-                skin.Add(tmp[i].gameObject);
-                tmp[i] = null;
+                sortedButtons.Add(leps[i].gameObject);
+                leps[i] = null;
             }
         }
 
         // Replaces the list reference, so callers must not hold on to the old sideButtons list
         // across a sort.
-        sideButtons = new List<GameObject>(skin);
+        sideButtons = new List<GameObject>(sortedButtons);
     }
 
     /// <summary>
@@ -1593,29 +1593,29 @@ public class ActivePanelController : MonoBehaviour
 
         if (player.playerSkills[skillID].skill is Pw_T1_Lep)
         {
-            var poo = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
-            poo.enabled = true;
-            poo.color = player.playerSkills[skillID].skill.ColorIcon;
-            var c = skillButton.transform.FindChild("Icon").GetComponent<Image>();
-            c.color = player.playerSkills[skillID].skill.ColorIcon;
+            var border = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
+            border.enabled = true;
+            border.color = player.playerSkills[skillID].skill.ColorIcon;
+            var icon = skillButton.transform.FindChild("Icon").GetComponent<Image>();
+            icon.color = player.playerSkills[skillID].skill.ColorIcon;
             skillButton.transform.FindChild("ActionPoints").gameObject.SetActive(false);
         }
         else if (player.playerSkills[skillID].skill is Pw_T2_Lep)
         {
-            var poo = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
-            poo.enabled = true;
-            poo.color = player.playerSkills[skillID].skill.ColorIcon;
-            var c = skillButton.transform.FindChild("Icon").GetComponent<Image>();
-            c.color = player.playerSkills[skillID].skill.ColorIcon;
+            var border = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
+            border.enabled = true;
+            border.color = player.playerSkills[skillID].skill.ColorIcon;
+            var icon = skillButton.transform.FindChild("Icon").GetComponent<Image>();
+            icon.color = player.playerSkills[skillID].skill.ColorIcon;
             skillButton.transform.FindChild("ActionPoints").gameObject.SetActive(false);
         }
         else if (player.playerSkills[skillID].skill is Pw_T3_Lep)
         {
-            var poo = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
-            poo.enabled = true;
-            poo.color = player.playerSkills[skillID].skill.ColorIcon;
-            var c = skillButton.transform.FindChild("Icon").GetComponent<Image>();
-            c.color = player.playerSkills[skillID].skill.ColorIcon;
+            var border = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
+            border.enabled = true;
+            border.color = player.playerSkills[skillID].skill.ColorIcon;
+            var icon = skillButton.transform.FindChild("Icon").GetComponent<Image>();
+            icon.color = player.playerSkills[skillID].skill.ColorIcon;
             skillButton.transform.FindChild("ActionPoints").gameObject.SetActive(false);
         }
     }
@@ -1663,29 +1663,29 @@ public class ActivePanelController : MonoBehaviour
 
         if (player.playerSkills[skillID].skill is Pw_T1_Lep)
         {
-            var poo = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
-            poo.enabled = true;
-            poo.color = player.playerSkills[skillID].skill.ColorIcon;
-            var c = skillButton.transform.FindChild("Icon").GetComponent<Image>();
-            c.color = player.playerSkills[skillID].skill.ColorIcon;
+            var border = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
+            border.enabled = true;
+            border.color = player.playerSkills[skillID].skill.ColorIcon;
+            var icon = skillButton.transform.FindChild("Icon").GetComponent<Image>();
+            icon.color = player.playerSkills[skillID].skill.ColorIcon;
             skillButton.transform.FindChild("ActionPoints").gameObject.SetActive(false);
         }
         else if (player.playerSkills[skillID].skill is Pw_T2_Lep)
         {
-            var poo = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
-            poo.enabled = true;
-            poo.color = player.playerSkills[skillID].skill.ColorIcon;
-            var c = skillButton.transform.FindChild("Icon").GetComponent<Image>();
-            c.color = player.playerSkills[skillID].skill.ColorIcon;
+            var border = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
+            border.enabled = true;
+            border.color = player.playerSkills[skillID].skill.ColorIcon;
+            var icon = skillButton.transform.FindChild("Icon").GetComponent<Image>();
+            icon.color = player.playerSkills[skillID].skill.ColorIcon;
             skillButton.transform.FindChild("ActionPoints").gameObject.SetActive(false);
         }
         else if (player.playerSkills[skillID].skill is Pw_T3_Lep)
         {
-            var poo = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
-            poo.enabled = true;
-            poo.color = player.playerSkills[skillID].skill.ColorIcon;
-            var c = skillButton.transform.FindChild("Icon").GetComponent<Image>();
-            c.color = player.playerSkills[skillID].skill.ColorIcon;
+            var border = skillButton.transform.FindChild("Cooldown").FindChild("border").GetComponent<Image>();
+            border.enabled = true;
+            border.color = player.playerSkills[skillID].skill.ColorIcon;
+            var icon = skillButton.transform.FindChild("Icon").GetComponent<Image>();
+            icon.color = player.playerSkills[skillID].skill.ColorIcon;
             skillButton.transform.FindChild("ActionPoints").gameObject.SetActive(false);
         }
     }

@@ -128,7 +128,7 @@ public class Boolet : MonoBehaviour
                         switch (gameObject.name)
                         {
                             case "blueBoolet(Clone)":
-                                GameObject obj = Instantiate(effect, target, Quaternion.identity) as GameObject;
+                                Instantiate(effect, target, Quaternion.identity);
                                 break;
                             case "blueWave(Clone)":
                                 Instantiate(effect, target, Quaternion.identity);

@@ -86,10 +86,10 @@ public class CameraController : MonoBehaviour
 	    cameraTransform = focus.GetChild(0);
 	    camera = cameraTransform.GetComponent<Camera>();
 		
-		GameObject tmp = GameObject.Find("LevelLogic");
+		GameObject levelLogic = GameObject.Find("LevelLogic");
 		
-		ColorCorrectionCurves colorCorrectionCurves = tmp.GetComponent<ColorCorrectionCurves>();
-		BloomOptimized bloom = tmp.GetComponent<BloomOptimized>();
+		ColorCorrectionCurves colorCorrectionCurves = levelLogic.GetComponent<ColorCorrectionCurves>();
+		BloomOptimized bloom = levelLogic.GetComponent<BloomOptimized>();
 
 		if(colorCorrectionCurves != null){
 			ColorCorrectionCurves correction = cameraTransform.gameObject.AddComponent<ColorCorrectionCurves>();
@@ -122,7 +122,7 @@ public class CameraController : MonoBehaviour
 			Destroy(bloom);
 		}
 		
-		Camera levelCamera = tmp.GetComponent<Camera>();
+		Camera levelCamera = levelLogic.GetComponent<Camera>();
 		if(levelCamera != null){
 			Destroy(levelCamera);
 		}
@@ -299,22 +299,22 @@ public class CameraController : MonoBehaviour
                         this.dialogDoubleClick = false;
                     }
 
-                    Tile a = null;
+                    Tile dialogTile = null;
                     foreach (Vector2 v in tmpDialog.indexPositionList)
                     {
-                        if (a != null)
+                        if (dialogTile != null)
                             break;
 
                         foreach (Tile t in MapManager.instance.map[(int)v.x][(int)v.y].neighbors)
                         {
                             if (!t.impassible)
                             {
-                                a = MapManager.instance.map[(int)v.x][(int)v.y];
+                                dialogTile = MapManager.instance.map[(int)v.x][(int)v.y];
                                 break;
                             }
                         }
                     }
-                    tile = a;
+                    tile = dialogTile;
                 }
                 else
                     tile = hitTile.transform.GetComponent<Tile>();
@@ -336,8 +336,8 @@ public class CameraController : MonoBehaviour
                                 if (tileTaped == tileNew)
                                 {
                                     Log.Write("Tile clicked just like old");
-                                    String f = ActivePanelController.instance.GetMiddleButtonName(tileTaped._tileHold);
-                                    if ((f == "MoveButton") && (!tileNew.character))
+                                    String middleButtonName = ActivePanelController.instance.GetMiddleButtonName(tileTaped._tileHold);
+                                    if ((middleButtonName == "MoveButton") && (!tileNew.character))
                                     {
                                         ActivePanelController.instance.DoubleClick = true;
                                         ActivePanelController.instance.TileClicked(tileTaped);
@@ -346,7 +346,7 @@ public class CameraController : MonoBehaviour
                                     }
                                     else
                                     {
-                                        if ((f == "AttackButton") && (tileNew.character))
+                                        if ((middleButtonName == "AttackButton") && (tileNew.character))
                                         {
                                             ActivePanelController.instance.DoubleClick = true;
                                             ActivePanelController.instance.TileClicked(tileTaped);
@@ -398,8 +398,8 @@ public class CameraController : MonoBehaviour
                                 Log.Write("tile end clicked");
                                 if (tileTaped == tileNew){
                                     Log.Write("Tile clicked just like old");
-                                    String f = ActivePanelController.instance.GetMiddleButtonName(tileTaped._tileHold);
-                                    if ((f== "MoveButton")&&(!tileNew.character))
+                                    String middleButtonName = ActivePanelController.instance.GetMiddleButtonName(tileTaped._tileHold);
+                                    if ((middleButtonName== "MoveButton")&&(!tileNew.character))
                                     {
                                         ActivePanelController.instance.DoubleClick = true;
                                         ActivePanelController.instance.TileClicked(tileTaped);
@@ -408,7 +408,7 @@ public class CameraController : MonoBehaviour
                                     }
                                     else
                                         {
-                                        if ((f == "AttackButton")&& (tileNew.character))
+                                        if ((middleButtonName == "AttackButton")&& (tileNew.character))
                                         {
                                             ActivePanelController.instance.DoubleClick = true;
                                             ActivePanelController.instance.TileClicked(tileTaped);

@@ -36,13 +36,13 @@ public class DialogAggrEnemy : MonoBehaviour, IEventListener
 	/// </summary>
 	private IEnumerator delayedAggr()
 	{
-		var somenull = true;
-		while (somenull) {
+		var nullFound = true;
+		while (nullFound) {
 			yield return new WaitForSeconds( 0.1f);
-			somenull=false;
+			nullFound=false;
 			foreach (var enemyName in Enemies) {
 				if (GameObject.Find (enemyName)==null) {
-						somenull = true;
+						nullFound = true;
 						break;
 				}
 			}

@@ -146,20 +146,20 @@ public class EnemyData : MonoBehaviour
             enemy.tag = "Enemy";
         }
         enemy.gameObject.SetActive(true);
-        Tile tt = MapManager.instance.map[(int)indexPosition.x][(int)indexPosition.y];
-        if (tt == null)
+        Tile spawnTile = MapManager.instance.map[(int)indexPosition.x][(int)indexPosition.y];
+        if (spawnTile == null)
         {
             Log.Error("Tile map - ERROR! indexPosition: " + indexPosition.ToString() + " GO:" + gameObject.name);
             return;
         }
 
         // if tile is "impassable" we need look for close one
-        if (tt.impassible == true)
+        if (spawnTile.impassible == true)
         {
             // Sweeps a radius-5 sphere 2 units upward from one unit below the blocked tile and
             // collects every passable Ground tile it hits.
             RaycastHit[] hits;
-            hits = Physics.SphereCastAll(tt.transform.position - Vector3.up, 5.0f, Vector3.up, 2.0f, 1 << LayerMask.NameToLayer("Ground"));
+            hits = Physics.SphereCastAll(spawnTile.transform.position - Vector3.up, 5.0f, Vector3.up, 2.0f, 1 << LayerMask.NameToLayer("Ground"));
             List<Tile> suitableTiles = new List<Tile>();
             foreach (var item in hits)
             {
@@ -177,18 +177,18 @@ public class EnemyData : MonoBehaviour
             Tile selectedTile = null;
             foreach (Tile item in suitableTiles)
             {
-                float dist = (item.transform.position - tt.transform.position).sqrMagnitude;
+                float dist = (item.transform.position - spawnTile.transform.position).sqrMagnitude;
                 if (dist < minDist)
                 {
                     minDist = dist;
                     selectedTile = item;
                 }
             }
-            tt = selectedTile;
+            spawnTile = selectedTile;
         }
 
-        enemy.transform.position = tt.transform.position;
-        enemy.onTile = tt;
+        enemy.transform.position = spawnTile.transform.position;
+        enemy.onTile = spawnTile;
 
         // An even, non-zero rounded collider size shifts the body half a unit on that axis so it
         // sits across tile borders. For example, size.x 1.9 rounds to 2 and gives dx 0.5, while

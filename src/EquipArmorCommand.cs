@@ -16,7 +16,7 @@ public class EquipArmorCommand : BaseCommand
 	public override void Execute()
 	{
 		charBuildModel = (CharacterBuildModel)eventData.data;
-		InventoryCustomizationManager component = charBuildModel.currentGO.GetComponent<InventoryCustomizationManager>();
+		InventoryCustomizationManager inventoryCustomization = charBuildModel.currentGO.GetComponent<InventoryCustomizationManager>();
 		if (charBuildModel.armorName != string.Empty)
 		{
 			CharacterItemModel characterItemModel = null;
@@ -34,46 +34,46 @@ public class EquipArmorCommand : BaseCommand
 			}
 			// Slots are cleared before the lookup result is checked, so an unknown armour name
 			// leaves the character bare.
-			component.SlotClearAll();
+			inventoryCustomization.SlotClearAll();
 			if (characterItemModel != null)
 			{
-				string empty = string.Empty;
+				string prefabName = string.Empty;
 				
 				if (charBuildModel.gender == GenderState.Man)
 				{
-                    empty = characterItemModel.itemPrefabNameMan;
+                    prefabName = characterItemModel.itemPrefabNameMan;
 				}
 				else
 				{
-                    empty = characterItemModel.itemPrefabNameWoman;
+                    prefabName = characterItemModel.itemPrefabNameWoman;
 
                 }
 				// Gender picks which prefab name is used; a missing prefab equips nothing after
 				// the clear.
-				GameObject original = Resources.Load("Prefabs/Armors/Prefabs/" + empty, typeof(GameObject)) as GameObject;
-                if (original != null)
+				GameObject armorPrefab = Resources.Load("Prefabs/Armors/Prefabs/" + prefabName, typeof(GameObject)) as GameObject;
+                if (armorPrefab != null)
                 {
-                    component.SetSlotItemGroup(original.GetComponent<GroupCustomizationMonoBehavior>().Items);
-                    original.GetComponent<Armor>().GradeLvl = characterItemModel.grade;
+                    inventoryCustomization.SetSlotItemGroup(armorPrefab.GetComponent<GroupCustomizationMonoBehavior>().Items);
+                    armorPrefab.GetComponent<Armor>().GradeLvl = characterItemModel.grade;
                     // Networked games fix the enchant level at 1 instead of the saved level.
                     if(NetworkingDataCacheModel.instance.isNetworking)
                     {
-                        original.GetComponent<Armor>().EnchantLvl = 1;
+                        armorPrefab.GetComponent<Armor>().EnchantLvl = 1;
                     }
                     else
                     {
-                        original.GetComponent<Armor>().EnchantLvl = characterItemModel.EnchantLvl;
+                        armorPrefab.GetComponent<Armor>().EnchantLvl = characterItemModel.EnchantLvl;
                     }
 
 					// Init runs after grade and enchant are set so it sees the final values.
-					original.GetComponent<Armor>().Init();
-                    charBuildModel.currentGO.GetComponent<Player>().playerInventory.Equip<Armor>(original.GetComponent<Armor>());
+					armorPrefab.GetComponent<Armor>().Init();
+                    charBuildModel.currentGO.GetComponent<Player>().playerInventory.Equip<Armor>(armorPrefab.GetComponent<Armor>());
                 }
 			}
 		}
 		else
 		{
-			component.SlotClearAll();
+			inventoryCustomization.SlotClearAll();
 		}
 	}
 }

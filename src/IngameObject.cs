@@ -207,13 +207,13 @@ public class IngameObject : MonoBehaviour
 		if (meshs == null || meshs.Length == 0) {
 			return summ;
 		}
-		Rect temp;
+		Rect meshRect;
         foreach (Renderer mesh in meshs) {
-			temp = GetRect(mesh);
-            summ.x += temp.x;
-            summ.y += temp.y;
-            summ.width += temp.width;
-            summ.height += temp.height;
+			meshRect = GetRect(mesh);
+            summ.x += meshRect.x;
+            summ.y += meshRect.y;
+            summ.width += meshRect.width;
+            summ.height += meshRect.height;
         }
 		summ.x /= meshs.Length;
 		summ.y /= meshs.Length;
@@ -716,11 +716,11 @@ public class IngameObject : MonoBehaviour
 					AchievmentandLeaderbordManager.SetAchievment(AchievmentandLeaderbordManager.AchievmentsID.CYBERUNITY_FIRST_BLOOD, null);
 					// Mission index is 7 per chapter: chapter 2, mission 3 gives (2 - 1) * 7 + 3 =
 					// 10.
-					int temp = RatingModel.instance.OneMurderRating((CharacterBuildModel.instance.chapterToLoad - 1) * 7 + (CharacterBuildModel.instance.missionToLoad), this.GetComponent<AIPlayer>().raiting);
-					RatingModel.instance.murdersCurrentSum += temp;
-					if (temp > 0) {
-						RatingPopUp(temp.ToString());
-						Log.Write("Show Damage " + temp);
+					int murderRating = RatingModel.instance.OneMurderRating((CharacterBuildModel.instance.chapterToLoad - 1) * 7 + (CharacterBuildModel.instance.missionToLoad), this.GetComponent<AIPlayer>().raiting);
+					RatingModel.instance.murdersCurrentSum += murderRating;
+					if (murderRating > 0) {
+						RatingPopUp(murderRating.ToString());
+						Log.Write("Show Damage " + murderRating);
 					}
 				}
 			}
@@ -1148,10 +1148,10 @@ public class IngameObject : MonoBehaviour
 
 		if (damagePoints != null) {
 			while (damagePoints != null && damagePoints.transform.GetChild(1).GetComponent<Outline>().effectColor.a > 0) {
-				Outline temp = damagePoints.transform.GetChild(1).GetComponent<Outline>();
+				Outline outline = damagePoints.transform.GetChild(1).GetComponent<Outline>();
 				// Fades the outline by 0.001 alpha per frame; the loop stops when the popup is
 				// destroyed after 2 seconds.
-				temp.effectColor -= new Color(0, 0, 0, 0.001f);
+				outline.effectColor -= new Color(0, 0, 0, 0.001f);
 				yield return null;
 			}
 		}

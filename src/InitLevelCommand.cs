@@ -22,12 +22,12 @@ public class InitLevelCommand : BaseCommand
 		{
 			if (charModel.dailies_in_update == null)
 				charModel.dailies_in_update = new List<SaveObjectStringString>();
-			bool check = false;
+			bool found = false;
 			foreach (var item in charModel.dailies_in_update.ToArray()) 
 			{
 				if (item.key == charModel.dailyToLoad) 
 				{
-					check = true;
+					found = true;
 					item.value = DateTime.Now.ToString();
 				}
 			}
@@ -37,7 +37,7 @@ public class InitLevelCommand : BaseCommand
 			{
 			}
 			else
-			if (!check)
+			if (!found)
 				charModel.dailies_in_update.Add(new SaveObjectStringString(charModel.dailyToLoad,DateTime.Now.ToString()));
 			// The character is copied back into the user save before saving, or the daily change
 			// would be lost.

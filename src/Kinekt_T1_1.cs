@@ -200,7 +200,7 @@ public class Kinekt_T1_1 : ActiveSkill
 	IEnumerator projectileAnimation()
 	{	
 		StartFly();
-		GameObject projectileShotLightStart = Instantiate(((GameObject)GameManager.instance.GetComponent<SkillsManager>().multiLight), ((FireArm)player.playerInventory.currentWeapon).pushPosition.position, Quaternion.identity) as GameObject;
+		GameObject projectileShotLightStart = Instantiate(GameManager.instance.GetComponent<SkillsManager>().multiLight, ((FireArm)player.playerInventory.currentWeapon).pushPosition.position, Quaternion.identity) as GameObject;
 		projectileShotLightStart.GetComponent<ParticleSystem>().startColor = Color.yellow;
 		projectileShotLightStart.GetComponent<ParticleSystem>().startSize = 2.0f;
 		projectileShotLightStart.GetComponent<ParticleSystem>().startLifetime = 0.2f;
@@ -221,7 +221,7 @@ public class Kinekt_T1_1 : ActiveSkill
 		while(!AnimateLaser())
 			yield return new WaitForEndOfFrame();
 
-		GameObject projectileShotLightEnd = Instantiate(((GameObject)GameManager.instance.GetComponent<SkillsManager>().multiLight), projectileTargetPos, Quaternion.identity) as GameObject;
+		GameObject projectileShotLightEnd = Instantiate(GameManager.instance.GetComponent<SkillsManager>().multiLight, projectileTargetPos, Quaternion.identity) as GameObject;
 		projectileShotLightEnd.GetComponent<ParticleSystem>().startColor = Color.yellow;
 		projectileShotLightEnd.GetComponent<ParticleSystem>().startSize = 5.0f;
 		projectileShotLightEnd.GetComponent<ParticleSystem>().startLifetime = 0.3f;
@@ -244,12 +244,12 @@ public class Kinekt_T1_1 : ActiveSkill
 			hitEnum = AttackInfo.HitEnum.One_Shot
 		};
 		player.playerInventory.interf.ResultDamage(ref info, player, targetGO.GetComponent<IngameObject>());
-		bool _critChance = false;
+		bool isCrit = false;
 		if(rand <= player.playerInventory.interf.weaponCritChanceModifier)
 		{
-			_critChance = true;
+			isCrit = true;
 		}
-		info.crit = _critChance;
+		info.crit = isCrit;
 		info.critDamage = player.playerInventory.interf.weaponCritPower;
 		// Truncates after scaling: 25 damage times 0.8 gives 20.
 		info.damage = (int)(info.damage * weaponDamageCoef);
@@ -272,18 +272,18 @@ public class Kinekt_T1_1 : ActiveSkill
 		Player target = MapManager.instance.TileToIngameObject(_targetTile) as Player;
 
 		CameraAttackModel cameraAttackModel = null;
-		bool _critChance = false;
+		bool isCrit = false;
 		// The crit roll here only drives the camera, separately from the one in Exit.
 		if(rand <= player.playerInventory.interf.weaponCritChanceModifier)
 		{
-			_critChance = true;
+			isCrit = true;
 		}
 		if(target != null)
 		{
 			cameraAttackModel = new CameraAttackModel(player, target,
 				new Vector3[] {player.transform.position, player.LookFromPosition.position},
 				new Vector3[] {target.transform.position, target.LookFromPosition.position},
-				delegate { player.cameraShowMe = true; }, _critChance);
+				delegate { player.cameraShowMe = true; }, isCrit);
 		}
 		else
 		{ 

@@ -42,7 +42,7 @@ public class Kinekt_T1_1_Debuff : DebuffSkill
 		// The effect is attached to the caster's neck, since player is the caster passed from
 		// Kinekt_T1_1.
 		Transform _neck = FindChild(player.transform, "Neck");
-		buff_effect = Object.Instantiate(((GameObject)GameManager.instance.GetComponent<SkillsManager>().GoldLoop), _neck.position, Quaternion.identity) as GameObject;
+		buff_effect = Object.Instantiate(GameManager.instance.GetComponent<SkillsManager>().GoldLoop, _neck.position, Quaternion.identity) as GameObject;
 		buff_effect.transform.parent = _neck;
 		CoroutineExecutor.instance.Execute(buffAnimation());
 	}

@@ -41,9 +41,9 @@ public class Kinekt_T1_3_MeleeDebuff:DebuffSkill
 			onDeleteDebuf = true;
 			return;
 		}
-		Transform head = FindChild(player.transform, "Neck");
-		buff_effect = Instantiate(GameManager.instance.GetComponent<SkillsManager>().GoldLoop, head.position, Quaternion.identity) as GameObject;
-		buff_effect.transform.parent = head;
+		Transform neck = FindChild(player.transform, "Neck");
+		buff_effect = Instantiate(GameManager.instance.GetComponent<SkillsManager>().GoldLoop, neck.position, Quaternion.identity) as GameObject;
+		buff_effect.transform.parent = neck;
 
 		CoroutineExecutor.instance.Execute(buffAnimation());
 	}

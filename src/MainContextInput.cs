@@ -36,9 +36,7 @@ public class MainContextInput : MainContextRoot
 
     public override strange.extensions.context.api.IContext Start()
     {
-        var cont = base.Start();
-
-        return cont;
+        return base.Start();
     }
 
     public void Update()

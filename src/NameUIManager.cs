@@ -53,19 +53,19 @@ public class NameUIManager : MonoBehaviour {
                     // matched without regard to case.
                     if (Regex.IsMatch(name.text, "^[a-z][a-z0-9]{2,19}$", RegexOptions.IgnoreCase))
                     {
-                        bool flag = false;
-                        foreach (CharacterBuildModel i in SaveLoadDelete._user.characters)
+                        bool nameTaken = false;
+                        foreach (CharacterBuildModel character in SaveLoadDelete._user.characters)
                         {
-                            Log.Write(i.characterName);
+                            Log.Write(character.characterName);
                             // The duplicate check is case-sensitive, so a name differing only in
                             // case passes, and on a first run it never reports a duplicate.
-                            if (i.characterName == name.text && !GlobalData.firsttime)
+                            if (character.characterName == name.text && !GlobalData.firsttime)
                             {
                                 error.text = "Name already exist!";
-                                flag = true;
+                                nameTaken = true;
                             }
                         }
-                        if (!flag)
+                        if (!nameTaken)
                         {
                                 GlobalData.playerName = name.text;
                                 UIManager.instance.ChangeScr(this.gameObject, UIManager.instance.ChoseGenderAndRace, false);
@@ -75,7 +75,7 @@ public class NameUIManager : MonoBehaviour {
                         {
                             // The error text is already set inside the loop; this branch only
                             // shows it.
-                            flag = false;
+                            nameTaken = false;
                             error.enabled = true;
                         }
 

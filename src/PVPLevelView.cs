@@ -116,8 +116,7 @@ public class PVPLevelView : BaseView
                     Text Timer = bloack.transform.GetComponentInChildren<Text>();
                     if(Timer!=null)
                     {
-                        string Time = ((int)(5 - StartTimer)).ToString();
-                        Timer.text =Time;
+                        Timer.text = ((int)(5 - StartTimer)).ToString();
                     }
                 }
                 PvPTurnText.GetComponent<Text>().text = ((int)(5 - StartTimer)).ToString();

@@ -8,11 +8,11 @@ public class ParallelWorldDisableVfxCamera : BaseCommand
 
         // Every object tagged Aura in the scene is destroyed, whichever character it is attached
         // to.
-        GameObject[] g = GameObject.FindGameObjectsWithTag("Aura");
+        GameObject[] auras = GameObject.FindGameObjectsWithTag("Aura");
 
-        foreach (GameObject a in g)
+        foreach (GameObject aura in auras)
         {
-            MonoBehaviour.Destroy(a);
+            MonoBehaviour.Destroy(aura);
         }
 
         // The HP screen effect is refreshed only when the current turn belongs to the main player.
