@@ -141,30 +141,22 @@ namespace UnityEngine
                     if (c is MonoBehaviour b) Sync(b);
         }
 
-        internal static List<GameObject> ActiveObjects()
+        internal static List<GameObject> ActiveObjects(bool inactive = false)
         {
             var list = new List<GameObject>();
-            foreach (var r in roots.ToArray()) if (!r.destroyed && r.selfActive) AddActive(r, list);
+            foreach (var r in roots.ToArray()) if (!r.destroyed && (inactive || r.selfActive)) AddActive(r, list, inactive);
             return list;
         }
 
-        static void AddAll(GameObject g, List<GameObject> list)
+        static void AddActive(GameObject g, List<GameObject> list, bool inactive)
         {
             list.Add(g);
-            foreach (var k in g.tr.kids) if (!k.go.destroyed) AddAll(k.go, list);
-        }
-
-        static void AddActive(GameObject g, List<GameObject> list)
-        {
-            list.Add(g);
-            foreach (var k in g.tr.kids) if (!k.go.destroyed && k.go.selfActive) AddActive(k.go, list);
+            foreach (var k in g.tr.kids) if (!k.go.destroyed && (inactive || k.go.selfActive)) AddActive(k.go, list, inactive);
         }
 
         internal static IEnumerable<Object> FindAll(Type type, bool inactive = false)
         {
-            var all = new List<GameObject>();
-            if (inactive) foreach (var r in roots.ToArray()) if (!r.destroyed) AddAll(r, all);
-            foreach (var g in inactive ? all : ActiveObjects())
+            foreach (var g in ActiveObjects(inactive))
             {
                 if (type.IsInstanceOfType(g)) yield return g;
                 foreach (var c in g.comps.ToArray()) if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
