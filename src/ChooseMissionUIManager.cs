@@ -74,9 +74,8 @@ public class ChooseMissionUIManager : MonoBehaviour
             // This only records the level; the mission is loaded later from levelName, for example
             // "Chapter2Level3".
             GlobalData.levelName = "Chapter" + currChapter + "Level" + 1;
-            // The quest ID is chapter times level, so different pairs can share an ID: chapter 2
-            // level 3 and chapter 3 level 2 both give 6.
-            GlobalData.currentQuestId = currChapter * 1;
+            // The quest ID counts the seven levels of each chapter in turn: chapter 2 level 3 gives 10.
+            GlobalData.currentQuestId = (currChapter - 1) * 7 + 1;
             HideMissionPanel();
             UIManager.instance.ChangeScr(gameObject, UIManager.instance.StoryMissions, false);
 
@@ -85,7 +84,7 @@ public class ChooseMissionUIManager : MonoBehaviour
         levelsButtons[1].onClick.AddListener(() =>
         {
             GlobalData.levelName = "Chapter" + currChapter + "Level" + 2;
-            GlobalData.currentQuestId = currChapter * 2;
+            GlobalData.currentQuestId = (currChapter - 1) * 7 + 2;
             HideMissionPanel();
             UIManager.instance.ChangeScr(gameObject, UIManager.instance.StoryMissions, false);
 
@@ -94,7 +93,7 @@ public class ChooseMissionUIManager : MonoBehaviour
         levelsButtons[2].onClick.AddListener(() =>
         {
             GlobalData.levelName = "Chapter" + currChapter + "Level" + 3;
-            GlobalData.currentQuestId = currChapter * 3;
+            GlobalData.currentQuestId = (currChapter - 1) * 7 + 3;
             HideMissionPanel();
             UIManager.instance.ChangeScr(gameObject, UIManager.instance.StoryMissions, false);
 
@@ -103,7 +102,7 @@ public class ChooseMissionUIManager : MonoBehaviour
         levelsButtons[3].onClick.AddListener(() =>
         {
             GlobalData.levelName = "Chapter" + currChapter + "Level" + 4;
-            GlobalData.currentQuestId = currChapter * 4;
+            GlobalData.currentQuestId = (currChapter - 1) * 7 + 4;
             HideMissionPanel();
             UIManager.instance.ChangeScr(gameObject, UIManager.instance.StoryMissions, false);
 
@@ -112,7 +111,7 @@ public class ChooseMissionUIManager : MonoBehaviour
         levelsButtons[4].onClick.AddListener(() =>
         {
             GlobalData.levelName = "Chapter" + currChapter + "Level" + 5;
-            GlobalData.currentQuestId = currChapter * 5;
+            GlobalData.currentQuestId = (currChapter - 1) * 7 + 5;
             HideMissionPanel();
             UIManager.instance.ChangeScr(gameObject, UIManager.instance.StoryMissions, false);
 
@@ -121,7 +120,7 @@ public class ChooseMissionUIManager : MonoBehaviour
         levelsButtons[5].onClick.AddListener(() =>
         {
             GlobalData.levelName = "Chapter" + currChapter + "Level" + 6;
-            GlobalData.currentQuestId = currChapter * 6;
+            GlobalData.currentQuestId = (currChapter - 1) * 7 + 6;
             HideMissionPanel();
             UIManager.instance.ChangeScr(gameObject, UIManager.instance.StoryMissions, false);
 
@@ -130,7 +129,7 @@ public class ChooseMissionUIManager : MonoBehaviour
         levelsButtons[6].onClick.AddListener(() =>
         {
             GlobalData.levelName = "Chapter" + currChapter + "Level" + 7;
-            GlobalData.currentQuestId = currChapter * 7;
+            GlobalData.currentQuestId = (currChapter - 1) * 7 + 7;
             HideMissionPanel();
             UIManager.instance.ChangeScr(gameObject, UIManager.instance.StoryMissions, false);
 

@@ -67,9 +67,9 @@ public class Direction
         
         Vector3 axisSign = root.forward;
 
-        // stickDirection is treated as a world point; subtracting the root position turns it into
-        // a direction.
-        Vector3 stickDirection = this.stickDirection - root.position;
+        // tileDirection is treated as a world point; subtracting the root position turns it into
+        // the stick direction.
+        stickDirection = tileDirection - root.position;
         // Signed result in -180..180; e.g. forward yaw 350 and target yaw 10 gives 20.
         Value = Mathf.DeltaAngle(
             Quaternion.LookRotation(axisSign).eulerAngles.y,

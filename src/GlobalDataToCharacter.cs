@@ -29,7 +29,7 @@ public class GlobalDataToCharacter : MonoBehaviour
         if (GlobalData.userGender == GenderState.Man)
             man_st = Resources.Load<GameObject>("Prefabs/Character/base_man_01");
         else
-            woman_st = Resources.Load<GameObject>("Prefabs/Character/base_man_01");
+            woman_st = Resources.Load<GameObject>("Prefabs/Character/base_woman_01");
 
     }
 

@@ -281,12 +281,13 @@ public class Inventory {
     }
 
     /// <summary>
-    /// Removes by reference, unlike AddItem which matches by name, so an instance that was merged
-    /// into another's stack is not found and nothing changes.
+    /// Matches by name, as AddItem does, so an instance that was merged into another's stack counts
+    /// that stack down.
     /// </summary>
     public void RemoveItem(ActiveItem item)
     {
         if (item == null) return;
+        item = GetActiveItemByName(item.itemName) ?? item;
         //если есть такой локально
         if (activeItemList.ContainsKey(item))
         {

@@ -44,7 +44,7 @@ public class LoginMenuUIManager : MonoBehaviour {
             if (base.transform.FindChild("Panel").FindChild("Toggle").GetComponent<Toggle>().isOn)
             {
                 PlayerPrefs.SetString("email", packet_login.email);
-                PlayerPrefs.SetString("pass", packet_login.password);
+                PlayerPrefs.DeleteKey("pass");
             }
             else
             {
@@ -98,7 +98,7 @@ public class LoginMenuUIManager : MonoBehaviour {
             if (base.transform.FindChild("Panel").FindChild("Toggle").GetComponent<Toggle>().isOn)
             {
                 PlayerPrefs.SetString("email", packet_reg.email);
-                PlayerPrefs.SetString("pass", packet_reg.password);
+                PlayerPrefs.DeleteKey("pass");
             }
             else
             {
@@ -152,7 +152,7 @@ public class LoginMenuUIManager : MonoBehaviour {
                 if (base.transform.FindChild("Panel").FindChild("Toggle").GetComponent<Toggle>().isOn)
                 {
                     PlayerPrefs.SetString("email", Email.text);
-                    PlayerPrefs.SetString("pass", Password.text);
+                    PlayerPrefs.DeleteKey("pass");
                 }
                 else
                 {
@@ -181,7 +181,7 @@ public class LoginMenuUIManager : MonoBehaviour {
                 if (base.transform.FindChild("Panel").FindChild("Toggle").GetComponent<Toggle>().isOn)
                 {
                     PlayerPrefs.SetString("email", Email.text);
-                    PlayerPrefs.SetString("pass", Password.text);
+                    PlayerPrefs.DeleteKey("pass");
                 }
                 else
                 {

@@ -52,8 +52,7 @@ public class UseDevice : Action
         player.actionsManager.currentActionStatus = "UseDevice enter";
         player.animator.SetBool("Device", true);
         SFXManager.PlaySFX("Actions_UseDevice", player.transform);
-        // With empty hands (Non) nothing is put away, and Update's loop then never checks any
-        // state, so it only ends from outside.
+        // With empty hands (Non) nothing is put away; Update then waits only for the device signal.
         if (weaponAnimation != Weapons.WeaponAnimation.Non)
         {
             player.playerInventory.DeEquip<Weapons>(currentWeapon);
@@ -125,6 +124,15 @@ public class UseDevice : Action
         player.actionsManager.currentActionStatus = "UseDevice update break.";
                     break;
                 }
+            }
+            else if (player.cellUseDevice)
+            {
+                // Empty hands: there is no weapon to take back, so the action ends with the callback.
+                player.cellUseDevice = false;
+                player.animator.SetBool("Device", false);
+                if (methodDelegate != null)
+                    methodDelegate();
+                break;
             }
             yield return new WaitForSeconds(0.1f);
         }

@@ -97,15 +97,13 @@ public class UserPlayerHPBar : MonoBehaviour {
             }
             else
             {
-                // The last non-main player in the list wins. If that player is tagged Enemy, no
-                // ally is chosen and the panel hides itself for good.
+                // The last non-main player in the list that is not tagged Enemy wins. With no such
+                // ally the panel hides itself for good.
                 foreach (Player e in TurnManager.instance.GetPlayersList())
                 {
-                    if (e != TurnManager.instance.GetMainPlayer().GetComponent<Player>())
+                    if (e != TurnManager.instance.GetMainPlayer().GetComponent<Player>() && e.gameObject.tag != "Enemy")
                     {
                         mainPlayer = e;
-                        if (e.gameObject.tag == "Enemy")
-                            mainPlayer = null;
                     }
                 }
                 if (mainPlayer == null)

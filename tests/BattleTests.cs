@@ -85,6 +85,20 @@ public class BattleTests : BattleTest
 	}
 
 	[Fact]
+	public void MedkitHealsAHeroWithEmptyHands()
+	{
+		StartBattle(hp: 60);
+		Engine.Run(1f);
+		int heroHp = Hero.resultParams.HP;
+		// Put away, as Take_Out_Weapon leaves it.
+		Hero.playerInventory.currentWeapon = null;
+		Tap(Hero.onTile);
+		Click(ItemButton("Aid"));
+		RunActions();
+		Assert.True(Hero.resultParams.HP > heroHp);
+	}
+
+	[Fact]
 	public void WeaponPanelSwitchesToTheOtherSlotsWeaponAndBack()
 	{
 		StartBattle();

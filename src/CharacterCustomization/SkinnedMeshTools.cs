@@ -107,6 +107,7 @@ namespace CharacterCustomization
 
                 // One CombineInstance per submesh; with mergeSubMeshes true below they all
                 // collapse into a single submesh.
+                List<Vector2> smrUV = new List<Vector2>();
                 for (int sub = 0; sub < smr.sharedMesh.subMeshCount; sub++)
                 {
                     CombineInstance ci = new CombineInstance();
@@ -115,12 +116,14 @@ namespace CharacterCustomization
                     ci.subMeshIndex = sub;
 
                     combineInstances.Add(ci);
+                    // Each instance copies all of the mesh's vertices, so its UVs repeat as often.
+                    smrUV.AddRange(smr.sharedMesh.uv);
                 }
 
                 // UVs are kept in renderer order so AtlasCreate can match each block to the
                 // texture at the same index.
-                uvList.Add(smr.sharedMesh.uv);
-                uvCount += smr.sharedMesh.uv.Length;
+                uvList.Add(smrUV.ToArray());
+                uvCount += smrUV.Count;
 
                 // Reading .material creates a per-renderer material instance.
                 if (smr.GetComponent<Renderer>().material.mainTexture != null)
