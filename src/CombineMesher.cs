@@ -59,17 +59,20 @@ public class CombineMesher : MonoBehaviour
 
             // One CombineInstance per submesh; CombineMeshes below merges them into a single
             // submesh, so per-submesh materials are not kept.
+            List<Vector2> smrUV = new List<Vector2>();
             for (int sub = 0; sub < smr.sharedMesh.subMeshCount; sub++)
             {
                 CombineInstance ci = new CombineInstance();
                 ci.mesh = smr.sharedMesh;
                 ci.subMeshIndex = sub;
                 cmbInst.Add(ci);
+                // Each instance copies all of the mesh's vertices, so its UVs repeat as often.
+                smrUV.AddRange(smr.sharedMesh.uv);
             }
-            UV.Add(smr.sharedMesh.uv);
+            UV.Add(smrUV.ToArray());
             // Sums vertex UV counts so newUV can be sized once, e.g. meshes with 300 and 500 UVs
             // give 800.
-            UVsixe += smr.sharedMesh.uv.Length;
+            UVsixe += smrUV.Count;
 
             // перепаковывание текстур    
             if (smr.sharedMaterial.mainTexture != null)
