@@ -17,6 +17,8 @@ public abstract class BattleTest : CityTest
 {
 	protected const string EnemyName = "Raider";
 	protected Tile[,] tiles;
+	/// When set before StartBattle, an ally the level spawns beside the hero at (0,2), as a rebel point with HelperData.
+	protected CharacterBuildModel ally;
 
 	protected UserPlayer Hero { get { return TurnManager.instance.GetMainPlayer().GetComponent<UserPlayer>(); } }
 	protected Player Enemy { get { return GameObject.Find(EnemyName).GetComponent<Player>(); } }
@@ -88,6 +90,16 @@ public abstract class BattleTest : CityTest
 		start.transform.position = tiles[0, 1].transform.position;
 		start.transform.rotation = Quaternion.Euler(0, 90, 0);
 		start.AddComponent<PlayerPosition>();
+		if (ally != null)
+		{
+			GameObject rebel = new GameObject("AllyStart");
+			rebel.tag = "info_player_point";
+			rebel.transform.position = tiles[0, 2].transform.position;
+			rebel.AddComponent<PlayerPosition>().InfoPlayer = PlayerPosition.info_player.info_player_rebel;
+			HelperData helper = rebel.AddComponent<HelperData>();
+			helper.helperBuildModel = ally;
+			helper.HelperParams = new ParamsStruct();
+		}
 
 		Box("Props", new Vector3(2, 0.5f, 1), Vector3.one).name = "Crate";
 		tiles[2, 1].impassible = true;
@@ -131,7 +143,7 @@ public abstract class BattleTest : CityTest
 		flower.Midbutton.AddComponent<Lep>();
 		flower.sideButtonPrefab.AddComponent<Lep>();
 		menu.UserBar.AddComponent<UserPlayerHPBar>();
-		menu.HelperBar.AddComponent<UserPlayerHPBar>();
+		menu.HelperBar.AddComponent<UserPlayerHPBar>()._userOrHelper = UserPlayerHPBar.UserorHelper.HELPER;
 	}
 
 	/// A tap on the tile, as the camera's input handler passes it on: the flower panel opens for it.

@@ -17,6 +17,17 @@ public class BattleTests : BattleTest
 	}
 
 	[Fact]
+	public void HelperBarShowsTheAllyNotTheEnemyThatCameAfterHim()
+	{
+		ally = new CharacterBuildModel { name = "Ally", className = ClasesStateEnum.Stormtrooper, weaponName_1 = "pistol_phys_01", weaponName_2 = "", armorName = "" };
+		StartBattle();
+		Player helper = GameObject.Find("Ally").GetComponent<Player>();
+		// The level's players in turn order: the hero, the ally, then the raider who came when the hero entered the zone.
+		Assert.Equal(new[] { Hero, helper, Enemy }, TurnManager.instance.GetPlayersList());
+		Assert.Equal(helper.resultParams.HP + "/" + helper.resultParams.MaxHP, TextAt("MainCanvas/Menu/HelperBar/HP"));
+	}
+
+	[Fact]
 	public void MoveGoesAroundTheCrateAndCostsItsPath()
 	{
 		StartBattle();
