@@ -101,7 +101,7 @@ public class BattleTests : BattleTest
 		StartBattle(hp: 60);
 		Engine.Run(1f);
 		int heroHp = Hero.resultParams.HP;
-		// Put away, as Take_Out_Weapon leaves it.
+		// Empty hands: no weapon in hand, which UseDevice reads as the Non animation type.
 		Hero.playerInventory.currentWeapon = null;
 		Tap(Hero.onTile);
 		Click(ItemButton("Aid"));
